@@ -1,0 +1,15 @@
+using System.Collections;
+using System.Collections.Generic;
+
+using com.lordazo.DRAROLOR.Debug;
+
+namespace com.lordazo.DRAROLOR.Utils.Collections
+{
+    /// <summary>
+    /// Non-generic list whose element setter is given its own method.
+    /// </summary>
+    public interface IEventedList : IList
+    {
+        void SetElementDeprecated( int index, object element );
+    }
+}

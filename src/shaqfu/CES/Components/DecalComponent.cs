@@ -1,0 +1,14 @@
+using com.lordazo.DRAROLOR.Utils.Pool;
+
+using com.lordazo.DRAROLOR.Painter;
+
+namespace com.lordazo.shaqfu.CES.Components
+{
+    /// <summary>
+    /// Decal kind selected by its string type.
+    /// </summary>
+    public struct DecalComponent
+    {
+        public string type;
+    }
+}

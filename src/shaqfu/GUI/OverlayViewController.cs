@@ -1,0 +1,13 @@
+using UnityEngine;
+
+namespace com.lordazo.shaqfu.GUI
+{
+	/// <summary>
+	/// Adds no behaviour beyond BaseViewController.
+	/// </summary>
+	public class OverlayViewController : BaseViewController
+    {
+     
+
+    }
+}
