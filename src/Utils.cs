@@ -4,12 +4,10 @@ using System;
 using System.Collections.Generic;
 
 using System.Xml.Serialization;
-using Smooth;
 
 using UnityEngine.UI;
 using System.Collections;
 using PlatformIntegration;
-using PlatformIntegration.Core;
 using LegacyButton = UnityEngine.UI.Button;
 
 /// <summary>

@@ -57,7 +57,7 @@ namespace com.lordazo.DRAROLOR.Core
                     logLevel = value;
                     // Setting NONE does not turn the logger off; it only stops it being
                     // reconfigured.
-                    if (value > LogLevels.NONE)
+                    if (value > LogLevels.None)
                     {
                         Logger.Instance.on = true;
                         Logger.Instance.levelFilter = value;
@@ -139,7 +139,7 @@ namespace com.lordazo.DRAROLOR.Core
             // InitGame.
             Modes = new OpenStateMachine();
 
-            if (logLevel > LogLevels.NONE)
+            if (logLevel > LogLevels.None)
             {
                 Logger.Instance.on = true;
                 Logger.Instance.levelFilter = logLevel;

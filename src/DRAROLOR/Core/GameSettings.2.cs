@@ -6,7 +6,6 @@ using com.lordazo.DRAROLOR.CES.Model;
 using com.lordazo.DRAROLOR.RMS;
 
 using com.lordazo.shaqfu.Core;
-using com.lordazo.DRAROLOR.CES.Systems.UI.Elements;
 
 namespace com.lordazo.DRAROLOR.Core
 {

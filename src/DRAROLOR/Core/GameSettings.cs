@@ -35,9 +35,9 @@ namespace com.lordazo.DRAROLOR.Core
         {
             name = pName;
             value = pValue;
-            // Any type string other than "Instant" becomes SLIDER, including null and
+            // Any type string other than "Instant" becomes Slider, including null and
             // misspellings.
-            paramType = (pType == "Instant" ? ParamTypes.INSTANT : ParamTypes.SLIDER);
+            paramType = (pType == "Instant" ? ParamTypes.Instant : ParamTypes.Slider);
             defaultValue = pDefault;
         }
     }

@@ -99,9 +99,9 @@ namespace com.lordazo.DRAROLOR.RMS
 			// if we creating and loading prefab for view
 			if (resourceObject.resourceType == ResourceTypes.Prefab)
 			{
-				PrefabResourceLoader loader = new PrefabResourceLoader();
-				loader.Load(ref resourceObject);
-				return resourceObject;
+				ResourceObject prefabResourceObject = this.GetResource(resourceObject);
+				this.LoadResource(ref prefabResourceObject);
+				return prefabResourceObject;
 			}
 			else
 			{

@@ -3,8 +3,6 @@ namespace com.lordazo.DRAROLOR.RMS
 	using System;
 	using System.Xml.Serialization;
 	using com.lordazo.DRAROLOR.CES.Model;
-	
-	public delegate void ResourceObjectDelegate(ResourceObject imageObject);
 
 	[System.Serializable]
 	public class ResourceObject

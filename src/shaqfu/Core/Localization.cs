@@ -116,12 +116,12 @@ namespace com.lordazo.shaqfu.Core {
         /// Replaces each "{key}" in the text with its translation. Unknown keys become empty
         /// strings. Returns the input unchanged when no game instance exists.
         /// </summary>
-        public static string Substitute(string value, PLATFORM platform = PLATFORM.QA) {
+        public static string Substitute(string value, PLATFORM platform = PLATFORM.AUTO) {
             platform = PLATFORM.XBOX;
             if (ShaqFuGame.Instance == null) {
                 return value;
             }
-            if (platform == PLATFORM.QA) {
+            if (platform == PLATFORM.AUTO) {
                 platform = ShaqFuGame.Instance.currentPlatform;
             }
             if (string.IsNullOrEmpty(value)) {

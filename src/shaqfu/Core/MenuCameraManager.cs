@@ -1,6 +1,5 @@
 namespace com.lordazo.shaqfu.Core {
     using com.lordazo.DRAROLOR.Core;
-    using com.lordazo.DRAROLOR.Core.CES.View;
     using UnityEngine;
     /// <summary>
     /// Camera manager for the menu mode; it adds nothing to its base class.

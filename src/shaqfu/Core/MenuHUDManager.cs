@@ -1,7 +1,6 @@
 using System;
 using com.lordazo.DRAROLOR.Core;
 using com.lordazo.DRAROLOR.RMS;
-using com.lordazo.shaqfu.Config;
 using com.lordazo.shaqfu.GUI;
 using com.lordazo.shaqfu.GUI.Events;
 using com.lordazo.shaqfu.Managers;

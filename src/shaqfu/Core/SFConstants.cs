@@ -1,19 +1,9 @@
 namespace com.lordazo.shaqfu.Core {
     using UnityEngine;
     using com.lordazo.DRAROLOR.CES;
-    using com.lordazo.DRAROLOR.CES.ECS;
-    using com.lordazo.DRAROLOR.CES.View;
     using com.lordazo.DRAROLOR.RMS;
-    using com.lordazo.DRAROLOR.Core.UI;
-    using com.lordazo.DRAROLOR.Core.Utils;
-    using com.lordazo.DRAROLOR.Core.CES.View;
-    using com.lordazo.DRAROLOR.Managers.Tween;
     using com.lordazo.shaqfu.Managers;
-    using com.lordazo.shaqfu.Triggers;
-    using com.lordazo.DRAROLOR.Root;
     using com.lordazo.DRAROLOR.Core;
-    using com.lordazo.DRAROLOR.Managers;
-    using com.lordazo.DRAROLOR.CES.Modular;
 
     /// <summary>
     /// Shared names for layers, inputs, modifiers, events, settings and audio used across the game.

@@ -7,7 +7,6 @@ using com.lordazo.DRAROLOR.RIS;
 using com.lordazo.DRAROLOR.RMS;
 using com.lordazo.DRAROLOR.Utils;
 using com.lordazo.DRAROLOR.Utils.Collections;
-using com.lordazo.shaqfu.Entities;
 using com.lordazo.shaqfu.Managers;
 using com.lordazo.shaqfu.Model;
 using com.lordazo.shaqfu.SystemManagers;
@@ -144,9 +143,9 @@ namespace com.lordazo.shaqfu.Core
 		protected void InitGame(bool force)
 		{
             var platform = GetConfigString("platform");
-            // The config value is overwritten here, so every build runs with the PC platform
-            // string; SetPlatform is not called from here.
+            // The config value is overwritten here, so every build runs with the PC platform.
             platform = "PC";
+            SetPlatform(platform);
 
             var language = Game.Instance.CurrentGameSettings.GetParamValue<string>("language");
             Localization.SetLanguage(language);

@@ -1,7 +1,6 @@
 using com.lordazo.DRAROLOR.Core;
 using com.lordazo.DRAROLOR.RIS;
 using com.lordazo.DRAROLOR.RMS;
-using com.lordazo.DRAROLOR.UTils;
 using com.lordazo.shaqfu.Core;
 using com.lordazo.shaqfu.Managers;
 using com.lordazo.shaqfu.Model;

@@ -1,7 +1,5 @@
-using Assets.Scripts.CES.Components;
 using com.lordazo.DRAROLOR.RIS;
 using com.lordazo.DRAROLOR.RMS;
-using com.lordazo.DRAROLOR.UTils;
 using com.lordazo.shaqfu.CES.Components;
 using com.lordazo.shaqfu.Managers;
 using System.Collections.Generic;

@@ -2,7 +2,6 @@ using com.lordazo.DRAROLOR.CES.Model;
 using com.lordazo.DRAROLOR.Core;
 using com.lordazo.DRAROLOR.RIS;
 using com.lordazo.DRAROLOR.RMS;
-using com.lordazo.DRAROLOR.UTils;
 using com.lordazo.shaqfu.Model;
 using com.lordazo.shaqfu.Managers;
 using System;

@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using com.lordazo.shaqfu.Managers;
 using com.lordazo.shaqfu.Core;
+using com.lordazo.DRAROLOR.RIS;
 
 namespace com.lordazo.shaqfu.GUI
 {

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using com.lordazo.shaqfu.Managers;
 using com.lordazo.shaqfu.Model;
 using com.lordazo.DRAROLOR.RMS;
-using com.lordazo.shaqfu.Logic;
 
 namespace com.lordazo.shaqfu.GUI
 {

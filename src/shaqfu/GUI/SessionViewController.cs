@@ -4,8 +4,6 @@ using System.Linq;
 using UnityEngine;
 using com.lordazo.shaqfu.Core;
 using UnityEngine.UI;
-using UnityEngine.Networking.NetworkSystem;
-using com.lordazo.DRAROLOR.Components;
 
 namespace com.lordazo.shaqfu.GUI
 {

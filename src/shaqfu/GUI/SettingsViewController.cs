@@ -10,11 +10,9 @@ using Screen = UnityEngine.Screen;
 using com.lordazo.DRAROLOR.Core;
 using com.lordazo.DRAROLOR.RIS;
 using com.lordazo.DRAROLOR.Utils;
-using com.lordazo.DRAROLOR.Utils.Plugins;
 using com.lordazo.shaqfu.Core;
 using com.lordazo.shaqfu.GUI.Events;
 using com.lordazo.shaqfu.Unity;
-using com.lordazo.tools;
 
 namespace com.lordazo.shaqfu.GUI
 {
@@ -175,7 +173,7 @@ namespace com.lordazo.shaqfu.GUI
                 OnClick();
             }
             
-            Game.Instance.CurrentGameSettings.OnParamChange("musicVolume", value.ToString(), false);
+            Game.Instance.CurrentGameSettings.OnParamChange("musicVolume", value.ToString(CultureInfo.InvariantCulture), false);
         }
 
         public void OnSetSound(float value)
@@ -185,7 +183,7 @@ namespace com.lordazo.shaqfu.GUI
                 OnClick();
             }
 
-            Game.Instance.CurrentGameSettings.OnParamChange("soundVolume", value.ToString(), false);
+            Game.Instance.CurrentGameSettings.OnParamChange("soundVolume", value.ToString(CultureInfo.InvariantCulture), false);
         }
 
         public void OnSetVoice(float value)
@@ -194,7 +192,7 @@ namespace com.lordazo.shaqfu.GUI
             {
                 OnClick();
             }
-            Game.Instance.CurrentGameSettings.OnParamChange("voiceVolume", value.ToString(), false);
+            Game.Instance.CurrentGameSettings.OnParamChange("voiceVolume", value.ToString(CultureInfo.InvariantCulture), false);
         }
 
         public void OnSetQuality(int value)

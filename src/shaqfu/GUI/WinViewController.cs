@@ -12,8 +12,6 @@ using com.lordazo.shaqfu.CES.Components;
 using com.lordazo.shaqfu.Core;
 using com.lordazo.shaqfu.Managers;
 using com.lordazo.shaqfu.GUI.Events;
-using com.lordazo.shaqfu.Physics;
-using com.lordazo.tools;
 
 namespace com.lordazo.shaqfu.GUI
 {

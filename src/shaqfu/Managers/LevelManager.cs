@@ -13,13 +13,11 @@ using com.lordazo.DRAROLOR.Utils.Core;
 using com.lordazo.shaqfu.CES.Components;
 using com.lordazo.shaqfu.CES.Components.Helpers;
 using com.lordazo.shaqfu.CES.Helpers;
-using com.lordazo.shaqfu.CES.Resources;
 using com.lordazo.shaqfu.Core;
 using com.lordazo.shaqfu.GUI;
 using com.lordazo.shaqfu.Model;
 using com.lordazo.shaqfu.Unity;
 using com.lordazo.shaqfu.Utils;
-using SharpFu;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.Scripting;
@@ -735,7 +733,7 @@ namespace com.lordazo.shaqfu.Managers
                 checkPointName = LastCheckPoint;
             }
 
-            GameMode sessionGm = Game.Instance.Modes.GetState("SessionGameMode");
+            GameMode sessionGm = (GameMode)Game.Instance.Modes.GetState("SessionGameMode");
             EntityWorld entityWorld = sessionGm.EntityWorld;
             foreach (var index in entityWorld.ActiveEntities)
             {
@@ -781,7 +779,7 @@ namespace com.lordazo.shaqfu.Managers
 
             PrepareLevelUnload(false);
 
-            GameMode sessionGm = Game.Instance.Modes.GetState("SessionGameMode");
+            GameMode sessionGm = (GameMode)Game.Instance.Modes.GetState("SessionGameMode");
 
             // ClearWorld is pumped to completion in one frame; any yields inside it are skipped
             // over without waiting.

@@ -14,7 +14,6 @@ using com.lordazo.DRAROLOR.Utils.Reflection;
 using UnityEngine;
 using com.lordazo.DRAROLOR.CES.Managers;
 using SaveData = com.lordazo.DRAROLOR.RMS.SaveData;
-using com.lordazo.DRAROLOR.PersistencySystem;
 using Random = UnityEngine.Random;
 
 namespace com.lordazo.DRAROLOR.CES.Core

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using com.lordazo.DRAROLOR.CES.Components;
-using com.lordazo.DRAROLOR.Utils.Cache;
 using com.lordazo.DRAROLOR.Utils.Collections;
 
 namespace com.lordazo.DRAROLOR.CES.Managers
@@ -54,17 +53,17 @@ namespace com.lordazo.DRAROLOR.CES.Managers
         }
 
         /// <summary>
-        /// Walks the mask as 12 bits per byte index; the bit at byteIndex 1 and bitIndex 3 is read
-        /// at position 15.
+        /// Walks the mask as 8 bits per byte index, as GetBitMaskFor packs them; the bit at
+        /// byteIndex 1 and bitIndex 3 is read at position 11.
         /// </summary>
         public static List<Type> GetComponentsFromMask(BitArrayMask bitArrayMask)
         {
             List<Type> components = new List<Type>();
             for (int byteIndex = 0; byteIndex < TotalBytesCount; byteIndex++)
             {
-                for (int bitIndex = 0; bitIndex < MAX_COMPONENTS_BYTES_COUNT; bitIndex++)
+                for (int bitIndex = 0; bitIndex < 8; bitIndex++)
                 {
-                    if (bitArrayMask.BitArray[byteIndex * MAX_COMPONENTS_BYTES_COUNT + bitIndex])
+                    if (bitArrayMask.BitArray[byteIndex * 8 + bitIndex])
                     {
                         var type = ComponentBitMasks.FirstOrDefault(x => x.Value == new BitMask(byteIndex, bitIndex)).Key;
                         if (type != null) components.Add(type);

@@ -75,6 +75,11 @@ namespace com.lordazo.DRAROLOR.RMS.ResourceLoaders
 	
 	public class WWWLoaderEventArgs : EventArgs
 	{
+		public WWWLoaderEventArgs(string name, WWW target)
+			: this(name, target, false, 1)
+		{
+		}
+
 		public WWWLoaderEventArgs(string name, WWW target, bool timeout, float progress = 0)
 		{
 			Name = name;

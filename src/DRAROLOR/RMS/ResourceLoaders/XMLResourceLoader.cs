@@ -8,7 +8,7 @@ namespace com.lordazo.DRAROLOR.RMS.ResourceLoaders
 	using com.lordazo.DRAROLOR.Utils.Exceptions;
 
 	/// <summary>
-	/// Reads and writes XML resources. The Unity location reads through Resources; Streaming and
+	/// Reads and writes XML resources. The Internal location reads through Resources; Streaming and
 	/// Persistent read files ending in ".xml".
 	/// </summary>
 	public class XMLResourceLoader : IResourceLoader
@@ -36,7 +36,7 @@ namespace com.lordazo.DRAROLOR.RMS.ResourceLoaders
 		{
 			string rawData = null;
 
-			if (resourceObject.resourceLocationType == ResourceLocationTypes.Unity)
+			if (resourceObject.resourceLocationType == ResourceLocationTypes.Internal)
 			{
 				// Resources paths take no extension, unlike the file-based branches below.
 				TextAsset res = (TextAsset)ResourceManager.LoadUnityResource(DEFAULT_PATH + resourceObject.resourceFullName, typeof(TextAsset));
@@ -78,8 +78,8 @@ namespace com.lordazo.DRAROLOR.RMS.ResourceLoaders
 		{
 			string filePath = string.Empty;
 
-			// Unity and Streaming both write into the streaming assets folder.
-			if (resourceObject.resourceLocationType == ResourceLocationTypes.Unity)
+			// Internal and Streaming both write into the streaming assets folder.
+			if (resourceObject.resourceLocationType == ResourceLocationTypes.Internal)
 			{
 				filePath = Application.streamingAssetsPath + "/XML/" + resourceObject.resourceFullName + ".xml";
 			}

@@ -1,5 +1,3 @@
-using com.lordazo.DRAROLOR.Debug;
-
 namespace com.lordazo.DRAROLOR.Utils.Collections
 {
     /// <summary>

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 
-using com.lordazo.DRAROLOR.Debug;
 
 namespace com.lordazo.DRAROLOR.Utils.Collections
 {

@@ -9,7 +9,7 @@ namespace com.lordazo.DRAROLOR.Utils.Vectors
 /// Catmull-Rom spline; it needs at least 4 points. The curve runs from pts[1] to pts[pts.Length -
 /// 2], so the first and last points only shape the ends.
 /// </summary>
-[System.Serializable]
+[global::System.Serializable]
 public class CRSpline : IInterpolator
 {
     public Vector3[] pts; //The array that holds the points that define our spline.

@@ -6,7 +6,7 @@ namespace com.lordazo.DRAROLOR.Utils.Vectors
 /// <summary>
 /// Straight-line interpolator. Unity's Vector3.Lerp clamps t to the range 0 to 1.
 /// </summary>
-[System.Serializable]
+[global::System.Serializable]
 public class Lerp : IInterpolator
 {
     public Vector3 st;

@@ -64,7 +64,7 @@ public class VectorUtils
         Quaternion lookAtRotation = tr.rotation;
         Quaternion goalRotation = Quaternion.LookRotation(dir);
 
-        lookAtRotation = (0 != turningSpeed) ? lookAtRotation = Quaternion.Slerp(lookAtRotation, goalRotation, turningSpeed*Time.deltaTime) : goalRotation;
+        lookAtRotation = (0 != turningSpeed) ? lookAtRotation = Quaternion.Slerp(lookAtRotation, goalRotation, turningSpeed*UnityEngine.Time.deltaTime) : goalRotation;
         
         Vector3 lookAtRotationEuler = lookAtRotation.eulerAngles;
         lookAtRotationEuler.x *= euler.x;

@@ -1,6 +1,5 @@
 using com.lordazo.DRAROLOR.Utils.Pool;
 
-using com.lordazo.DRAROLOR.Painter;
 
 namespace com.lordazo.shaqfu.CES.Components
 {

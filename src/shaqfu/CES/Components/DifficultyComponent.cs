@@ -1,4 +1,3 @@
-using com.lordazo.DRAROLOR.Visual.Cameras.Basic;
 using com.lordazo.shaqfu.CES.Components.Mods;
 
 namespace com.lordazo.shaqfu.CES.Components

@@ -1,11 +1,7 @@
 using UnityEngine;
 
 using com.lordazo.shaqfu.CES.Components.Mods;
-using com.lordazo.shaqfu.CES.Components.Mods.Scripted;
 
-using RSG;
-using com.lordazo.shaqfu.Effects.Standalone;
-using com.lordazo.shaqfu.Event;
 
 
 namespace com.lordazo.shaqfu.CES.Components

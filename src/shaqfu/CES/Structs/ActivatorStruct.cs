@@ -1,13 +1,8 @@
-using com.lordazo.DRAROLOR.Movement;
 using com.lordazo.DRAROLOR.Utils.Pool;
-using com.lordazo.DRAROLOR.Movement.Commands;
 using com.lordazo.shaqfu.CES.Components;
-using com.lordazo.DRAROLOR.Visual.Renderers;
-using com.lordazo.shaqfu.CES.Factory;
 
 using UnityEngine;
 
-using com.lordazo.shaqfu.CES.Components.Mods.Scripted;
 
 namespace com.lordazo.shaqfu.CES.Structs
 {

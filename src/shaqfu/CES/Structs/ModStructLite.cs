@@ -1,6 +1,5 @@
 using com.lordazo.shaqfu.CES.Components.Mods;
 using UnityEngine;
-using com.lordazo.shaqfu.event_system.actions;
 
 namespace com.lordazo.shaqfu.CES.Structs
 {

@@ -4,15 +4,12 @@ using System.Linq;
 
 using com.lordazo.DRAROLOR.CES;
 using com.lordazo.DRAROLOR.CES.Systems;
-using com.lordazo.DRAROLOR.CES.Entities;
 using com.lordazo.DRAROLOR.CES.Components;
 
 using com.lordazo.DRAROLOR.Utils;
 using com.lordazo.DRAROLOR.Utils.Collections;
 
 using UnityEngine;
-using com.lordazo.shaqfu.CES.Data;
-using com.lordazo.shaqfu.CES.Context;
 using com.lordazo.shaqfu.CES.Components;
 
 namespace com.lordazo.shaqfu.CES.Systems

@@ -5,17 +5,13 @@ using UnityEngine;
 using com.lordazo.DRAROLOR.CES;
 using com.lordazo.DRAROLOR.CES.Systems;
 using com.lordazo.DRAROLOR.CES.Components;
-using com.lordazo.DRAROLOR.CES.Entities;
-using com.lordazo.DRAROLOR.CES.Data;
 
 using com.lordazo.DRAROLOR.Utils;
 using com.lordazo.DRAROLOR.Utils.Collections;
 
 using com.lordazo.shaqfu.Managers;
 
-using com.lordazo.shaqfu.CES.Data;
 using com.lordazo.shaqfu.CES.Components;
-using com.lordazo.shaqfu.CES.Context;
 using com.lordazo.shaqfu.CES.Components.Mods;
 
 

@@ -1,8 +1,6 @@
 using com.lordazo.DRAROLOR.CES.Components;
 using com.lordazo.DRAROLOR.CES.Core;
-using com.lordazo.DRAROLOR.CES.Helpers;
 using com.lordazo.DRAROLOR.CES.Systems;
-using com.lordazo.DRAROLOR.Managers;
 using com.lordazo.DRAROLOR.Utils.Collections;
 using com.lordazo.shaqfu.CES.Components;
 using com.lordazo.shaqfu.CES.Components.Mods;

@@ -6,7 +6,6 @@ using com.lordazo.DRAROLOR.Utils.Collections;
 using System;
 using com.lordazo.shaqfu.CES.Components.Mods;
 using com.lordazo.shaqfu.Utils;
-using com.lordazo.DRAROLOR.CES.Helpers;
 
 namespace com.lordazo.shaqfu.CES.Systems
 {

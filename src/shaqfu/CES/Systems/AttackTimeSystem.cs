@@ -3,7 +3,6 @@ using UnityEngine;
 using com.lordazo.shaqfu.CES.Components;
 using com.lordazo.DRAROLOR.CES.Components;
 using com.lordazo.DRAROLOR.Utils.Collections;
-using com.lordazo.shaqfu.Defaults;
 
 namespace com.lordazo.shaqfu.CES.Systems
 {

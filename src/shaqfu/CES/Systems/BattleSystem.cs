@@ -325,7 +325,7 @@ namespace com.lordazo.shaqfu.CES.Systems
             if(ModHelper.IsPlayerIndex(entityWorld, i)) {
                 int replaceInputModIndex = modComponents[i].IsActiveAndGetIndex("ReplaceInput");
                 if(replaceInputModIndex >= 0 && modComponents[i].CurrentModifiers.InnerList[replaceInputModIndex].IsStarted()) {
-                    Dictionary<string, string> mappingDict = Extensions.StringExtensions.ToStringDictionary(modComponents[i].CurrentModifiers.InnerList[replaceInputModIndex].mod.GetConfigValue(), ';');
+                    Dictionary<string, string> mappingDict = Utils.Extensions.StringExtensions.ToStringDictionary(modComponents[i].CurrentModifiers.InnerList[replaceInputModIndex].mod.GetConfigValue(), ';');
                     battleComp.AddOverrideOrdersFromDict(mappingDict);
                     
                     battleComponents.SetElement(i, battleComp);
@@ -333,7 +333,7 @@ namespace com.lordazo.shaqfu.CES.Systems
                 else {
                     int replaceInputModFinishedIndex = modComponents[i].IsFinishedAndGetIndex("ReplaceInput");
                     if(replaceInputModFinishedIndex >= 0) {
-                        Dictionary<string, string> mappingDict = Extensions.StringExtensions.ToStringDictionary(modComponents[i].FinishedModifiers.InnerList[replaceInputModFinishedIndex].mod.GetConfigValue(), ';');
+                        Dictionary<string, string> mappingDict = Utils.Extensions.StringExtensions.ToStringDictionary(modComponents[i].FinishedModifiers.InnerList[replaceInputModFinishedIndex].mod.GetConfigValue(), ';');
                         battleComp.RemoveOverrideOrdersFromDict(mappingDict);
                         
                         battleComponents.SetElement(i, battleComp);

@@ -41,12 +41,22 @@ namespace com.lordazo.shaqfu.CES.Systems
         private int dir;
         private float timer;
         /// <summary>
-        /// These fields are not set in the shown code, so they stay at their default of zero unless
-        /// assigned elsewhere.
+        /// A tap counts when the axis passes 1 - inputTreshold, and the second tap must come within
+        /// timeTreshold seconds.
         /// </summary>
-        private float inputTreshold;
-        private float timeTreshold;
-        private Dictionary<string, string[]> _actionToGamepad;
+        private float inputTreshold = 0.25f;
+        private float timeTreshold = 0.25f;
+        /// <summary>
+        /// Gamepad buttons of each action, after InputManager's fixed joystick mapping (button 0 A,
+        /// 1 B, 2 X, 3 Y, 4 LB).
+        /// </summary>
+        private Dictionary<string, string[]> _actionToGamepad = new Dictionary<string, string[]>
+        {
+            { "Attack", new[] { "X Button" } },
+            { "SuperAttack", new[] { "Y Button" } },
+            { "PowerAttack", new[] { "B Button" } },
+            { "Dash", new[] { "LB Button" } },
+        };
         
         protected override void Begin()
         {

@@ -1,14 +1,11 @@
 using com.lordazo.DRAROLOR.CES.Components;
-using com.lordazo.DRAROLOR.CES.Error;
 using com.lordazo.DRAROLOR.CES.Systems;
 using com.lordazo.DRAROLOR.Core.Enums;
 using com.lordazo.DRAROLOR.Utils.Collections;
 using com.lordazo.shaqfu.CES.Components;
 using com.lordazo.shaqfu.CES.Components.Mods;
-using com.lordazo.shaqfu.CES.Error;
 using com.lordazo.shaqfu.CES.Structs;
 using com.lordazo.shaqfu.Core;
-using com.lordazo.shaqfu.Core.Datas;
 using com.lordazo.shaqfu.Managers;
 using com.lordazo.shaqfu.Utils.Collections;
 using System;
@@ -251,6 +248,7 @@ namespace com.lordazo.shaqfu.CES.Systems
                     {
                         Collider col        = proxyOfEntity.triggersStay.InnerList[j];
                         int colEntityIndex  = LevelManager.Instance.MaskMapping.GetIndexByCollider(col);
+                        if (colEntityIndex < 0) continue;
 
                         int atack_attachedToEntity = hitComponents[colEntityIndex].ActorId;
 

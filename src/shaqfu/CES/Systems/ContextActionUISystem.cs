@@ -1,14 +1,11 @@
 using com.lordazo.DRAROLOR.CES.Components;
-using com.lordazo.DRAROLOR.CES.Error;
 using com.lordazo.DRAROLOR.CES.Systems;
 using com.lordazo.DRAROLOR.Core.Enums;
 using com.lordazo.DRAROLOR.Utils.Collections;
 using com.lordazo.DRAROLOR.Utils.Extensions;
 using com.lordazo.shaqfu.CES.Components;
 using com.lordazo.shaqfu.CES.Components.Mods;
-using com.lordazo.shaqfu.CES.Error;
 using com.lordazo.shaqfu.Core;
-using com.lordazo.shaqfu.Core.Datas;
 using com.lordazo.shaqfu.Utils.Collections;
 using System;
 using System.Collections.Generic;

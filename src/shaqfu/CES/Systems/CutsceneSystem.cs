@@ -3,7 +3,6 @@ using System;
 using com.lordazo.DRAROLOR.CES.Components;
 using com.lordazo.DRAROLOR.CES.Systems;
 using com.lordazo.DRAROLOR.Utils.Collections;
-using com.lordazo.DRAROLOR.CES.Entities;
 using com.lordazo.shaqfu.CES.Components;
 using com.lordazo.shaqfu.CES.Components.Mods;
 using com.lordazo.shaqfu.CES.Components.Helpers;

@@ -3,7 +3,6 @@ namespace com.lordazo.shaqfu.CES.Systems
     using com.lordazo.DRAROLOR.CES.Components;
     using com.lordazo.DRAROLOR.CES.Systems;
     using com.lordazo.DRAROLOR.Core;
-    using com.lordazo.DRAROLOR.Managers;
     using com.lordazo.DRAROLOR.Utils.Collections;
     using com.lordazo.DRAROLOR.Utils.Extensions;
     using com.lordazo.shaqfu.CES.Components;

@@ -54,7 +54,7 @@ namespace com.lordazo.shaqfu.CES.Systems
                 // other objects using the source material.
                 var material = render.material;
                   
-                if (mat.Value.RandomType == RANDOM_MATERIAL_TYPE.TEXTURE)
+                if (mat.Value.RandomType == RANDOM_MATERIAL_TYPE.OFFSET)
                 {
                     // Texture mode needs a stored random parameter under the same key; without one
                     // the material is left as is.

@@ -2,19 +2,15 @@ using System;
 
 using com.lordazo.DRAROLOR.CES.Systems;
 using com.lordazo.DRAROLOR.Utils.Collections;
-using com.lordazo.DRAROLOR.Utils.Commons;
 
 
 using com.lordazo.shaqfu.CES.Components;
 using com.lordazo.shaqfu.CES.Components.Mods;
-using com.lordazo.shaqfu.Events.CES;
 using com.lordazo.shaqfu.Managers;
 using com.lordazo.shaqfu.Model;
-using com.lordazo.shaqfu.UI;
 
 using UnityEngine;
 
-using FEntityWorld = com.lordazo.DRAROLOR.CES.Entities.FEntityWorld;
 
 namespace com.lordazo.shaqfu.CES.Systems
 {
@@ -86,7 +82,7 @@ namespace com.lordazo.shaqfu.CES.Systems
                     if (string.IsNullOrEmpty(resourceGenerationObject.TargetManaPool) || resourceGenerationObject.TargetManaPool == "global")
                     {
                         ManaPool targetPool = ZoneManager.Instance.GlobalMana;
-                        if (resourceGenerationObject.GenerationType == ResourceGenerationType.add)
+                        if (resourceGenerationObject.GenerationType == ResourceGenerationType.change)
                         {
                             targetPool.ChangeResource(resourceGenerationObject.Key, resourceGenerationObject.Amount);
                         }
@@ -99,7 +95,7 @@ namespace com.lordazo.shaqfu.CES.Systems
                     {
                         ModComponent mod = this.modComponents[resourceGenerationComponent.TargetEntityIndex];
                         ManaPool targetPool = mod.GetManaPool();
-                        if (resourceGenerationObject.GenerationType == ResourceGenerationType.add)
+                        if (resourceGenerationObject.GenerationType == ResourceGenerationType.change)
                         {
                             targetPool.ChangeResource(resourceGenerationObject.Key, resourceGenerationObject.Amount);
                         }

@@ -1,5 +1,4 @@
 using com.lordazo.DRAROLOR.CES.Components;
-using com.lordazo.DRAROLOR.CES.Entities;
 using com.lordazo.DRAROLOR.CES.Systems;
 using com.lordazo.DRAROLOR.Utils.Collections;
 using com.lordazo.shaqfu.CES.Components;

@@ -6,7 +6,6 @@ using com.lordazo.DRAROLOR.Utils.Collections;
 
 using com.lordazo.shaqfu.CES.Components;
 using com.lordazo.shaqfu.CES.Components.Mods;
-using com.lordazo.shaqfu.Events.CES;
 using com.lordazo.shaqfu.Managers;
 
 using UnityEngine;

@@ -74,7 +74,7 @@ namespace com.lordazo.shaqfu.CES.Systems
             ch.Shadow = goch.transform.Find("Bip01 Pelvis/projector");
             if (null != ch.Shadow) { shadows.Add(ch.Shadow); }
 			
-            ch.MoveType =ch.isStrafeDefault? ShaqMoveTypeEnum.Strafe :ShaqMoveTypeEnum.Entrance;
+            ch.MoveType =ch.isStrafeDefault? ShaqMoveTypeEnum.Strafe :ShaqMoveTypeEnum.Forward;
             characterControllerComponents.SetElement(entityIndex, ch);
         }
 

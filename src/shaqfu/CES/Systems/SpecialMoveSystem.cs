@@ -28,6 +28,7 @@ namespace com.lordazo.shaqfu.CES.Systems
         protected EventedList<AttackTimeComponent> attackTimeComponents;
         protected EventedList<ContextSocketComponent> contextSocketComponents;
         protected EventedList<ShaqCharacterControllerComponent> controllerComponents;
+        protected EventedList<HealthComponent> battlecomponents;
 
         /// <summary>
         /// Threshold fields are not read by the shown methods.
@@ -52,6 +53,7 @@ namespace com.lordazo.shaqfu.CES.Systems
             attackTimeComponents = entityWorld.ComponentsManager.GetComponentsMapByType<AttackTimeComponent>();
             contextSocketComponents = entityWorld.ComponentsManager.GetComponentsMapByType<ContextSocketComponent>();
             controllerComponents = entityWorld.ComponentsManager.GetComponentsMapByType<ShaqCharacterControllerComponent>();
+            battlecomponents = entityWorld.ComponentsManager.GetComponentsMapByType<HealthComponent>();
         }
 
         public override void ProcessEntity(int entityIndex)

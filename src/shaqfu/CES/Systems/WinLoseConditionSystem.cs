@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 
 using com.lordazo.DRAROLOR.Utils.Collections;
-using com.lordazo.DRAROLOR.Attributes;
 using com.lordazo.DRAROLOR.Core;
 using com.lordazo.DRAROLOR.CES.Components;
 using com.lordazo.DRAROLOR.CES.Systems;

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 
 using com.lordazo.DRAROLOR.Utils.Collections;
-using com.lordazo.DRAROLOR.Attributes;
 using com.lordazo.DRAROLOR.CES.Systems;
 using com.lordazo.DRAROLOR.CES.Components;
 using com.lordazo.DRAROLOR.Core;

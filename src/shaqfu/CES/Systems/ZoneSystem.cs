@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 
 using com.lordazo.DRAROLOR.Utils.Collections;
-using com.lordazo.DRAROLOR.Attributes;
 using com.lordazo.DRAROLOR.Core;
 using com.lordazo.DRAROLOR.CES.Systems;
 using com.lordazo.DRAROLOR.CES.Components;
@@ -122,12 +121,12 @@ namespace com.lordazo.shaqfu.CES.Systems
 
 			entityWorld.DeactivateEntity(entityIndex);
 
-			// The loop finds entityIndex and preactivates the zone at the next index. It stops at
-			// Count-2, so the last two cached indexes trigger no preactivation.
+			// The loop finds entityIndex among the cached zones and preactivates the next cached
+			// zone. It stops at Count-2, so the last two cached zones trigger no preactivation.
 			for(int i = 0; i < CachedEntities.Count-2; i++)
 			{
-				if(i == entityIndex)
-					PreactivateZone(i + 1);
+				if(CachedEntities[i] == entityIndex)
+					PreactivateZone(CachedEntities[i + 1]);
 			}
 		}
 

@@ -1,15 +1,10 @@
 using UnityEngine;
 
-using com.lordazo.shaqfu.CES.Factory;
-using com.lordazo.shaqfu.CES.Adaptors;
 using com.lordazo.shaqfu.CES.Components.Mods;
-using com.lordazo.shaqfu.CES.Components.Mods.Scripted;
 using com.lordazo.shaqfu.Core;
 
 using com.lordazo.DRAROLOR.Utils.States;
 using com.lordazo.DRAROLOR.Utils.Pool;
-using com.lordazo.DRAROLOR.Visual.Renderers;
-using com.lordazo.DRAROLOR.Movement;
 
 namespace com.lordazo.shaqfu.CES.Components.Ai
 {

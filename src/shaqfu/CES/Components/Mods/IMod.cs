@@ -7,9 +7,6 @@ using UnityEngine;
 using com.lordazo.DRAROLOR.Utils;
 using com.lordazo.DRAROLOR.RMS;
 
-using com.lordazo.shaqfu.CES.Components.Mods.Scripted;
-using com.lordazo.shaqfu.CES.Adaptors;
-using com.lordazo.shaqfu.CES.Workers.Mods;
 using com.lordazo.shaqfu.Core;
 
 namespace com.lordazo.shaqfu.CES.Components.Mods

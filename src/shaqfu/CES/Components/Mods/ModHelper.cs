@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using com.lordazo.DRAROLOR.Utils.Collections;
 using com.lordazo.shaqfu.CES.Components;
 using com.lordazo.shaqfu.CES.Structs;
-using com.lordazo.shaqfu.Engine;
 using com.lordazo.shaqfu.Utils;
 using UnityEngine;
 
@@ -106,7 +105,7 @@ namespace com.lordazo.shaqfu.CES.Components.Mods
 
             int i = modComponent.IsActiveAndGetIndex("DamageMulOwn");
             if (i >= 0)
-                mult = modComponent.CurrentModifiers.InnerList[i].mod.GetConfigFloatValue();
+                mult = modComponent.CurrentModifiers.InnerList[i].FloatValueCopy;
             return mult;
         }
 
@@ -171,10 +170,8 @@ namespace com.lordazo.shaqfu.CES.Components.Mods
                 return;
             }
 
-            // The stored element is read into a local copy. The increment below changes only that
-            // local value.
-            ModStruct ms = modComponent.CurrentModifiers.InnerList[mod_index];
-            ms.FloatValueCopy += delta;
+            // The stored element is changed in place, so the list keeps the new value.
+            modComponent.CurrentModifiers.InnerList[mod_index].FloatValueCopy += delta;
         }
 
         public static IMod CreateDefaultBlockMod(float time, string value = null)

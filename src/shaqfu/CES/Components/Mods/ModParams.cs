@@ -6,7 +6,6 @@ using JsonFx.Json;
 
 using com.lordazo.DRAROLOR.Utils;
 using com.lordazo.shaqfu.CES.Components.Mods;
-using com.lordazo.shaqfu.AudioSystem;
 
 namespace com.lordazo.shaqfu.CES.Components.Mods
 {

@@ -21,6 +21,7 @@ namespace com.lordazo.shaqfu.CES.Systems.Ai
     public class AIActorAttackSystem : AIActorSystem
     {
         protected EventedList<AIActorAttackComponent> aiAttackComponents;
+        protected EventedList<GameObjectComponent> goComponents;
 
         public AIActorAttackSystem(params Type[] types) : base(types) { }
         public AIActorAttackSystem() : base(typeof(AIComponent), typeof(AIActorAttackComponent)) { }
@@ -29,6 +30,7 @@ namespace com.lordazo.shaqfu.CES.Systems.Ai
         {
             base.Begin();
             aiAttackComponents = entityWorld.ComponentsManager.GetComponentsMapByType<AIActorAttackComponent>();
+            goComponents = entityWorld.ComponentsManager.GetComponentsMapByType<GameObjectComponent>();
         }
 
         public override void ProcessEntity(int entityIndex)

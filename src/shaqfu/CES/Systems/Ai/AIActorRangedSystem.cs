@@ -1,23 +1,14 @@
 using System;
 using com.lordazo.DRAROLOR.CES.Components;
-using com.lordazo.DRAROLOR.Text;
 using com.lordazo.DRAROLOR.Utils.Collections;
-using com.lordazo.DRAROLOR.Utils.RandomUtil;
 using com.lordazo.DRAROLOR.Utils.System;
 using com.lordazo.shaqfu.CES;
-using com.lordazo.shaqfu.CES.Managers;
-using com.lordazo.shaqfu.CES.Products;
 using com.lordazo.shaqfu.CES.Systems;
 using com.lordazo.shaqfu.Core;
-using com.lordazo.shaqfu.CES.Systems.Attack;
 using com.lordazo.shaqfu.CES.Components;
 using com.lordazo.shaqfu.CES.Components.Ai;
 using com.lordazo.shaqfu.CES.Components.Mods;
-using com.lordazo.shaqfu.Gameplay.Level;
-using com.lordazo.shaqfu.Gameplay.Level.Upgrades;
-using com.lordazo.shaqfu.Gameplay.Marker;
 using com.lordazo.shaqfu.Managers;
-using com.lordazo.shaqfu.Utils.System;
 using UnityEngine;
 using Vector3 = UnityEngine.Vector3;
 
@@ -28,6 +19,8 @@ namespace com.lordazo.shaqfu.CES.Systems.Ai
         private static string EVENT_TELEPORT = "Teleport";
 
         protected EventedList<AIActorRangedComponent> aiRangedComponents;
+        protected EventedList<ModComponent> kp;
+        protected EventedList<GameObjectComponent> ks;
 
         public AIActorRangedSystem(params Type[] types) : base(types)
         {
@@ -42,6 +35,8 @@ namespace com.lordazo.shaqfu.CES.Systems.Ai
         {
             base.Begin();
             aiRangedComponents = entityWorld.ComponentsManager.GetComponentsMapByType<AIActorRangedComponent>();
+            kp = entityWorld.ComponentsManager.GetComponentsMapByType<ModComponent>();
+            ks = entityWorld.ComponentsManager.GetComponentsMapByType<GameObjectComponent>();
         }
 
         public override void ProcessEntity(int entityIndex)

@@ -2,24 +2,20 @@ using com.lordazo.DRAROLOR.CES;
 using com.lordazo.DRAROLOR.Utils;
 using com.lordazo.DRAROLOR.Utils.Collections;
 using com.lordazo.DRAROLOR.CES.Components;
-using com.lordazo.DRAROLOR.CES.Entities;
 using com.lordazo.shaqfu.Managers;
-using com.lordazo.shaqfu.CES.Entities;
-using com.lordazo.shaqfu.CES.Context;
-using com.lordazo.shaqfu.CES.Data;
 using com.lordazo.shaqfu.CES.Helpers;
 using com.lordazo.shaqfu.CES.Components;
 using com.lordazo.shaqfu.CES.Components.Ai;
 using com.lordazo.shaqfu.CES.Components.Mods;
-using com.lordazo.shaqfu.CES.Systems.Mods;
 using com.lordazo.shaqfu.CES.Systems;
-using com.lordazo.shaqfu.CES.Systems.Actors;
 
 namespace com.lordazo.shaqfu.CES.Systems.Ai
 {
     public class AIAttackSystem : AIActorSystem
     {
         protected EventedList<AIAttackComponent> aiAttackComponents;
+        protected EventedList<ModComponent> cModComponents;
+        protected EventedList<ActorComponent> cAiComponents;
 
         public AIAttackSystem()
             : base(typeof(AIComponent), typeof(AIAttackComponent))
@@ -30,6 +26,8 @@ namespace com.lordazo.shaqfu.CES.Systems.Ai
         {
             base.Begin();
             aiAttackComponents = entityWorld.ComponentsManager.GetComponentsMapByType<AIAttackComponent>();
+            cModComponents = entityWorld.ComponentsManager.GetComponentsMapByType<ModComponent>();
+            cAiComponents = entityWorld.ComponentsManager.GetComponentsMapByType<ActorComponent>();
         }
 
         public override void ProcessEntity(int entityIndex)

@@ -11,9 +11,6 @@ using com.lordazo.shaqfu.Managers;
 using UnityEngine;
 using com.lordazo.shaqfu.CES.Components;
 using com.lordazo.shaqfu.CES.Components.Ai;
-using com.lordazo.shaqfu.CES.Data;
-using com.lordazo.shaqfu.CES.Context;
-using com.lordazo.shaqfu.CES.Systems.Actors;
 using com.lordazo.shaqfu.CES.Components.Mods;
 
 namespace com.lordazo.shaqfu.CES.Systems.Ai
@@ -26,6 +23,7 @@ namespace com.lordazo.shaqfu.CES.Systems.Ai
     {
         protected EventedList<AIBieberComponent> aiBieberComponents;
         protected EventedList<DanceComponent> danceComponents;
+        protected EventedList<GameObjectComponent> vtGoComponents;
         protected EventedList<ModComponent> modComponents;
 
         public AIBieberSystem(params Type[] types)
@@ -43,6 +41,7 @@ namespace com.lordazo.shaqfu.CES.Systems.Ai
             base.Begin();
             aiBieberComponents = entityWorld.ComponentsManager.GetComponentsMapByType<AIBieberComponent>();
             danceComponents = entityWorld.ComponentsManager.GetComponentsMapByType<DanceComponent>();
+            vtGoComponents = entityWorld.ComponentsManager.GetComponentsMapByType<GameObjectComponent>();
             modComponents = entityWorld.ComponentsManager.GetComponentsMapByType<ModComponent>();
         }
 

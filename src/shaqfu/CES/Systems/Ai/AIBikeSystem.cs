@@ -9,14 +9,10 @@ using com.lordazo.DRAROLOR.Utils.Collections;
 using UnityEngine;
 
 using com.lordazo.shaqfu.Managers;
-using com.lordazo.shaqfu.Data;
 using com.lordazo.shaqfu.CES.Components;
-using com.lordazo.shaqfu.CES.Data;
 using com.lordazo.shaqfu.CES.Helpers;
 using com.lordazo.shaqfu.CES.Components.Ai;
 using com.lordazo.shaqfu.CES.Components.Mods;
-using com.lordazo.shaqfu.CES.Systems.Mods;
-using com.lordazo.shaqfu.CES.Context;
 
 namespace com.lordazo.shaqfu.CES.Systems.Ai
 {
@@ -42,6 +38,7 @@ namespace com.lordazo.shaqfu.CES.Systems.Ai
         protected EventedList<AttackCollisionComponent> attackCollisionComponents;
         protected EventedList<ActorComponent> actorComponents;
         protected EventedList<AttackComponent> attackComponents;
+        protected EventedList<ModComponent> cModComponents;
 
         protected Dictionary<int, int> activeBikes;
 
@@ -62,6 +59,7 @@ namespace com.lordazo.shaqfu.CES.Systems.Ai
             attackCollisionComponents = entityWorld.ComponentsManager.GetComponentsMapByType<AttackCollisionComponent>();
             actorComponents = entityWorld.ComponentsManager.GetComponentsMapByType<ActorComponent>();
             attackComponents = entityWorld.ComponentsManager.GetComponentsMapByType<AttackComponent>();
+            cModComponents = entityWorld.ComponentsManager.GetComponentsMapByType<ModComponent>();
         }
 
         public override void ProcessEntity(int entityIndex)

@@ -1,0 +1,23 @@
+using com.lordazo.DRAROLOR.RMS;
+
+namespace com.lordazo.DRAROLOR.Core
+{
+	/// <summary>
+	/// A game mode: a set of managers keyed by name, plus its init, save and clear steps.
+	/// </summary>
+	public interface IGameMode
+	{
+		void AddManager(string key, IGameModeManager manager);
+		void ReplaceManager(string key, IGameModeManager manager);
+		void RemoveManager(string key);
+		IGameModeManager GetManager(string key);
+		bool HasManager(string key);
+
+		void PreInitMode();
+		void InitMode();
+		void SaveMode();
+		void SaveModeToSave(SaveData save);
+		void Clear();
+		void OnDrawGizmos();
+	}
+}

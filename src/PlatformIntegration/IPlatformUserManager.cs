@@ -1,0 +1,9 @@
+namespace PlatformIntegration
+{
+	/// <summary>
+	/// The platform's user services. A platform plugin manager provides it.
+	/// </summary>
+	public interface IPlatformUserManager
+	{
+	}
+}

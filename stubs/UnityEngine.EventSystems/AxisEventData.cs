@@ -1,0 +1,15 @@
+// Stand-in for UnityEngine.EventSystems.AxisEventData (Unity UI event system); a navigation move.
+namespace UnityEngine.EventSystems
+{
+    public class AxisEventData : BaseEventData
+    {
+        public Vector2 moveVector { get; set; }
+        public MoveDirection moveDir { get; set; }
+
+        public AxisEventData(EventSystem eventSystem) : base(eventSystem)
+        {
+            moveVector = Vector2.zero;
+            moveDir = MoveDirection.None;
+        }
+    }
+}

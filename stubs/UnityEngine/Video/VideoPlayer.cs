@@ -1,0 +1,109 @@
+// Stand-in for UnityEngine.Video.VideoPlayer and VideoClip (Unity engine API). A player "plays" for its clip's length
+// (a URL source has no readable length here: 0 s) with time moving on with the frames, then raises loopPointReached.
+// Nothing is decoded or shown.
+namespace UnityEngine.Video
+{
+    public sealed class VideoPlayer : Behaviour
+    {
+        public delegate void EventHandler(VideoPlayer source);
+
+        bool m_Prepared;
+        bool m_Playing;
+        bool m_Paused;
+        double m_Time;
+        string m_Url;
+        VideoClip m_Clip;
+
+        public event EventHandler prepareCompleted;
+        public event EventHandler started;
+        public event EventHandler loopPointReached;
+
+        public VideoSource source { get; set; } = VideoSource.VideoClip;
+        public string url
+        {
+            get { return m_Url; }
+            set { m_Url = value; source = VideoSource.Url; m_Prepared = false; }
+        }
+        public VideoClip clip
+        {
+            get { return m_Clip; }
+            set { m_Clip = value; source = VideoSource.VideoClip; m_Prepared = false; }
+        }
+        public RenderTexture targetTexture { get; set; }
+        public bool isLooping { get; set; }
+        public bool playOnAwake { get; set; } = true;
+        public float playbackSpeed { get; set; } = 1f;
+        public bool isPrepared { get { return m_Prepared; } }
+        public bool isPlaying { get { return m_Playing && !m_Paused; } }
+        public bool isPaused { get { return m_Paused; } }
+        public double time { get { return m_Time; } set { m_Time = value; } }
+        public double length { get { return source == VideoSource.VideoClip && m_Clip != null ? m_Clip.length : 0.0; } }
+        public long frame { get { return (long)(m_Time * frameRate); } }
+        public float frameRate { get { return source == VideoSource.VideoClip && m_Clip != null ? (float)m_Clip.frameRate : 30f; } }
+
+        public void Prepare()
+        {
+            if (m_Prepared) return;
+            m_Prepared = true;
+            EventHandler h = prepareCompleted;
+            if (h != null) h(this);
+        }
+        public void Play()
+        {
+            Prepare();
+            m_Playing = true;
+            m_Paused = false;
+            EventHandler h = started;
+            if (h != null) h(this);
+        }
+        public void Pause() { if (m_Playing) m_Paused = true; }
+        public void Stop()
+        {
+            m_Playing = false;
+            m_Paused = false;
+            m_Time = 0.0;
+            m_Prepared = false;
+        }
+
+        internal override void EngineAttached() { Engine.RegisterUpdatable(this); }
+        internal override void EngineEnable()
+        {
+            if (playOnAwake && (m_Clip != null || !string.IsNullOrEmpty(m_Url))) Play();
+        }
+        internal override void EngineDisable() { Stop(); }
+        internal override void EngineUpdate(float deltaTime, float unscaledDeltaTime)
+        {
+            if (!isPlaying) return;
+            m_Time += deltaTime * playbackSpeed;
+            if (m_Time >= length)
+            {
+                EventHandler h = loopPointReached;
+                if (isLooping && length > 0.0) m_Time %= length;
+                else
+                {
+                    m_Playing = false;
+                    m_Time = 0.0;
+                }
+                if (h != null) h(this);
+            }
+        }
+    }
+
+    public sealed class VideoClip : Object
+    {
+        /// <summary>A clip of the given length (the Player or a test; the clip assets are not here).</summary>
+        public VideoClip(double length, double frameRate)
+        {
+            this.length = length;
+            this.frameRate = frameRate;
+        }
+        public double length { get; private set; }
+        public double frameRate { get; private set; }
+    }
+
+    public enum VideoSource
+    {
+        VideoClip = 0,
+        Url = 1
+    }
+}

@@ -1,0 +1,83 @@
+// Stand-in for UnityEngine.WWW, WWWForm and AssetBundle (Unity engine API). There is no network: file:// URLs read the
+// file, any other URL ends at once with the error "no network". Asset bundles cannot be read (LoadFromFile gives null).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+
+namespace UnityEngine
+{
+    public class WWW : IDisposable
+    {
+        readonly string m_Url;
+        byte[] m_Bytes = new byte[0];
+        string m_Error;
+
+        public WWW(string url) : this(url, (byte[])null) { }
+        public WWW(string url, WWWForm form) : this(url, form != null ? form.data : null) { }
+        public WWW(string url, byte[] postData)
+        {
+            m_Url = url;
+            if (url != null && url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
+            {
+                string path = Uri.UnescapeDataString(url.Substring(7));
+                if (File.Exists(path)) m_Bytes = File.ReadAllBytes(path);
+                else m_Error = "Couldn't open file " + path;
+            }
+            else
+            {
+                m_Error = "no network";
+            }
+        }
+
+        public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
+        public static WWW LoadFromCacheOrDownload(string url, int version, uint crc) { return new WWW(url); }
+
+        public string url { get { return m_Url; } }
+        public bool isDone { get { return true; } }
+        public float progress { get { return 1f; } }
+        public string error { get { return m_Error; } }
+        public byte[] bytes { get { return m_Bytes; } }
+        public string text { get { return Encoding.UTF8.GetString(m_Bytes); } }
+        public int bytesDownloaded { get { return m_Bytes.Length; } }
+        /// <summary>Bundles cannot be read by the stand-in.</summary>
+        public AssetBundle assetBundle { get { return null; } }
+        public Texture2D texture { get { return new Texture2D(2, 2); } }
+
+        public void Dispose() { }
+    }
+
+    public sealed class WWWForm
+    {
+        readonly List<KeyValuePair<string, string>> m_Fields = new List<KeyValuePair<string, string>>();
+
+        public void AddField(string fieldName, string value) { m_Fields.Add(new KeyValuePair<string, string>(fieldName, value)); }
+        public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
+        public byte[] data
+        {
+            get
+            {
+                StringBuilder sb = new StringBuilder();
+                foreach (KeyValuePair<string, string> kv in m_Fields)
+                {
+                    if (sb.Length > 0) sb.Append('&');
+                    sb.Append(Uri.EscapeDataString(kv.Key)).Append('=').Append(Uri.EscapeDataString(kv.Value ?? string.Empty));
+                }
+                return Encoding.UTF8.GetBytes(sb.ToString());
+            }
+        }
+    }
+
+    public class AssetBundle : Object
+    {
+        public AssetBundle() { }
+
+        public static AssetBundle LoadFromFile(string path) { return null; }
+        public Object mainAsset { get { return null; } }
+        public Object LoadAsset(string name) { return null; }
+        public Object LoadAsset(string name, Type type) { return null; }
+        public T LoadAsset<T>(string name) where T : Object { return null; }
+        public bool Contains(string name) { return false; }
+        public void Unload(bool unloadAllLoadedObjects) { }
+    }
+}
