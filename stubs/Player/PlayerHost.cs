@@ -210,15 +210,22 @@ namespace Player
         public static string DescribeViews()
         {
             var sb = new StringBuilder();
+            var game = com.lordazo.shaqfu.Core.ShaqFuGame.Instance;
+            var hud = game != null && game.CurrentGameMode != null ? game.CurrentGameMode.HUDManager as UIHudManager : null;
             foreach (var view in ActiveViews())
             {
-                sb.Append("== ").Append(view.GetType().Name).Append(" (").Append(view.name).AppendLine(")");
+                sb.Append("== ").Append(view.GetType().Name).Append(" (").Append(view.name).Append(")");
+                sb.AppendLine(hud != null && hud.activeViewController == view ? " <- input" : "");
                 foreach (var text in view.GetComponentsInChildren<Text>(false))
                 {
                     if (!string.IsNullOrEmpty(text.text))
                     {
                         sb.Append("   ").Append(text.name).Append(": ").AppendLine(text.text.Replace("\n", " / "));
                     }
+                }
+                foreach (var slider in view.GetComponentsInChildren<Slider>(false))
+                {
+                    sb.Append("   ").Append(slider.name).Append(" = ").AppendLine(slider.value.ToString("0.##", CultureInfo.InvariantCulture));
                 }
                 var clickable = view.GetComponentsInChildren<Selectable>(false).Where(s => s.IsInteractable()).Select(s => s.name).Distinct().ToArray();
                 if (clickable.Length > 0)

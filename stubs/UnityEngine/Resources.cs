@@ -83,7 +83,12 @@ namespace UnityEngine
                 if (type.IsAbstract || type.IsInterface) return null;
                 return Engine.AddComponent(go, type, false);
             }
-            if (type == typeof(Texture)) type = typeof(Texture2D);
+            if (type == typeof(Texture) || type == typeof(Texture2D))
+            {
+                Texture2D blank = new Texture2D(1, 1);
+                blank.name = assetName;
+                return blank;
+            }
             if (type == typeof(Sprite))
             {
                 Texture2D tex = new Texture2D(1, 1);

@@ -1,0 +1,38 @@
+// The start: the Player boots the game to the main menu, and the profile's error path on a first start.
+using System.IO;
+using com.lordazo.DRAROLOR.RMS;
+using com.lordazo.shaqfu.Core;
+using Xunit;
+
+namespace Tests
+{
+	public class BootTests
+	{
+		[Fact]
+		public void BootsToTheMenuWithItsLocalisedTexts()
+		{
+			PlayerJobs.Boot();
+
+			Assert.IsType<MenuGameMode>(ShaqFuGame.Instance.CurrentGameMode);
+			Assert.Contains("== MenuViewController (MenuView) <- input", PlayerJobs.Views());
+			Assert.Contains("NewGameLabel: New game", PlayerJobs.Views());
+			Assert.Equal(3, ShaqFuGame.Instance.LevelDatas.Count);
+		}
+
+		[Fact]
+		public void MissingProfileSectionIsSeededFromTheDefaultAndSavedThenReadBack()
+		{
+			PlayerJobs.Boot();
+			string saved = Path.Combine(PlayerJobs.SaveFolder, "Profile.xml");
+			Assert.True(SaveImplementation.HasSection("Profile"));
+			Assert.False(ShaqFuGame.Instance.Profile.DoesProgressExist());
+
+			ShaqFuGame.Instance.Profile.Difficulty = 2;
+			ShaqFuGame.Instance.Profile.Save();
+			PlayerJobs.Boot(PlayerJobs.SaveFolder);
+
+			Assert.True(File.Exists(saved));
+			Assert.Equal(2, ShaqFuGame.Instance.Profile.Difficulty);
+		}
+	}
+}

@@ -1,0 +1,276 @@
+// Tests of the framework's jobs (src/DRAROLOR), driven through its own classes as the game joins them.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using com.lordazo.DRAROLOR.CES.Components;
+using com.lordazo.DRAROLOR.CES.Core;
+using com.lordazo.DRAROLOR.CES.Managers;
+using com.lordazo.DRAROLOR.CES.Model;
+using com.lordazo.DRAROLOR.CES.Systems;
+using com.lordazo.DRAROLOR.Core;
+using com.lordazo.DRAROLOR.RMS;
+using com.lordazo.DRAROLOR.Utils.Actions.Flow;
+using com.lordazo.DRAROLOR.Utils.Actions.GameMode;
+using com.lordazo.DRAROLOR.Utils.Collections;
+using com.lordazo.DRAROLOR.Utils.Serialize;
+using com.lordazo.DRAROLOR.Utils.States;
+using com.lordazo.shaqfu.Core;
+using com.lordazo.shaqfu.Utils.Collections;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	public class FrameworkTests
+	{
+		class ProbeManager : IGameModeManager, IUpdateable
+		{
+			public readonly List<string> Log = new List<string>();
+			public void PreInit() { }
+			public void Init() { }
+			public void Activate() { Log.Add("Activate"); }
+			public void PreDeactivate() { Log.Add("PreDeactivate"); }
+			public void Deactivate() { Log.Add("Deactivate"); }
+			public void PlayStateChanged(PlayStateTypes prevState, PlayStateTypes newState) { Log.Add(newState.ToString()); }
+			public void Update() { Log.Add("Update"); }
+			public void LateUpdate() { }
+		}
+
+		class HealthCounter : ActiveSystem
+		{
+			public int Processed;
+			public HealthCounter() : base(typeof(HealthComponent)) { }
+			public override void ProcessEntity(int i) { Processed++; }
+		}
+
+		static ShaqFuGame NewGame(PlayStateTypes state)
+		{
+			PlayerLoop.Reset();
+			ShaqFuGame game = new GameObject("Game").AddComponent<ShaqFuGame>();
+			Game.Instance.CurrentGameState.SetPlayState(state);
+			return game;
+		}
+
+		static int LoadList(IEnumerable<ResourceObject> list)
+		{
+			int raised = 0;
+			EventHandler counter = (s, e) => raised++;
+			ResourceManager.Instance.AllResourcesLoaded += counter;
+			try { ResourceManager.Instance.LoadResourcesList(list); }
+			finally { ResourceManager.Instance.AllResourcesLoaded -= counter; }
+			return raised;
+		}
+
+		[Fact]
+		public void DefaultResourcesListLoadsAndRaisesAllResourcesLoaded()
+		{
+			int[] raised = { -1, -1 };
+			// As Game.StartLoadResources and DefaultResourcesLoaded join them; the second start (the game
+			// booted again in the same process) finds every listed resource cached.
+			foreach (int start in new[] { 0, 1 })
+			{
+				ResourceManager.Instance.LazyLoadResource(new ResourceObject(ResourceTypes.XML, ResourceLocationTypes.Internal, "default.resources"))
+					.LoadCompleted += ro => raised[start] = LoadList(((ResourcesListSL)ro.DeserializedObject).resourcesList);
+			}
+
+			ConfigSL general = ResourceManager.Instance.GetResourcesByTypeAndName<ConfigSL>("config", "general");
+			Assert.Equal("PC", general.GetItemByName<ParameterValueSL>("platform").GetString);
+			Assert.Equal(new[] { 1, 1 }, raised);
+		}
+
+		[Fact]
+		public void SettingsChangeIsStagedAppliedSavedAndReadBack()
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "t1-settings-" + Guid.NewGuid().ToString("N"));
+			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dir);
+			try
+			{
+				GameSettings settings = new GameSettings();
+				settings.Init();
+				Assert.Equal(1, settings.GetParamValue<int>("vsync"));
+
+				settings.OnParamChange("vsync", "0");
+				Assert.Equal(0, settings.GetChangedParamValue<int>("vsync"));
+				Assert.Equal(1, settings.GetParamValue<int>("vsync"));
+				settings.CancelChanges();
+				Assert.Equal(1, settings.GetChangedParamValue<int>("vsync"));
+
+				settings.OnParamChange("vsync", "0");
+				settings.ApplyChanges(true);
+				Assert.Equal(0, settings.GetParamValue<int>("vsync"));
+				Assert.True(SaveImplementation.HasSection(GameSettings.SectionName));
+
+				GameSettings restarted = new GameSettings();
+				restarted.Init();
+				Assert.Equal(0, restarted.GetParamValue<int>("vsync"));
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", null);
+				if (Directory.Exists(dir)) Directory.Delete(dir, true);
+			}
+		}
+
+		[Fact]
+		public void GameModeActivatesGetsUpdateAndIsDeactivatedBySwitch()
+		{
+			ShaqFuGame game = NewGame(PlayStateTypes.START);
+			GameMode menu = new GameMode("MenuGameMode"), session = new GameMode("SessionGameMode");
+			ProbeManager menuProbe = new ProbeManager(), sessionProbe = new ProbeManager();
+			menu.AddManager("Probe", menuProbe);
+			session.AddManager("Probe", sessionProbe);
+			game.Modes.AddState(menu);
+			game.Modes.AddState(session);
+
+			game.ActivateGameMode("MenuGameMode");
+			game.Update();
+			Game.Instance.CurrentGameState.SetPlayState(PlayStateTypes.PLAY);
+			Assert.Same(menu, game.CurrentGameMode);
+			Assert.Equal(new[] { "Activate", "Update", "PLAY" }, menuProbe.Log);
+
+			game.ActivateGameMode("SessionGameMode");
+			game.Update();
+			Game.Instance.CurrentGameState.SetPlayState(PlayStateTypes.PAUSE);
+			Assert.Same(session, game.CurrentGameMode);
+			Assert.Equal(StateStatusEnum.Deactivated, menu.Status);
+			Assert.Equal(new[] { "Activate", "Update", "PLAY", "PreDeactivate", "Deactivate" }, menuProbe.Log);
+			Assert.Equal(new[] { "Activate", "Update", "PAUSE" }, sessionProbe.Log);
+		}
+
+		[Fact]
+		public void EntityWorldCreatesProcessesDeactivatesAndPoolsAnEntity()
+		{
+			NewGame(PlayStateTypes.PLAY);
+			HealthCounter counter = new HealthCounter();
+			EntityWorld world = new EntityWorld(new EWFactory(), new EntitySystem[] { counter }, new ActiveSystem[] { counter });
+			world.Enable();
+			EntitySL crate = new EntitySL { name = "crate", poolCount = 1, components = new[] {
+				new ComponentSL { name = "HealthComponent", parameters = new[] { ParameterValueSL.CreateParameter("health", "5") } } } };
+
+			int index = world.CreateEntitiesFromSave(EntitiesSL.CreateEntities("level", new[] { crate }))[0];
+			Assert.Equal(5f, world.ComponentsManager.GetComponentsMapByType<HealthComponent>()[index].health);
+			GameObject go = world.ComponentsManager.GetComponentsMapByType<GameObjectComponent>()[index].gameObject;
+			Assert.Equal("crate%" + index, go.name);
+
+			Assert.Equal(index, world.EntityPool.GetFreeEntity("crate"));
+			Assert.True(world.EntityPool.HasFreeEntity("crate"));
+			world.ActivateEntity(index);
+			world.Update();
+			Assert.Equal(0, counter.Processed);
+			world.LateUpdate();
+			world.Update();
+			Assert.Equal(1, counter.Processed);
+			Assert.True(go.activeSelf);
+
+			world.DeactivateEntity(index);
+			world.LateUpdate();
+			world.Update();
+			Assert.Equal(1, counter.Processed);
+			Assert.False(go.activeSelf);
+			Assert.True(world.EntityPool.IsEntityFree(index));
+		}
+
+		[Fact]
+		public void SerializeUtilityRoundTripsXmlJsonAndDeepClone()
+		{
+			EntitySL entity = new EntitySL { name = "orc", type = "actor", poolCount = 2, components = new[] {
+				new ComponentSL { name = "HealthComponent", parameters = new[] { ParameterValueSL.CreateParameter("health", "7.5") } } } };
+			EntitySL[] copies =
+			{
+				SerializeUtility.XmlStr2Obj<EntitySL>(SerializeUtility.Obj2XmlStr(entity)),
+				SerializeUtility.JsonStr2Obj<EntitySL>(SerializeUtility.Obj2JsonStr(entity)),
+				SerializeUtility.DeepClone(entity),
+			};
+			foreach (EntitySL copy in copies)
+			{
+				Assert.NotSame(entity, copy);
+				Assert.Equal(new object[] { "orc", "actor", 2, "HealthComponent" }, new object[] { copy.name, copy.type, copy.poolCount, copy.components[0].name });
+				Assert.Equal(entity.components[0].parameters[0], copy.components[0].parameters[0]);
+			}
+		}
+
+		[Fact]
+		public void PrefabEntriesDoNotStopAResourcesListAndAreCached()
+		{
+			PlayerLoop.Reset();
+			ResourcesListSL list = SerializeUtility.XmlStr2Obj<ResourcesListSL>("<ResourcesListSL><resources>"
+				+ "<resource resourceType=\"Prefab\" resourceLocationType=\"Internal\" resourceFullName=\"T1Crate.prefab\"/>"
+				+ "<resource resourceType=\"Prefab\" resourceLocationType=\"Internal\" resourceFullName=\"T1Barrel.prefab\"/>"
+				+ "</resources></ResourcesListSL>");
+
+			Assert.Equal(1, LoadList(list.resourcesList));
+			// EWFactory looks a prefab up in the cache before loading it.
+			Assert.NotNull(ResourceManager.Instance.GetResourceByID(EntityWorld.CreateResourceID("T1Crate", "prefab")));
+			Assert.NotNull(ResourceManager.Instance.GetResourceByID(EntityWorld.CreateResourceID("T1Barrel", "prefab")));
+		}
+
+		[Fact]
+		public void CombinedSequenceActionFinishesWhenEmptyOnEveryStartAndRunsChildrenInOrder()
+		{
+			int finished = 0;
+			CombinedSequenceAction empty = new CombinedSequenceAction(SequenceType.Sequence);
+			empty.Finished += (s, e) => finished++;
+			empty.Start();
+			empty.Start();
+			Assert.Equal(2, finished);
+
+			GameMode mode = new GameMode("Mode");
+			ProbeManager probe = new ProbeManager();
+			mode.AddManager("Probe", probe);
+			CombinedSequenceAction sequence = new CombinedSequenceAction(SequenceType.Sequence);
+			sequence.AddAction(new TriggerManagersAction(mode, true));
+			sequence.AddAction(new TriggerManagersAction(mode, false));
+			sequence.Finished += (s, e) => probe.Log.Add("Finished");
+			sequence.Start();
+			Assert.Equal(new[] { "Activate", "Deactivate", "Finished" }, probe.Log);
+			Assert.False(sequence.IsRunning);
+		}
+
+		[Fact]
+		public void SystemRunsOnlyInThePlayStatesOfItsFlags()
+		{
+			NewGame(PlayStateTypes.PAUSE);
+			HealthCounter counter = new HealthCounter { ExecuteOnStates = PlayStateTypes.PLAY | PlayStateTypes.PAUSE };
+			EntityWorld world = new EntityWorld(new EWFactory(), new EntitySystem[] { counter }, new ActiveSystem[] { counter });
+			world.Enable();
+			world.IsComplete = true;
+
+			Assert.True(counter.CheckProcessing());
+			Game.Instance.CurrentGameState.SetPlayState(PlayStateTypes.WIN);
+			Assert.False(counter.CheckProcessing());
+		}
+
+		[Fact]
+		public void ComponentMasksIncludeExcludeAndRoundTrip()
+		{
+			Type[] types = { typeof(HealthComponent), typeof(EnergyComponent), typeof(RotationComponent), typeof(TransformComponent),
+				typeof(InputComponent), typeof(MecanimComponent), typeof(PrefabComponent), typeof(AIComponent), typeof(AutoDestroyComponent), typeof(StringsComponent) };
+			BitArrayMask all = new BitArrayMask(ComponentsBitManager.TotalBytesCount, types.Select(ComponentsBitManager.GetBitMaskFor).ToArray());
+			// Ten types take bits in at least two bytes.
+			Assert.Equal(types.OrderBy(t => t.Name), ComponentsBitManager.GetComponentsFromMask(all).OrderBy(t => t.Name));
+
+			BitArrayMask health = ComponentsBitManager.GetBitArrayMaskFor(typeof(HealthComponent));
+			BitArrayMask energy = ComponentsBitManager.GetBitArrayMaskFor(typeof(EnergyComponent));
+			BitArrayMask both = health.Or(energy);
+			Assert.True(both.IsIncludeAll(health) && both.IsIncludeAny(energy) && !health.IsIncludeAll(both));
+			Assert.True(health.IsNotIncludeAny(energy) && health.IsNotIncludeAny(null) && !both.IsNotIncludeAny(energy));
+			Assert.True(both.Xor(energy).IsIncludeAll(health) && both.Xor(energy).IsNotIncludeAny(energy));
+		}
+
+		[Fact]
+		public void ReuseListReusesFreedSlotsAndGrowsUnderTheFillPattern()
+		{
+			ReuseList<int> list = new ReuseList<int>(2, 1);
+			// The world's pattern: the array is read before AddNewIndex takes the slot.
+			list.InnerList[list.AddNewIndex()] = 10;
+			list.InnerList[list.AddNewIndex()] = 20;
+			list.InnerList[list.AddNewIndex()] = 30;
+			Assert.True(list.RemoveIndexAt(list.FindIndex(20)));
+			Assert.False(list.RemoveIndexAt(list.FindIndex(20)));
+			Assert.Equal(2, list.AddNewIndex());
+			list.InnerList[2] = 40;
+			Assert.Equal(new[] { 10, 30, 40 }, list.InnerList.Take(list.Total));
+		}
+	}
+}
