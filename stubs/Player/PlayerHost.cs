@@ -19,6 +19,7 @@ namespace Player
         public const int SettleFrames = 60;
 
         static string lastView = "";
+        static string lastMode;
 
         public static TextWriter Output = Console.Out;
 
@@ -27,7 +28,12 @@ namespace Player
         {
             PlayerLoop.Reset();
             lastView = "";
-            SceneManager.SceneBuilder = Scenes.Build;
+            lastMode = null;
+            SceneManager.SceneBuilder = name =>
+            {
+                Output.WriteLine("Player: scene " + name);
+                Scenes.Build(name);
+            };
             SceneManager.BuildSettingsScenes.Clear();
             SceneManager.BuildSettingsScenes.AddRange(new[] { "Loader", "Main", "EmptyMain" });
             GuiBuilder.RegisterPrefabs();
@@ -99,7 +105,8 @@ namespace Player
                     Input.SetAxis(arg, axis);
                     break;
                 case "click":
-                    if (!Click(arg)) return Fail("nothing to click named " + arg);
+                    int nth = 1;
+                    if ((value != null && !int.TryParse(value, out nth)) || !Click(arg, nth)) return Fail("nothing to click named " + arg + (value != null ? " " + value : ""));
                     break;
                 case "set":
                     if (!Set(arg, value)) return Fail("nothing to set named " + arg);
@@ -121,7 +128,7 @@ namespace Player
                     Application.Quit();
                     return true;
                 case "help":
-                    Output.WriteLine("commands: key KEY | hold KEY | release KEY | button NAME | axis NAME VALUE | click NAME | set NAME VALUE | frames N | wait SECONDS | view | quit");
+                    Output.WriteLine("commands: key KEY | hold KEY | release KEY | button NAME | axis NAME VALUE | click NAME [N] | set NAME VALUE | frames N | wait SECONDS | view | quit");
                     Output.WriteLine("  (keys are Unity KeyCode names: Space, Return, Escape, Tab, LeftArrow, A ...; one second of game time runs after each line)");
                     return true;
                 default:
@@ -143,27 +150,29 @@ namespace Player
             return name != null && Enum.TryParse(name, true, out key);
         }
 
-        /// <summary>The active object with this name that takes clicks, preferring the one in the view that has the input.</summary>
-        static GameObject FindClickable(string name)
+        /// <summary>The active object with this name that takes clicks (the n-th of that name, from 1), preferring the view that has the input.</summary>
+        static GameObject FindClickable(string name, int nth = 1)
         {
             if (name == null) return null;
             var candidates = UnityEngine.Object.FindObjectsOfType<Selectable>()
                 .Where(s => s.gameObject.activeInHierarchy && string.Equals(s.name, name, StringComparison.OrdinalIgnoreCase))
                 .Select(s => s.gameObject).ToList();
-            if (candidates.Count == 0) return null;
             foreach (var view in ActiveViews().Reverse())
             {
-                var inView = candidates.FirstOrDefault(c => c.transform.IsChildOf(view.transform));
-                if (inView != null) return inView;
+                var inView = candidates.Where(c => c.transform.IsChildOf(view.transform)).ToList();
+                if (inView.Count > 0) return nth <= inView.Count ? inView[nth - 1] : null;
             }
-            return candidates[0];
+            return nth <= candidates.Count ? candidates[nth - 1] : null;
         }
 
-        public static bool Click(string name)
+        /// <summary>A mouse click: pointer down (which selects), up, then click.</summary>
+        public static bool Click(string name, int nth = 1)
         {
-            GameObject target = FindClickable(name);
+            GameObject target = FindClickable(name, nth);
             if (target == null) return false;
             var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
+            ExecuteEvents.Execute(target, data, ExecuteEvents.pointerDownHandler);
+            ExecuteEvents.Execute(target, data, ExecuteEvents.pointerUpHandler);
             ExecuteEvents.Execute(target, data, ExecuteEvents.pointerClickHandler);
             return true;
         }
@@ -227,6 +236,10 @@ namespace Player
                 {
                     sb.Append("   ").Append(slider.name).Append(" = ").AppendLine(slider.value.ToString("0.##", CultureInfo.InvariantCulture));
                 }
+                foreach (var toggle in view.GetComponentsInChildren<Toggle>(false))
+                {
+                    sb.Append("   ").Append(toggle.name).Append(" = ").AppendLine(toggle.isOn ? "on" : "off");
+                }
                 var clickable = view.GetComponentsInChildren<Selectable>(false).Where(s => s.IsInteractable()).Select(s => s.name).Distinct().ToArray();
                 if (clickable.Length > 0)
                 {
@@ -238,6 +251,13 @@ namespace Player
 
         static void PrintViewIfChanged()
         {
+            var game = com.lordazo.shaqfu.Core.ShaqFuGame.Instance;
+            string mode = game != null && game.CurrentGameMode != null ? game.CurrentGameMode.GetType().Name : null;
+            if (mode != lastMode)
+            {
+                lastMode = mode;
+                Output.WriteLine("Player: game mode " + (mode ?? "none"));
+            }
             string view = DescribeViews();
             if (view != lastView)
             {

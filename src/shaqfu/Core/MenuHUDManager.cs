@@ -486,10 +486,12 @@ namespace com.lordazo.shaqfu.Core
         private void OnCloseMovie(object sender, EventArgs eventArgs)
         {
             AudioManager.Instance.TransitionToSnapshots("Menu", 0.0f);
-            (movieViewController.gameObject).SetActive(false);
-            // Closing a movie always returns to the bestiary, even when the movie was started from
-            // a chapter screen.
-            bestiaryViewController.ShowWithoutAnim();
+            // Hide gives input back to the screen the movie was started from while it is still shown.
+            movieViewController.Hide();
+            // A chapter screen stays open under a movie started from it; otherwise the movie came
+            // from the bestiary, which is shown again.
+            if (!Array.Exists(chapterViewControllers, chapter => chapter.gameObject.activeSelf))
+                bestiaryViewController.ShowWithoutAnim();
         }
 
         private void OnBestiaryInfoEvent(object sender, BestiarySectionEventArg bestiarySectionEventArgs)

@@ -56,11 +56,12 @@ namespace com.lordazo.shaqfu.GUI
 
             base.Show();
             
-            MusicSlider.value = Game.Instance.CurrentGameSettings.GetParamValue<float>("musicVolume");
-            SoundSlider.value = Game.Instance.CurrentGameSettings.GetParamValue<float>("soundVolume");
+            MusicSlider.value = Game.Instance.CurrentGameSettings.GetChangedParamValue<float>("musicVolume");
+            SoundSlider.value = Game.Instance.CurrentGameSettings.GetChangedParamValue<float>("soundVolume");
+            VoiceSlider.value = Game.Instance.CurrentGameSettings.GetChangedParamValue<float>("voiceVolume");
             
             UpdateResolutionUI();
-            QualitySwitcher.SetManualValue(Game.Instance.CurrentGameSettings.GetParamValue<int>("qualityPresetCorrect"));
+            QualitySwitcher.SetManualValue(Game.Instance.CurrentGameSettings.GetChangedParamValue<int>("qualityPresetCorrect"));
 
             var quality = new string[]
             {
@@ -77,7 +78,7 @@ namespace com.lordazo.shaqfu.GUI
             };
             SubtitlesSwitcher.SetValuesManual(value, false);
 
-            SubtitlesSwitcher.value = Game.Instance.CurrentGameSettings.GetParamValue<int>("subtitles");
+            SubtitlesSwitcher.value = Game.Instance.CurrentGameSettings.GetChangedParamValue<int>("subtitles");
 
             LanguageSwitcher.SetValuesManual(Localization.Languages, false);
             LanguageSwitcher.value = Array.IndexOf(Localization.Languages, Localization.CurrentLanguage);
@@ -228,7 +229,7 @@ namespace com.lordazo.shaqfu.GUI
         public void OnChange()
         {
             OnClick(1);
-            Game.Instance.CurrentGameSettings.ApplyChanges();
+            Game.Instance.CurrentGameSettings.ApplyChanges(true);
             StartCoroutine(_Hide(() =>
                 {
                     InvokeBackEvent();
@@ -266,6 +267,7 @@ namespace com.lordazo.shaqfu.GUI
             StartCoroutine(_Hide(() =>
                 {
                     Game.Instance.CurrentGameSettings.CancelChanges();
+                    Localization.SetLanguage(Game.Instance.CurrentGameSettings.GetParamValue<string>("language"));
                     InvokeBackEvent();
                 }));
         }

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Video.VideoPlayer and VideoClip (Unity engine API). A player "plays" for its clip's length
-// (a URL source has no readable length here: 0 s) with time moving on with the frames, then raises loopPointReached.
-// Nothing is decoded or shown.
+// with time moving on with the frames, then raises loopPointReached. Nothing is decoded or shown.
+// A URL source names a video file that is not here (missing art): it plays as a placeholder of a plain fixed length,
+// UrlPlaceholderLength (5 s).
 namespace UnityEngine.Video
 {
     public sealed class VideoPlayer : Behaviour
@@ -37,7 +38,17 @@ namespace UnityEngine.Video
         public bool isPlaying { get { return m_Playing && !m_Paused; } }
         public bool isPaused { get { return m_Paused; } }
         public double time { get { return m_Time; } set { m_Time = value; } }
-        public double length { get { return source == VideoSource.VideoClip && m_Clip != null ? m_Clip.length : 0.0; } }
+        /// <summary>The length of the missing video a URL names.</summary>
+        public const double UrlPlaceholderLength = 5.0;
+
+        public double length
+        {
+            get
+            {
+                if (source == VideoSource.Url) return string.IsNullOrEmpty(m_Url) ? 0.0 : UrlPlaceholderLength;
+                return m_Clip != null ? m_Clip.length : 0.0;
+            }
+        }
         public long frame { get { return (long)(m_Time * frameRate); } }
         public float frameRate { get { return source == VideoSource.VideoClip && m_Clip != null ? (float)m_Clip.frameRate : 30f; } }
 

@@ -1,0 +1,117 @@
+// The menu's new game, chapter select and quit, run through the Player, and the profile rules they rest on.
+using System.IO;
+using com.lordazo.shaqfu.Core;
+using com.lordazo.shaqfu.GUI;
+using com.lordazo.shaqfu.Managers;
+using com.lordazo.shaqfu.Model;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	public class MenuNewGameChapterQuitTests
+	{
+		static ShaqFuProfile Profile
+		{
+			get { return ShaqFuGame.Instance.Profile; }
+		}
+
+		[Fact]
+		public void NewGameOverProgressConfirmsTheResetThenLoadsTheFirstLevelAtTheChosenDifficulty()
+		{
+			PlayerJobs.Boot();
+			Profile.UnlockChapter(1, 1);
+			Profile.SetPoints(1, 500);
+
+			PlayerJobs.Run("click NewGame", "click Confirm", "key Escape");
+			Assert.Contains("== MenuViewController (MenuView) <- input", PlayerJobs.Views());
+			Assert.True(Profile.IsChapterUnlocked(1, 1));
+
+			PlayerJobs.Run("click NewGame");
+			Assert.Contains("Text: Start a new game? Your progress will be lost.", PlayerJobs.Views());
+			PlayerJobs.Run("click Confirm", "key Tab");
+			Assert.Contains("DifficultyValue: Hard", PlayerJobs.Views());
+			PlayerJobs.Run("click Confirm");
+
+			Assert.Equal(2, Profile.Difficulty);
+			Assert.False(Profile.IsChapterUnlocked(1, 1));
+			Assert.Equal(0, Profile.GetPoints(1));
+			Assert.Null(((MenuGameMode)ShaqFuGame.Instance.CurrentGameMode).DirtyLevelInfo);
+			Assert.True(LevelManager.Instance.IsLoading);
+			Assert.Equal(0, LevelManager.Instance.CurrentLevelIndex);
+			Assert.Contains("== LoadingViewController (LoadingView) <- input", PlayerJobs.Views());
+			Assert.Equal("Loading_Prologue", ShaqFuGame.Instance.MenuHud.GetViewController<LoadingViewController>().Back.texture.name);
+		}
+
+		[Fact]
+		public void ChapterSelectSellsLaterLevelsRefusesLockedChaptersAndPlaysAnUnlockedOne()
+		{
+			PlayerJobs.Boot();
+			Profile.UnlockChapter(1, 1);
+
+			PlayerJobs.Run("click SelectLevel", "click NextChapter");
+			Assert.Contains("[Buy] [Back]", PlayerJobs.Views());
+			PlayerJobs.Run("click Buy");
+			Assert.Contains("== ConfirmViewController (UnlockView) <- input", PlayerJobs.Views());
+			PlayerJobs.Run("click Buy");
+			Assert.False(Profile.IsPurchased(2, 0));
+			Assert.Contains("== ChapterViewController (ChapterView) <- input", PlayerJobs.Views());
+			Assert.Contains("[Buy] [Back]", PlayerJobs.Views());
+
+			PlayerJobs.Run("click PrevChapter", "click NextCheckpoint", "click NextCheckpoint", "button Submit");
+			Assert.False(LevelManager.Instance.IsLoading);
+			Assert.Contains("== ChapterViewController (ChapterView) <- input", PlayerJobs.Views());
+
+			PlayerJobs.Run("click PrevCheckpoint", "click Play");
+			Assert.True(LevelManager.Instance.IsLoading);
+			Assert.Equal(1, LevelManager.Instance.CurrentLevelIndex);
+			Assert.Equal("Loading_Level1", ShaqFuGame.Instance.MenuHud.GetViewController<LoadingViewController>().Back.texture.name);
+		}
+
+		[Fact]
+		public void QuitConfirmedEndsTheProgramAndSavesTheProfileFirst()
+		{
+			PlayerJobs.Boot();
+			Profile.Difficulty = 0;
+
+			PlayerJobs.Run("key Escape", "click Discard");
+			Assert.False(Application.quitRequested);
+			PlayerJobs.Run("click Quit", "click Confirm");
+
+			Assert.True(Application.quitRequested);
+			Assert.Contains("<param name=\"difficulty\" value=\"0\" />", File.ReadAllText(Path.Combine(PlayerJobs.SaveFolder, "Profile.xml")));
+		}
+
+		[Fact]
+		public void ProfileOpensChaptersByUnlockAndLevelsByPurchaseAndResetKeepsThePurchase()
+		{
+			PlayerJobs.Boot();
+
+			Assert.True(Profile.IsChapterUnlocked(1, 0));
+			Assert.False(Profile.IsChapterUnlocked(1, 1));
+			Assert.False(Profile.IsChapterUnlocked(2, 0));
+			Assert.True(Profile.IsPurchased(1, 0));
+			Assert.False(Profile.IsPurchased(2, 0));
+			Assert.False(Profile.DoesProgressExist());
+
+			Profile.UnlockChapter(1, 1);
+			Profile.SetPoints(2, 300);
+			Assert.True(Profile.IsChapterUnlocked(1, 1));
+			Assert.Equal(300, Profile.GetPoints(2));
+			Assert.Equal(0, Profile.GetPoints(1));
+			Assert.True(Profile.DoesProgressExist());
+
+			Profile.Unlock();
+			Assert.True(Profile.IsPurchased(2, 0));
+			Assert.Contains("<param name=\"purchased\" value=\"true\" />", File.ReadAllText(Path.Combine(PlayerJobs.SaveFolder, "Profile.xml")));
+
+			Profile.Difficulty = 2;
+			Profile.Reset();
+			Assert.False(Profile.IsChapterUnlocked(1, 1));
+			Assert.Equal(0, Profile.GetPoints(2));
+			Assert.False(Profile.DoesProgressExist());
+			Assert.Equal(1, Profile.Difficulty);
+			Assert.True(Profile.IsPurchased(2, 0));
+		}
+	}
+}

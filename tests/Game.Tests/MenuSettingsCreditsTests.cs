@@ -1,0 +1,89 @@
+// The settings and credits screens, run from the main menu: settings are staged, applied and saved, or cancelled.
+using com.lordazo.DRAROLOR.Core;
+using com.lordazo.shaqfu.Core;
+using com.lordazo.shaqfu.GUI;
+using com.lordazo.shaqfu.Managers;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	public class MenuSettingsCreditsTests
+	{
+		static GameSettings Settings
+		{
+			get { return Game.Instance.CurrentGameSettings; }
+		}
+
+		[Fact]
+		public void AppliedSettingsAreSavedAndReadBackOnTheNextStart()
+		{
+			PlayerJobs.Boot();
+
+			PlayerJobs.Run("click Settings", "set Music 0.5", "click LanguageNext");
+			Assert.Equal("Russian", Localization.CurrentLanguage);
+			Assert.DoesNotContain("Title: Settings", PlayerJobs.Views());
+
+			PlayerJobs.Run("click Apply");
+			PlayerJobs.Boot(PlayerJobs.SaveFolder);
+
+			Assert.Equal(0.5f, Settings.GetParamValue<float>("musicVolume"));
+			Assert.Equal("Russian", Settings.GetParamValue<string>("language"));
+			Assert.Equal("Russian", Localization.CurrentLanguage);
+			PlayerJobs.Run("click Settings");
+			Assert.Contains("Music = 0.5", PlayerJobs.Views());
+			Assert.Contains("LanguageValue: Russian", PlayerJobs.Views());
+		}
+
+		[Fact]
+		public void CreditsScrollWithTimeAndBackReturnsToTheMenuTheme()
+		{
+			PlayerJobs.Boot();
+
+			PlayerJobs.Run("click Credits");
+			Assert.Contains("== CreditsViewController (CreditsView) <- input", PlayerJobs.Views());
+			Assert.Contains("NormalText(Clone): Programmer 1 / Programmer 2", PlayerJobs.Views());
+			Assert.Equal("CreditsTheme", AudioManager.Instance.CurrentMainTheme);
+			var container = GameObject.FindGameObjectWithTag("GUISystem").GetComponentsInChildren<CreditsViewController>(true)[0].Container;
+			float before = container.anchorMin.y;
+
+			PlayerJobs.Run("wait 3");
+			Assert.True(container.anchorMin.y > before);
+			Assert.True(container.pivot.y < 1f);
+
+			PlayerJobs.Run("click Back");
+			Assert.DoesNotContain("CreditsView", PlayerJobs.Views());
+			Assert.Contains("== MenuViewController (MenuView) <- input", PlayerJobs.Views());
+			Assert.Equal("MenuTheme", AudioManager.Instance.CurrentMainTheme);
+		}
+
+		[Fact]
+		public void BackDropsStagedValuesAndDefaultsResetOnlyAfterConfirm()
+		{
+			PlayerJobs.Boot();
+
+			// The sliders and the language only stage; Back drops them and restores the texts.
+			PlayerJobs.Run("click Settings", "set Music 0.2", "click LanguageNext");
+			Assert.Equal(1f, Settings.GetParamValue<float>("musicVolume"));
+			Assert.Equal(0.2f, Settings.GetChangedParamValue<float>("musicVolume"));
+			PlayerJobs.Run("click Back");
+			Assert.Equal(1f, Settings.GetChangedParamValue<float>("musicVolume"));
+			Assert.Equal("English", Localization.CurrentLanguage);
+
+			// The menu's sound toggle stages the volumes too, and Settings shows them staged.
+			PlayerJobs.Run("click SoundToggle");
+			Assert.Equal(1f, Settings.GetParamValue<float>("soundVolume"));
+			PlayerJobs.Run("click Settings");
+			Assert.Contains("Sound = 0", PlayerJobs.Views());
+			PlayerJobs.Run("click Back");
+			Assert.Equal(1f, Settings.GetChangedParamValue<float>("soundVolume"));
+
+			PlayerJobs.Run("click Settings", "click QualityPrev", "click Apply", "click Settings", "click Defaults");
+			Assert.Contains("== ConfirmViewController (ConfirmView) <- input", PlayerJobs.Views());
+			Assert.Equal(1, Settings.GetParamValue<int>("qualityPresetCorrect"));
+			PlayerJobs.Run("click Confirm");
+			Assert.Equal(2, Settings.GetParamValue<int>("qualityPresetCorrect"));
+			Assert.Contains("== MenuViewController (MenuView) <- input", PlayerJobs.Views());
+		}
+	}
+}
