@@ -209,7 +209,12 @@ namespace Player
             var views = new List<MonoBehaviour>();
             if (gui != null)
             {
-                views.AddRange(gui.GetComponentsInChildren<BaseViewController>(false));
+                // A view whose canvases are all off is hidden (the session view hides so).
+                views.AddRange(gui.GetComponentsInChildren<BaseViewController>(false).Where(v =>
+                {
+                    var canvases = v.GetComponentsInChildren<Canvas>(false);
+                    return canvases.Length == 0 || canvases.Any(c => c.enabled);
+                }));
             }
             views.AddRange(UnityEngine.Object.FindObjectsOfType<Loader>().Where(l => l.gameObject.activeInHierarchy));
             return views;

@@ -24,8 +24,13 @@ namespace Player
                 case "Main":
                     Activate(EventSystemRoot());
                     break;
+                case "Prologue":
+                case "Level1":
+                case "Level2":
+                    Activate(Ground());
+                    break;
                 default:
-                    // "EmptyMain" and the levels' scenes hold only art here, which is missing.
+                    // "EmptyMain" holds only art here, which is missing.
                     break;
             }
         }
@@ -56,6 +61,7 @@ namespace Player
 
         static void BuildLoader()
         {
+            Prefabs.Register();
             var game = Root("Game");
             var shaqFuGame = game.AddComponent<ShaqFuGame>();
             shaqFuGame.enabled = false;
@@ -71,13 +77,10 @@ namespace Player
             game.AddComponent<LevelManager>();
             game.AddComponent<DestructionManager>().mask = new Material(Shader.Find("Hidden/Mask"));
 
-            var titleScreen = new GameObject("TitleScreen");
-            titleScreen.transform.SetParent(game.transform, false);
-            titleScreen.AddComponent<TitleScreen>();
+            var titleScreen = Root("TitleScreen", typeof(TitleScreen));
             shaqFuGame.TitleScreen = titleScreen;
 
-            var camera = Root("Main Camera", typeof(Camera), typeof(AudioListener));
-            camera.tag = "MainCamera";
+            var camera = CameraRig();
 
             var gui = GuiBuilder.BuildGuiSystem();
 
@@ -93,7 +96,50 @@ namespace Player
             Object.DontDestroyOnLoad(game);
             Object.DontDestroyOnLoad(camera);
             Object.DontDestroyOnLoad(gui);
-            Activate(game, camera, gui, loaderGo, EventSystemRoot());
+            Object.DontDestroyOnLoad(titleScreen);
+            Activate(game, titleScreen, camera, gui, loaderGo, EventSystemRoot());
+        }
+
+        /// <summary>
+        /// The session camera's rig: the mover (path position, the side colliders that keep fighters in view), the target
+        /// mover, and the "Main Camera" itself (its animator weights the target, time scaler, fog). Returns the rig's root.
+        /// </summary>
+        static GameObject CameraRig()
+        {
+            var mover = Root("CameraMover");
+            var colliders = Child(mover, "Colliders");
+            foreach (var side in new[] { "Left", "Right" })
+            {
+                // A thin wall along the view's edge (the manager turns it to the edge's angle).
+                Child(colliders, side).AddComponent<BoxCollider>().size = new Vector3(100f, 20f, 0.2f);
+            }
+            var targetMover = Child(mover, "TargetMover");
+            var camera = Child(targetMover, "Main Camera");
+            camera.tag = "MainCamera";
+            camera.AddComponent<Camera>();
+            camera.AddComponent<AudioListener>();
+            camera.AddComponent<Animator>();
+            camera.AddComponent<TestTimeScaler>();
+            camera.AddComponent<UnityStandardAssets.ImageEffects.GlobalFog>();
+            return mover;
+        }
+
+        static GameObject Child(GameObject parent, string name)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent.transform, false);
+            return go;
+        }
+
+        /// <summary>A level's walkable floor, on the layer the ground checks cast against.</summary>
+        static GameObject Ground()
+        {
+            var ground = Root("Ground");
+            ground.layer = LayerMask.NameToLayer("Ground");
+            var box = ground.AddComponent<BoxCollider>();
+            box.center = new Vector3(100f, -0.5f, 0f);
+            box.size = new Vector3(400f, 1f, 40f);
+            return ground;
         }
 
         static Text Label(GameObject parent, string name)

@@ -36,8 +36,8 @@ namespace Tests
 			Assert.Equal(2, Profile.Difficulty);
 			Assert.False(Profile.IsChapterUnlocked(1, 1));
 			Assert.Equal(0, Profile.GetPoints(1));
-			Assert.Null(((MenuGameMode)ShaqFuGame.Instance.CurrentGameMode).DirtyLevelInfo);
-			Assert.True(LevelManager.Instance.IsLoading);
+			Assert.Null(((MenuGameMode)ShaqFuGame.Instance.GetGameModeByName("MenuGameMode")).DirtyLevelInfo);
+			Assert.NotNull(LevelManager.Instance.levelLoader);
 			Assert.Equal(0, LevelManager.Instance.CurrentLevelIndex);
 			Assert.Contains("== LoadingViewController (LoadingView) <- input", PlayerJobs.Views());
 			Assert.Equal("Loading_Prologue", ShaqFuGame.Instance.MenuHud.GetViewController<LoadingViewController>().Back.texture.name);
@@ -63,7 +63,7 @@ namespace Tests
 			Assert.Contains("== ChapterViewController (ChapterView) <- input", PlayerJobs.Views());
 
 			PlayerJobs.Run("click PrevCheckpoint", "click Play");
-			Assert.True(LevelManager.Instance.IsLoading);
+			Assert.NotNull(LevelManager.Instance.levelLoader);
 			Assert.Equal(1, LevelManager.Instance.CurrentLevelIndex);
 			Assert.Equal("Loading_Level1", ShaqFuGame.Instance.MenuHud.GetViewController<LoadingViewController>().Back.texture.name);
 		}

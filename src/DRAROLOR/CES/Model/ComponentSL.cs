@@ -25,7 +25,7 @@ namespace com.lordazo.DRAROLOR.CES.Model
 
 		public bool HasParam(string paramName)
 		{
-			return GetParamWithName(paramName) != null;
+			return !ReferenceEquals(GetParamWithName(paramName), null);
 		}
 
 		/// <summary>

@@ -1,0 +1,42 @@
+// A level session run through the Player: new game to play with the player at the checkpoint, and back to the menu.
+using com.lordazo.DRAROLOR.CES.Components;
+using com.lordazo.DRAROLOR.Core;
+using com.lordazo.shaqfu.CES.Components;
+using com.lordazo.shaqfu.Core;
+using com.lordazo.shaqfu.GUI;
+using com.lordazo.shaqfu.Managers;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	public class SessionTests
+	{
+		[Fact]
+		public void NewGamePlaysThePrologueWithThePlayerAtTheCheckpointAndThePauseMenuReturnsToTheMenu()
+		{
+			PlayerJobs.Boot();
+			PlayerJobs.Run("click NewGame", "click Confirm", "wait 5");
+			Assert.Contains("HintText: Press <color=#FFFFFF>any key</color> to continue", PlayerJobs.Views());
+
+			PlayerJobs.Run("key Space", "wait 1");
+			Assert.Contains("== MovieViewController (MovieView) <- input", PlayerJobs.Views());
+			PlayerJobs.Run("key Space", "wait 2");
+
+			var session = Assert.IsType<SessionGameMode>(ShaqFuGame.Instance.CurrentGameMode);
+			Assert.Equal(PlayStateTypes.PLAY, Game.Instance.CurrentGameState.CurrentPlayState);
+			Assert.Contains("== SessionViewController (SessionView) <- input", PlayerJobs.Views());
+			var world = session.EntityWorld;
+			int player = world.GetIndex("playerIndex");
+			Assert.True(world.IsEntityActive(player));
+			Assert.True(world.EntityHasComponent<PlayerUIComponent>(player));
+			var position = world.ComponentsManager.GetComponentsMapByType<GameObjectComponent>()[player].transform.position;
+			Assert.Equal(LevelManager.Instance.CheckPoints["CheckPoint1"].position.x, position.x, 1);
+			Assert.Equal(1f, Object.FindObjectOfType<MobileControl>().GetComponent<Animator>().GetFloat("ShaqFloat"));
+
+			PlayerJobs.Run("key Escape", "click MainMenu", "click Confirm", "wait 3");
+			Assert.IsType<MenuGameMode>(ShaqFuGame.Instance.CurrentGameMode);
+			Assert.Contains("== MenuViewController (MenuView) <- input", PlayerJobs.Views());
+		}
+	}
+}
