@@ -69,6 +69,19 @@ namespace Tests
 		}
 
 		[Fact]
+		public void APurchaseCompletedByTheStoreUnlocksTheLevelsAndIsSaved()
+		{
+			PlayerJobs.Boot();
+			PlayerJobs.Run("click SelectLevel", "click NextChapter", "click Buy");
+
+			UnityEngine.Purchasing.IAPTestStore.CompletePurchase("unlock_levels");
+			PlayerJobs.Run("frames 60");
+
+			Assert.True(Profile.IsPurchased(2, 0));
+			Assert.Contains("name=\"purchased\" value=\"true\"", File.ReadAllText(Path.Combine(PlayerJobs.SaveFolder, "Profile.xml")));
+		}
+
+		[Fact]
 		public void QuitConfirmedEndsTheProgramAndSavesTheProfileFirst()
 		{
 			PlayerJobs.Boot();

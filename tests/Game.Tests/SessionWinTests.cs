@@ -1,4 +1,4 @@
-// Winning a level through the Player: the wave's enemy falls, the Win view counts the stats, the next level is unlocked and Continue loads it.
+// Winning a level through the Player: the wave's dialogue is skipped, its enemy falls, the Win view counts the stats, the next level is unlocked and Continue loads it.
 using System.IO;
 using com.lordazo.DRAROLOR.Core;
 using com.lordazo.shaqfu.Core;
@@ -13,7 +13,7 @@ namespace Tests
 		public void ClearingThePrologueShowsTheWinViewUnlocksTheNextLevelAndContinueLoadsIt()
 		{
 			PlayerJobs.Boot();
-			PlayerJobs.Run("click NewGame", "click Confirm", "wait 3", "key Space", "key Space", "wait 9");
+			PlayerJobs.Run("click NewGame", "click Confirm", "wait 3", "key Space", "key Space", "wait 5", "click Skip", "wait 4");
 			Assert.Equal(PlayStateTypes.PLAY, Game.Instance.CurrentGameState.CurrentPlayState);
 			PlayerJobs.Run("wait 4");
 			Assert.Equal(PlayStateTypes.WIN, Game.Instance.CurrentGameState.CurrentPlayState);
