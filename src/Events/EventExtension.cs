@@ -9,24 +9,18 @@ namespace Events
 	/// </summary>
 	public static class EventExtension
 	{
-		private class Listener
-		{
-			public object owner;
-			public Action<EventObject> callback;
-		}
-
-		private static Dictionary<gEvents, List<Listener>> listeners = new Dictionary<gEvents, List<Listener>>();
+		private static Dictionary<gEvents, List<Action<EventObject>>> listeners = new Dictionary<gEvents, List<Action<EventObject>>>();
 
 		public static void AddGlobalEventListener(this object owner, gEvents eventType, Action<EventObject> callback)
 		{
-			List<Listener> list;
+			List<Action<EventObject>> list;
 			if (!listeners.TryGetValue(eventType, out list))
 			{
-				list = new List<Listener>();
+				list = new List<Action<EventObject>>();
 				listeners.Add(eventType, list);
 			}
 
-			list.Add(new Listener() { owner = owner, callback = callback });
+			list.Add(callback);
 		}
 
 		/// <summary>
@@ -34,16 +28,16 @@ namespace Events
 		/// </summary>
 		public static void DispatchGlobalEvent(this object sender, gEvents eventType)
 		{
-			List<Listener> list;
+			List<Action<EventObject>> list;
 			if (!listeners.TryGetValue(eventType, out list))
 			{
 				return;
 			}
 
 			EventObject eventObject = new EventObject(eventType, sender);
-			foreach (Listener listener in list.ToArray())
+			foreach (Action<EventObject> callback in list.ToArray())
 			{
-				listener.callback(eventObject);
+				callback(eventObject);
 			}
 		}
 	}

@@ -31,7 +31,7 @@ namespace Player
             Label(t, "Title", "MENU_SELECT_LEVEL");
 
             // The levels scroll sideways; item 0 is the template that Init fills with level 0 and hides.
-            view.LevelScroll = Scroll(t, "LevelScroll", true, out var levels);
+            view.LevelScroll = Scroll<ScrollRectPlus>(t, "LevelScroll", true, out var levels);
             view.ChapterItems = new List<ChapterItem> { BuildChapterItem(levels) };
 
             view.Selector = Panel(t, "Selector").rectTransform;
@@ -69,7 +69,7 @@ namespace Player
             item.Points = Label(t, "Points");
             item.Frame = Panel(t, "Frame").rectTransform;
 
-            item.ChapterScroll = Scroll(t, "CheckpointScroll", false, out var checkpoints);
+            item.ChapterScroll = Scroll<ScrollRectPlus>(t, "CheckpointScroll", false, out var checkpoints);
             var checkpoint = Node(checkpoints, "Checkpoint").AddComponent<CheckpointItem>();
             checkpoint.GetComponent<RectTransform>().anchoredPosition = Vector2.up * -116f;
             checkpoint.Frame = Panel(checkpoint.transform, "Frame");
@@ -81,10 +81,10 @@ namespace Player
             return item;
         }
 
-        /// <summary>A snapping scroll with its viewport; the items go under the returned content.</summary>
-        static ScrollRectPlus Scroll(Transform parent, string name, bool horizontal, out Transform content)
+        /// <summary>A scroll with its viewport; the items go under the returned content.</summary>
+        static T Scroll<T>(Transform parent, string name, bool horizontal, out Transform content) where T : ScrollRect
         {
-            var scroll = Add<ScrollRectPlus>(parent, name);
+            var scroll = Add<T>(parent, name);
             scroll.horizontal = horizontal;
             scroll.vertical = !horizontal;
             var viewport = Panel(scroll.transform, "Viewport").rectTransform;
@@ -117,12 +117,8 @@ namespace Player
             };
 
             // One section with one entry: OpenTab clones both as the data needs.
-            var scroll = Add<ScrollRect>(t, "List");
-            scroll.horizontal = false;
-            scroll.viewport = Panel(scroll.transform, "Viewport").rectTransform;
-            scroll.content = Node(scroll.viewport, "Content").GetComponent<RectTransform>();
-            view.ScrollRect = scroll;
-            var section = Node(scroll.content, "Section").AddComponent<BestiarySection>();
+            view.ScrollRect = Scroll<ScrollRect>(t, "List", false, out var list);
+            var section = Node(list, "Section").AddComponent<BestiarySection>();
             section.Name = Label(section.transform, "SectionName");
             var entry = Add<BestiaryButton>(Node(section.transform, "Entries").transform, "Entry");
             entry.Icon = Add<RawImage>(entry.transform, "Icon");
@@ -186,8 +182,6 @@ namespace Player
             Label(t, "Title", "OPT_TITLE");
             view.MusicSlider = MakeSlider(t, "Music", "OPT_MUSIC", view.OnSetMusic);
             view.SoundSlider = MakeSlider(t, "Sound", "OPT_SOUND", view.OnSetSound);
-            // The view has no handler for the ambient volume.
-            view.AmbientSlider = MakeSlider(t, "Ambient", "OPT_AMBIENT", null);
             view.VoiceSlider = MakeSlider(t, "Voice", "OPT_VOICE", view.OnSetVoice);
             view.QualitySwitcher = MakeSwitcher(t, "Quality", "OPT_QUALITY", view.OnSetQuality);
             view.SubtitlesSwitcher = MakeSwitcher(t, "Subtitles", "OPT_SUBTITLES", view.OnSetSubtitles);
@@ -202,7 +196,6 @@ namespace Player
             var hint = Label(t, "AHint");
             view.AHint = hint.gameObject.AddComponent<com.lordazo.shaqfu.Unity.LocalizedText>();
             view.AHint.Key = "{MENU_SELECT}";
-            view.BuildVersion = Label(t, "BuildVersion");
         }
 
         static T Popup<T>(Transform root, string name) where T : ConfirmViewController

@@ -11,7 +11,7 @@ namespace Player
     public static partial class GuiBuilder
     {
         /// <summary>
-        /// The HUD: HudCanvases [0] bars, points, hints and dance, [1] the prompts over the scene, [2] the MobileControl.
+        /// The HUD: HudCanvases [0] the energy bar, points, hints and dance, [1] the prompts over the scene, [2] the MobileControl.
         /// Hide only disables these canvases, so once shown the view stays active.
         /// </summary>
         static void BuildSessionView(Transform root)
@@ -26,19 +26,7 @@ namespace Player
 
             var h = hud.transform;
             view.HudAnimator = hud.gameObject.AddComponent<Animator>();
-            view.HealthBar = Bar(h, "HealthBar");
-            view.HealthBarMid = Bar(h, "HealthBarMid");
-            view.DieselEnergyBar = Bar(h, "DieselEnergyBar");
-            view.ShaqtusBar = Bar(h, "ShaqtusBar");
             view.EnergyBar = BuildEnergyBar(h);
-            var enemy = Node(h, "EnemyHealth", false).transform;
-            view.EnemyHealthBar = Bar(enemy, "EnemyHealthBar");
-            view.EnemyHealthBarMid = Bar(enemy, "EnemyHealthBarMid");
-            var boss = Node(h, "BossHealth", false).transform;
-            view.BossHealthBar = Bar(boss, "BossHealthBar");
-            view.BossHealthBarMid = Bar(boss, "BossHealthBarMid");
-            view.BossName = Label(boss, "HudBossName");
-            view.AlertText = Label(h, "AlertText");
             var points = Node(h, "PointsPanel");
             points.AddComponent<Animator>();
             view.GamePoints = Label(points.transform, "GamePoints");
@@ -47,9 +35,7 @@ namespace Player
                 Label(Node(h, "HitAlertPanel0", false).transform, "HitAlert0"),
                 Label(Node(h, "HitAlertPanel1", false).transform, "HitAlert1")
             };
-            view.KillEventText = new[] { Label(h, "KillEventCount"), Label(h, "KillEventProgress") };
             view.hintTexts = BuildHintPanel(h);
-            view.dialogueText = Label(h, "DialogueText");
             // The alerts are keyed by the data's alert names, which no data here gives.
             view.alerts = new SessionViewController.AlertItem[0];
             view.danceViewControllers = new[] { BuildDance(h, "PlayerDance"), BuildDance(h, "EnemyDance") };

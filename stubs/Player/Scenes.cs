@@ -8,7 +8,6 @@ using com.lordazo.shaqfu.Managers;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.EventSystems;
-using UnityEngine.UI;
 
 namespace Player
 {
@@ -88,10 +87,9 @@ namespace Player
             loaderGo.SetActive(false);
             loaderGo.AddComponent<Animator>();
             var loader = loaderGo.AddComponent<Loader>();
-            loader.continueText = new[] { Label(loaderGo, "ContinueBefore"), Label(loaderGo, "ContinueGlyph"), Label(loaderGo, "ContinueAfter") };
-            var progress = new GameObject("Progress", typeof(RectTransform));
-            progress.transform.SetParent(loaderGo.transform, false);
-            loader.Progress = progress.AddComponent<Image>();
+            var t = loaderGo.transform;
+            loader.continueText = new[] { GuiBuilder.Label(t, "ContinueBefore"), GuiBuilder.Label(t, "ContinueGlyph"), GuiBuilder.Label(t, "ContinueAfter") };
+            loader.Progress = GuiBuilder.Panel(t, "Progress");
 
             Object.DontDestroyOnLoad(game);
             Object.DontDestroyOnLoad(camera);
@@ -140,13 +138,6 @@ namespace Player
             box.center = new Vector3(100f, -0.5f, 0f);
             box.size = new Vector3(400f, 1f, 40f);
             return ground;
-        }
-
-        static Text Label(GameObject parent, string name)
-        {
-            var go = new GameObject(name, typeof(RectTransform));
-            go.transform.SetParent(parent.transform, false);
-            return go.AddComponent<Text>();
         }
     }
 }

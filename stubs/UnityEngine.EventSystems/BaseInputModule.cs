@@ -28,11 +28,6 @@ namespace UnityEngine.EventSystems
 
         public abstract void Process();
 
-        protected static MoveDirection DetermineMoveDirection(float x, float y)
-        {
-            return DetermineMoveDirection(x, y, 0.6f);
-        }
-
         // The larger component decides the direction; inside the dead zone there is none.
         protected static MoveDirection DetermineMoveDirection(float x, float y, float deadZone)
         {
@@ -47,8 +42,6 @@ namespace UnityEngine.EventSystems
         {
             if (m_AxisEventData == null)
                 m_AxisEventData = new AxisEventData(eventSystem);
-            m_AxisEventData.Reset();
-            m_AxisEventData.moveVector = new Vector2(x, y);
             m_AxisEventData.moveDir = DetermineMoveDirection(x, y, moveDeadZone);
             return m_AxisEventData;
         }
@@ -57,7 +50,6 @@ namespace UnityEngine.EventSystems
         {
             if (m_BaseEventData == null)
                 m_BaseEventData = new BaseEventData(eventSystem);
-            m_BaseEventData.Reset();
             return m_BaseEventData;
         }
 

@@ -25,41 +25,12 @@ namespace UnityEngine.EventSystems
         private List<BaseInputModule> m_SystemInputModules = new List<BaseInputModule>();
         private BaseInputModule m_CurrentInputModule;
 
-        [SerializeField]
-        private GameObject m_FirstSelected;
-        [SerializeField]
-        private bool m_sendNavigationEvents = true;
-        [SerializeField]
-        private int m_DragThreshold = 10;
 
         private GameObject m_CurrentSelected;
         private bool m_SelectionGuard;
         private BaseEventData m_DummyData;
 
         protected EventSystem() { }
-
-        public bool sendNavigationEvents
-        {
-            get { return m_sendNavigationEvents; }
-            set { m_sendNavigationEvents = value; }
-        }
-
-        public int pixelDragThreshold
-        {
-            get { return m_DragThreshold; }
-            set { m_DragThreshold = value; }
-        }
-
-        public BaseInputModule currentInputModule
-        {
-            get { return m_CurrentInputModule; }
-        }
-
-        public GameObject firstSelectedGameObject
-        {
-            get { return m_FirstSelected; }
-            set { m_FirstSelected = value; }
-        }
 
         public GameObject currentSelectedGameObject
         {

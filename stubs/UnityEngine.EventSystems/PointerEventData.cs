@@ -1,6 +1,4 @@
-// Stand-in for UnityEngine.EventSystems.PointerEventData (Unity UI event system); the pointer's button, positions and the objects it acts on.
-using System.Collections.Generic;
-
+// Stand-in for UnityEngine.EventSystems.PointerEventData (Unity UI event system); the pointer's button and scroll.
 namespace UnityEngine.EventSystems
 {
     public class PointerEventData : BaseEventData
@@ -12,66 +10,13 @@ namespace UnityEngine.EventSystems
             Middle = 2
         }
 
-        public enum FramePressState
-        {
-            Pressed,
-            Released,
-            PressedAndReleased,
-            NotChanged
-        }
-
-        public GameObject pointerEnter { get; set; }
-        private GameObject m_PointerPress;
-        public GameObject lastPress { get; private set; }
-        public GameObject rawPointerPress { get; set; }
-        public GameObject pointerDrag { get; set; }
-        public List<GameObject> hovered = new List<GameObject>();
-
-        public bool eligibleForClick { get; set; }
-        public int pointerId { get; set; }
-        public Vector2 position { get; set; }
-        public Vector2 delta { get; set; }
-        public Vector2 pressPosition { get; set; }
-        public float clickTime { get; set; }
-        public int clickCount { get; set; }
         public Vector2 scrollDelta { get; set; }
-        public bool useDragThreshold { get; set; }
-        public bool dragging { get; set; }
         public InputButton button { get; set; }
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem)
         {
-            eligibleForClick = false;
-            pointerId = -1;
-            position = Vector2.zero;
-            delta = Vector2.zero;
-            pressPosition = Vector2.zero;
-            clickTime = 0.0f;
-            clickCount = 0;
             scrollDelta = Vector2.zero;
-            useDragThreshold = true;
-            dragging = false;
             button = InputButton.Left;
         }
-
-        public bool IsPointerMoving() { return delta.sqrMagnitude > 0.0f; }
-        public bool IsScrolling() { return scrollDelta.sqrMagnitude > 0.0f; }
-
-        // Setting a new press remembers the previous one in lastPress.
-        public GameObject pointerPress
-        {
-            get { return m_PointerPress; }
-            set
-            {
-                if (m_PointerPress == value)
-                    return;
-                lastPress = m_PointerPress;
-                m_PointerPress = value;
-            }
-        }
-
-        // No UI raycaster runs here, so no camera took part in the press.
-        public Camera enterEventCamera { get { return null; } }
-        public Camera pressEventCamera { get { return null; } }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.EventSystems.StandaloneInputModule (Unity UI event system); sends move, submit and cancel from the Input axes and buttons to the selected object. Pointer events come from the Player, not from here.
+// Stand-in for UnityEngine.EventSystems.StandaloneInputModule (Unity UI event system); sends move and submit from the Input axes and buttons to the selected object. Pointer events come from the Player, not from here.
 namespace UnityEngine.EventSystems
 {
     public class StandaloneInputModule : BaseInputModule
@@ -19,65 +19,34 @@ namespace UnityEngine.EventSystems
         private float m_InputActionsPerSecond = 10;
         [SerializeField]
         private float m_RepeatDelay = 0.5f;
-        [SerializeField]
-        private bool m_ForceModuleActive;
 
         protected StandaloneInputModule() { }
-
-        public bool forceModuleActive { get { return m_ForceModuleActive; } set { m_ForceModuleActive = value; } }
-        public float inputActionsPerSecond { get { return m_InputActionsPerSecond; } set { m_InputActionsPerSecond = value; } }
-        public float repeatDelay { get { return m_RepeatDelay; } set { m_RepeatDelay = value; } }
-        public string horizontalAxis { get { return m_HorizontalAxis; } set { m_HorizontalAxis = value; } }
-        public string verticalAxis { get { return m_VerticalAxis; } set { m_VerticalAxis = value; } }
-        public string submitButton { get { return m_SubmitButton; } set { m_SubmitButton = value; } }
-        public string cancelButton { get { return m_CancelButton; } set { m_CancelButton = value; } }
 
         public override bool ShouldActivateModule()
         {
             if (!base.ShouldActivateModule())
                 return false;
 
-            bool shouldActivate = m_ForceModuleActive;
-            shouldActivate |= Input.GetButtonDown(m_SubmitButton);
+            bool shouldActivate = Input.GetButtonDown(m_SubmitButton);
             shouldActivate |= Input.GetButtonDown(m_CancelButton);
             shouldActivate |= !Mathf.Approximately(Input.GetAxisRaw(m_HorizontalAxis), 0.0f);
             shouldActivate |= !Mathf.Approximately(Input.GetAxisRaw(m_VerticalAxis), 0.0f);
             return shouldActivate;
         }
 
-        // Selects the system's first selected object when nothing is selected yet.
-        public override void ActivateModule()
-        {
-            base.ActivateModule();
-            var toSelect = eventSystem.currentSelectedGameObject;
-            if (toSelect == null)
-                toSelect = eventSystem.firstSelectedGameObject;
-            eventSystem.SetSelectedGameObject(toSelect, GetBaseEventData());
-        }
-
         public override void Process()
         {
-            bool usedEvent = SendUpdateEventToSelectedObject();
-            if (eventSystem.sendNavigationEvents)
-            {
-                if (!usedEvent)
-                    usedEvent |= SendMoveEventToSelectedObject();
-                if (!usedEvent)
-                    SendSubmitEventToSelectedObject();
-            }
+            SendMoveEventToSelectedObject();
+            SendSubmitEventToSelectedObject();
         }
 
-        protected bool SendSubmitEventToSelectedObject()
+        private void SendSubmitEventToSelectedObject()
         {
             if (eventSystem.currentSelectedGameObject == null)
-                return false;
+                return;
 
-            var data = GetBaseEventData();
             if (Input.GetButtonDown(m_SubmitButton))
-                ExecuteEvents.Execute(eventSystem.currentSelectedGameObject, data, ExecuteEvents.submitHandler);
-            if (Input.GetButtonDown(m_CancelButton))
-                ExecuteEvents.Execute(eventSystem.currentSelectedGameObject, data, ExecuteEvents.cancelHandler);
-            return data.used;
+                ExecuteEvents.Execute(eventSystem.currentSelectedGameObject, GetBaseEventData(), ExecuteEvents.submitHandler);
         }
 
         private Vector2 GetRawMoveVector()
@@ -89,7 +58,7 @@ namespace UnityEngine.EventSystems
         }
 
         // One move per press, then repeats after repeatDelay at inputActionsPerSecond while held.
-        protected bool SendMoveEventToSelectedObject()
+        private void SendMoveEventToSelectedObject()
         {
             float time = Time.unscaledTime;
 
@@ -97,7 +66,7 @@ namespace UnityEngine.EventSystems
             if (Mathf.Approximately(movement.x, 0f) && Mathf.Approximately(movement.y, 0f))
             {
                 m_ConsecutiveMoveCount = 0;
-                return false;
+                return;
             }
 
             // A fresh press of an axis is always allowed.
@@ -111,7 +80,7 @@ namespace UnityEngine.EventSystems
                     allow = time > m_PrevActionTime + 1f / m_InputActionsPerSecond;
             }
             if (!allow)
-                return false;
+                return;
 
             var axisEventData = GetAxisEventData(movement.x, movement.y, 0.6f);
             if (axisEventData.moveDir != MoveDirection.None)
@@ -127,17 +96,6 @@ namespace UnityEngine.EventSystems
             {
                 m_ConsecutiveMoveCount = 0;
             }
-            return axisEventData.used;
-        }
-
-        protected bool SendUpdateEventToSelectedObject()
-        {
-            if (eventSystem.currentSelectedGameObject == null)
-                return false;
-
-            var data = GetBaseEventData();
-            ExecuteEvents.Execute(eventSystem.currentSelectedGameObject, data, ExecuteEvents.updateSelectedHandler);
-            return data.used;
         }
     }
 }

@@ -1,6 +1,4 @@
-// Stand-in for UnityEngine.UI.ScrollRect (Unity UI); moves its content inside the viewport by drag, scroll wheel and inertia, and reports the normalized position.
-using System;
-using UnityEngine.Events;
+// Stand-in for UnityEngine.UI.ScrollRect (Unity UI); holds its content inside the viewport (elastic spring-back) and sets or reports the normalized position.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -8,43 +6,21 @@ namespace UnityEngine.UI
     [ExecuteInEditMode]
     [DisallowMultipleComponent]
     [RequireComponent(typeof(RectTransform))]
-    public class ScrollRect : UIBehaviour, IInitializePotentialDragHandler, IBeginDragHandler, IEndDragHandler, IDragHandler, IScrollHandler, ICanvasElement
+    public class ScrollRect : UIBehaviour
     {
-        public enum MovementType
-        {
-            Unrestricted,
-            Elastic,
-            Clamped,
-        }
-
-        [Serializable]
-        public class ScrollRectEvent : UnityEvent<Vector2> { }
-
         [SerializeField] private RectTransform m_Content;
         [SerializeField] private bool m_Horizontal = true;
         [SerializeField] private bool m_Vertical = true;
-        [SerializeField] private MovementType m_MovementType = MovementType.Elastic;
         [SerializeField] private float m_Elasticity = 0.1f;
-        [SerializeField] private bool m_Inertia = true;
-        [SerializeField] private float m_DecelerationRate = 0.135f;
-        [SerializeField] private float m_ScrollSensitivity = 1.0f;
         [SerializeField] private RectTransform m_Viewport;
-        [SerializeField] private ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
-
-        private Vector2 m_PointerStartLocalCursor = Vector2.zero;
-        protected Vector2 m_ContentStartPosition = Vector2.zero;
 
         private RectTransform m_ViewRect;
 
-        protected Bounds m_ContentBounds;
+        private Bounds m_ContentBounds;
         private Bounds m_ViewBounds;
 
         private Vector2 m_Velocity;
         private bool m_Dragging;
-
-        private Vector2 m_PrevPosition = Vector2.zero;
-        private Bounds m_PrevContentBounds;
-        private Bounds m_PrevViewBounds;
 
         private readonly Vector3[] m_Corners = new Vector3[4];
 
@@ -53,16 +29,10 @@ namespace UnityEngine.UI
         public RectTransform content { get { return m_Content; } set { m_Content = value; } }
         public bool horizontal { get { return m_Horizontal; } set { m_Horizontal = value; } }
         public bool vertical { get { return m_Vertical; } set { m_Vertical = value; } }
-        public MovementType movementType { get { return m_MovementType; } set { m_MovementType = value; } }
-        public float elasticity { get { return m_Elasticity; } set { m_Elasticity = value; } }
-        public bool inertia { get { return m_Inertia; } set { m_Inertia = value; } }
-        public float decelerationRate { get { return m_DecelerationRate; } set { m_DecelerationRate = value; } }
-        public float scrollSensitivity { get { return m_ScrollSensitivity; } set { m_ScrollSensitivity = value; } }
         public RectTransform viewport { get { return m_Viewport; } set { m_Viewport = value; } }
-        public ScrollRectEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 
         // The viewport, or this object's own rect when none is set.
-        protected RectTransform viewRect
+        private RectTransform viewRect
         {
             get
             {
@@ -76,34 +46,10 @@ namespace UnityEngine.UI
 
         public Vector2 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
 
-        public virtual void Rebuild(CanvasUpdate executing)
-        {
-            if (executing == CanvasUpdate.PostLayout)
-            {
-                UpdateBounds();
-                UpdatePrevData();
-            }
-        }
-
-        public virtual void LayoutComplete() { }
-        public virtual void GraphicUpdateComplete() { }
-
-        protected override void OnEnable()
-        {
-            base.OnEnable();
-            CanvasUpdateRegistry.RegisterCanvasElementForLayoutRebuild(this);
-        }
-
         protected override void OnDisable()
         {
-            CanvasUpdateRegistry.UnRegisterCanvasElementForRebuild(this);
             m_Velocity = Vector2.zero;
             base.OnDisable();
-        }
-
-        public override bool IsActive()
-        {
-            return base.IsActive() && m_Content != null;
         }
 
         public virtual void StopMovement()
@@ -111,61 +57,12 @@ namespace UnityEngine.UI
             m_Velocity = Vector2.zero;
         }
 
-        public virtual void OnScroll(PointerEventData data)
-        {
-            if (!IsActive())
-                return;
-
-            UpdateBounds();
-
-            Vector2 delta = data.scrollDelta;
-            // Down is positive for scroll events, while in UI system up is positive.
-            delta.y *= -1;
-            if (vertical && !horizontal)
-            {
-                if (Mathf.Abs(delta.x) > Mathf.Abs(delta.y))
-                    delta.y = delta.x;
-                delta.x = 0;
-            }
-            if (horizontal && !vertical)
-            {
-                if (Mathf.Abs(delta.y) > Mathf.Abs(delta.x))
-                    delta.x = delta.y;
-                delta.y = 0;
-            }
-
-            Vector2 position = m_Content.anchoredPosition;
-            position += delta * m_ScrollSensitivity;
-            if (m_MovementType == MovementType.Clamped)
-                position += CalculateOffset(position - m_Content.anchoredPosition);
-
-            SetContentAnchoredPosition(position);
-            UpdateBounds();
-        }
-
-        public virtual void OnInitializePotentialDrag(PointerEventData eventData)
-        {
-            if (eventData.button != PointerEventData.InputButton.Left)
-                return;
-            m_Velocity = Vector2.zero;
-        }
-
-        // The UI is a screen-space overlay: a screen point maps straight into the view's local space.
-        private Vector2 ScreenToViewLocal(Vector2 screenPosition)
-        {
-            return viewRect.InverseTransformPoint(new Vector3(screenPosition.x, screenPosition.y, 0f));
-        }
-
         public virtual void OnBeginDrag(PointerEventData eventData)
         {
             if (eventData.button != PointerEventData.InputButton.Left)
                 return;
-            if (!IsActive())
+            if (!IsActive() || m_Content == null)
                 return;
-
-            UpdateBounds();
-            m_PointerStartLocalCursor = ScreenToViewLocal(eventData.position);
-            m_ContentStartPosition = m_Content.anchoredPosition;
             m_Dragging = true;
         }
 
@@ -176,34 +73,7 @@ namespace UnityEngine.UI
             m_Dragging = false;
         }
 
-        public virtual void OnDrag(PointerEventData eventData)
-        {
-            if (eventData.button != PointerEventData.InputButton.Left)
-                return;
-            if (!IsActive())
-                return;
-
-            Vector2 localCursor = ScreenToViewLocal(eventData.position);
-            UpdateBounds();
-
-            var pointerDelta = localCursor - m_PointerStartLocalCursor;
-            Vector2 position = m_ContentStartPosition + pointerDelta;
-
-            // Offset to get content into place in the view.
-            Vector2 offset = CalculateOffset(position - m_Content.anchoredPosition);
-            position += offset;
-            if (m_MovementType == MovementType.Elastic)
-            {
-                if (offset.x != 0)
-                    position.x = position.x - RubberDelta(offset.x, m_ViewBounds.size.x);
-                if (offset.y != 0)
-                    position.y = position.y - RubberDelta(offset.y, m_ViewBounds.size.y);
-            }
-
-            SetContentAnchoredPosition(position);
-        }
-
-        protected virtual void SetContentAnchoredPosition(Vector2 position)
+        private void SetContentAnchoredPosition(Vector2 position)
         {
             if (!m_Horizontal)
                 position.x = m_Content.anchoredPosition.x;
@@ -217,7 +87,7 @@ namespace UnityEngine.UI
             }
         }
 
-        // Springs back (elastic), glides with inertia, and reports a changed position.
+        // Springs content that lies off the view back into it.
         protected virtual void LateUpdate()
         {
             if (!m_Content)
@@ -225,72 +95,24 @@ namespace UnityEngine.UI
 
             UpdateBounds();
             float deltaTime = Time.unscaledDeltaTime;
-            Vector2 offset = CalculateOffset(Vector2.zero);
-            if (!m_Dragging && (offset != Vector2.zero || m_Velocity != Vector2.zero))
+            Vector2 offset = CalculateOffset();
+            if (!m_Dragging && offset != Vector2.zero)
             {
                 Vector2 position = m_Content.anchoredPosition;
                 for (int axis = 0; axis < 2; axis++)
                 {
-                    if (m_MovementType == MovementType.Elastic && offset[axis] != 0)
-                    {
-                        float speed = m_Velocity[axis];
-                        position[axis] = Mathf.SmoothDamp(m_Content.anchoredPosition[axis], m_Content.anchoredPosition[axis] + offset[axis], ref speed, m_Elasticity, Mathf.Infinity, deltaTime);
-                        if (Mathf.Abs(speed) < 1)
-                            speed = 0;
-                        m_Velocity[axis] = speed;
-                    }
-                    else if (m_Inertia)
-                    {
-                        m_Velocity[axis] *= Mathf.Pow(m_DecelerationRate, deltaTime);
-                        if (Mathf.Abs(m_Velocity[axis]) < 1)
-                            m_Velocity[axis] = 0;
-                        position[axis] += m_Velocity[axis] * deltaTime;
-                    }
-                    else
+                    if (offset[axis] == 0)
                     {
                         m_Velocity[axis] = 0;
+                        continue;
                     }
+                    float speed = m_Velocity[axis];
+                    position[axis] = Mathf.SmoothDamp(m_Content.anchoredPosition[axis], m_Content.anchoredPosition[axis] + offset[axis], ref speed, m_Elasticity, Mathf.Infinity, deltaTime);
+                    if (Mathf.Abs(speed) < 1)
+                        speed = 0;
+                    m_Velocity[axis] = speed;
                 }
-
-                if (m_MovementType == MovementType.Clamped)
-                {
-                    offset = CalculateOffset(position - m_Content.anchoredPosition);
-                    position += offset;
-                }
-
                 SetContentAnchoredPosition(position);
-            }
-
-            if (m_Dragging && m_Inertia && deltaTime > 0)
-            {
-                Vector3 newVelocity = (m_Content.anchoredPosition - m_PrevPosition) / deltaTime;
-                m_Velocity = Vector3.Lerp(m_Velocity, newVelocity, deltaTime * 10);
-            }
-
-            if (m_ViewBounds != m_PrevViewBounds || m_ContentBounds != m_PrevContentBounds || m_Content.anchoredPosition != m_PrevPosition)
-            {
-                m_OnValueChanged.Invoke(normalizedPosition);
-                UpdatePrevData();
-            }
-        }
-
-        protected void UpdatePrevData()
-        {
-            if (m_Content == null)
-                m_PrevPosition = Vector2.zero;
-            else
-                m_PrevPosition = m_Content.anchoredPosition;
-            m_PrevViewBounds = m_ViewBounds;
-            m_PrevContentBounds = m_ContentBounds;
-        }
-
-        public Vector2 normalizedPosition
-        {
-            get { return new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition); }
-            set
-            {
-                SetNormalizedPosition(value.x, 0);
-                SetNormalizedPosition(value.y, 1);
             }
         }
 
@@ -320,7 +142,7 @@ namespace UnityEngine.UI
             set { SetNormalizedPosition(value, 1); }
         }
 
-        protected virtual void SetNormalizedPosition(float value, int axis)
+        private void SetNormalizedPosition(float value, int axis)
         {
             UpdateBounds();
             // How much the content is larger than the view.
@@ -340,17 +162,7 @@ namespace UnityEngine.UI
             }
         }
 
-        private static float RubberDelta(float overStretching, float viewSize)
-        {
-            return (1 - (1 / ((Mathf.Abs(overStretching) * 0.55f / viewSize) + 1))) * viewSize * Mathf.Sign(overStretching);
-        }
-
-        protected override void OnRectTransformDimensionsChange()
-        {
-            SetDirty();
-        }
-
-        protected void UpdateBounds()
+        private void UpdateBounds()
         {
             m_ViewBounds = new Bounds(viewRect.rect.center, viewRect.rect.size);
             m_ContentBounds = GetBounds();
@@ -400,19 +212,15 @@ namespace UnityEngine.UI
             return bounds;
         }
 
-        private Vector2 CalculateOffset(Vector2 delta)
+        // How far the content must move to cover the view along the scrolling axes.
+        private Vector2 CalculateOffset()
         {
             Vector2 offset = Vector2.zero;
-            if (m_MovementType == MovementType.Unrestricted)
-                return offset;
-
             Vector2 min = m_ContentBounds.min;
             Vector2 max = m_ContentBounds.max;
 
             if (m_Horizontal)
             {
-                min.x += delta.x;
-                max.x += delta.x;
                 if (min.x > m_ViewBounds.min.x)
                     offset.x = m_ViewBounds.min.x - min.x;
                 else if (max.x < m_ViewBounds.max.x)
@@ -421,8 +229,6 @@ namespace UnityEngine.UI
 
             if (m_Vertical)
             {
-                min.y += delta.y;
-                max.y += delta.y;
                 if (max.y < m_ViewBounds.max.y)
                     offset.y = m_ViewBounds.max.y - max.y;
                 else if (min.y > m_ViewBounds.min.y)
@@ -431,15 +237,5 @@ namespace UnityEngine.UI
 
             return offset;
         }
-
-        protected void SetDirty()
-        {
-            if (!IsActive())
-                return;
-            CanvasUpdateRegistry.RegisterCanvasElementForLayoutRebuild(this);
-        }
-
-        Transform ICanvasElement.transform { get { return transform; } }
-        bool ICanvasElement.IsDestroyed() { return IsDestroyed(); }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI.Selectable (Unity UI); interactable state, selection, navigation between selectables and the state transitions (tint, sprite swap, animator trigger).
+// Stand-in for UnityEngine.UI.Selectable (Unity UI); interactable state, selection, navigation between selectables and the colour-tint state transition.
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
@@ -14,17 +14,6 @@ namespace UnityEngine.UI
     {
         private static readonly List<Selectable> s_List = new List<Selectable>();
 
-        // Every enabled selectable.
-        public static List<Selectable> allSelectables { get { return s_List; } }
-
-        public enum Transition
-        {
-            None,
-            ColorTint,
-            SpriteSwap,
-            Animation
-        }
-
         protected enum SelectionState
         {
             Normal,
@@ -35,15 +24,9 @@ namespace UnityEngine.UI
         }
 
         [SerializeField] private Navigation m_Navigation = Navigation.defaultNavigation;
-        [SerializeField] private Transition m_Transition = Transition.ColorTint;
         [SerializeField] private ColorBlock m_Colors = ColorBlock.defaultColorBlock;
-        [SerializeField] private SpriteState m_SpriteState;
-        [SerializeField] private AnimationTriggers m_AnimationTriggers = new AnimationTriggers();
         [SerializeField] private bool m_Interactable = true;
         [SerializeField] private Graphic m_TargetGraphic;
-
-        private bool m_GroupsAllowInteraction = true;
-        private readonly List<CanvasGroup> m_CanvasGroupCache = new List<CanvasGroup>();
 
         private bool isPointerInside { get; set; }
         private bool isPointerDown { get; set; }
@@ -52,10 +35,7 @@ namespace UnityEngine.UI
         protected Selectable() { }
 
         public Navigation navigation { get { return m_Navigation; } set { m_Navigation = value; OnSetProperty(); } }
-        public Transition transition { get { return m_Transition; } set { m_Transition = value; OnSetProperty(); } }
         public ColorBlock colors { get { return m_Colors; } set { m_Colors = value; OnSetProperty(); } }
-        public SpriteState spriteState { get { return m_SpriteState; } set { m_SpriteState = value; OnSetProperty(); } }
-        public AnimationTriggers animationTriggers { get { return m_AnimationTriggers; } set { m_AnimationTriggers = value; OnSetProperty(); } }
         public Graphic targetGraphic { get { return m_TargetGraphic; } set { m_TargetGraphic = value; OnSetProperty(); } }
 
         // Turning it off drops the selection if this object has it.
@@ -73,61 +53,15 @@ namespace UnityEngine.UI
             }
         }
 
-        public Image image
-        {
-            get { return m_TargetGraphic as Image; }
-            set { m_TargetGraphic = value; }
-        }
-
-        public Animator animator
-        {
-            get { return GetComponent<Animator>(); }
-        }
-
         protected override void Awake()
         {
             if (m_TargetGraphic == null)
                 m_TargetGraphic = GetComponent<Graphic>();
         }
 
-        protected override void OnCanvasGroupChanged()
-        {
-            bool groupAllowInteraction = true;
-            Transform t = transform;
-            while (t != null)
-            {
-                t.GetComponents(m_CanvasGroupCache);
-                bool shouldBreak = false;
-                for (var i = 0; i < m_CanvasGroupCache.Count; i++)
-                {
-                    if (!m_CanvasGroupCache[i].interactable)
-                    {
-                        groupAllowInteraction = false;
-                        shouldBreak = true;
-                    }
-                    if (m_CanvasGroupCache[i].ignoreParentGroups)
-                        shouldBreak = true;
-                }
-                if (shouldBreak)
-                    break;
-                t = t.parent;
-            }
-
-            if (groupAllowInteraction != m_GroupsAllowInteraction)
-            {
-                m_GroupsAllowInteraction = groupAllowInteraction;
-                OnSetProperty();
-            }
-        }
-
         public virtual bool IsInteractable()
         {
-            return m_GroupsAllowInteraction && m_Interactable;
-        }
-
-        protected override void OnDidApplyAnimationProperties()
-        {
-            OnSetProperty();
+            return m_Interactable;
         }
 
         protected override void OnEnable()
@@ -138,12 +72,6 @@ namespace UnityEngine.UI
             if (hasSelection)
                 state = SelectionState.Highlighted;
             DoStateTransition(state, true);
-        }
-
-        protected override void OnTransformParentChanged()
-        {
-            base.OnTransformParentChanged();
-            OnCanvasGroupChanged();
         }
 
         private void OnSetProperty()
@@ -176,24 +104,11 @@ namespace UnityEngine.UI
 
         protected virtual void InstantClearState()
         {
-            string triggerName = m_AnimationTriggers.normalTrigger;
-
             isPointerInside = false;
             isPointerDown = false;
             hasSelection = false;
 
-            switch (m_Transition)
-            {
-                case Transition.ColorTint:
-                    StartColorTween(Color.white, true);
-                    break;
-                case Transition.SpriteSwap:
-                    DoSpriteSwap(null);
-                    break;
-                case Transition.Animation:
-                    TriggerAnimation(triggerName);
-                    break;
-            }
+            StartColorTween(Color.white, true);
         }
 
         protected virtual void DoStateTransition(SelectionState state, bool instant)
@@ -202,55 +117,29 @@ namespace UnityEngine.UI
                 return;
 
             Color tintColor;
-            Sprite transitionSprite;
-            string triggerName;
-
             switch (state)
             {
                 case SelectionState.Normal:
                     tintColor = m_Colors.normalColor;
-                    transitionSprite = null;
-                    triggerName = m_AnimationTriggers.normalTrigger;
                     break;
                 case SelectionState.Highlighted:
                     tintColor = m_Colors.highlightedColor;
-                    transitionSprite = m_SpriteState.highlightedSprite;
-                    triggerName = m_AnimationTriggers.highlightedTrigger;
                     break;
                 case SelectionState.Pressed:
                     tintColor = m_Colors.pressedColor;
-                    transitionSprite = m_SpriteState.pressedSprite;
-                    triggerName = m_AnimationTriggers.pressedTrigger;
                     break;
                 case SelectionState.Selected:
                     tintColor = m_Colors.selectedColor;
-                    transitionSprite = m_SpriteState.selectedSprite;
-                    triggerName = m_AnimationTriggers.selectedTrigger;
                     break;
                 case SelectionState.Disabled:
                     tintColor = m_Colors.disabledColor;
-                    transitionSprite = m_SpriteState.disabledSprite;
-                    triggerName = m_AnimationTriggers.disabledTrigger;
                     break;
                 default:
                     tintColor = Color.black;
-                    transitionSprite = null;
-                    triggerName = string.Empty;
                     break;
             }
 
-            switch (m_Transition)
-            {
-                case Transition.ColorTint:
-                    StartColorTween(tintColor * m_Colors.colorMultiplier, instant);
-                    break;
-                case Transition.SpriteSwap:
-                    DoSpriteSwap(transitionSprite);
-                    break;
-                case Transition.Animation:
-                    TriggerAnimation(triggerName);
-                    break;
-            }
+            StartColorTween(tintColor * m_Colors.colorMultiplier, instant);
         }
 
         // The enabled, interactable selectable that lies most in the direction, nearest first.
@@ -364,34 +253,6 @@ namespace UnityEngine.UI
             if (m_TargetGraphic == null)
                 return;
             m_TargetGraphic.CrossFadeColor(targetColor, instant ? 0f : m_Colors.fadeDuration, true, true);
-        }
-
-        private void DoSpriteSwap(Sprite newSprite)
-        {
-            if (image == null)
-                return;
-            image.overrideSprite = newSprite;
-        }
-
-        private void TriggerAnimation(string triggername)
-        {
-            if (transition != Transition.Animation || animator == null || !animator.isActiveAndEnabled || string.IsNullOrEmpty(triggername))
-                return;
-
-            animator.ResetTrigger(m_AnimationTriggers.normalTrigger);
-            animator.ResetTrigger(m_AnimationTriggers.highlightedTrigger);
-            animator.ResetTrigger(m_AnimationTriggers.pressedTrigger);
-            animator.ResetTrigger(m_AnimationTriggers.selectedTrigger);
-            animator.ResetTrigger(m_AnimationTriggers.disabledTrigger);
-
-            animator.SetTrigger(triggername);
-        }
-
-        protected bool IsHighlighted()
-        {
-            if (!IsActive() || !IsInteractable())
-                return false;
-            return isPointerInside && !isPointerDown && !hasSelection;
         }
 
         protected bool IsPressed()

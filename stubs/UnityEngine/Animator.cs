@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Animator and its structs (Unity engine API). No state machine: the animator keeps its
 // parameters, and the current state's normalizedTime moves on with time (length 1 s unless the controller has a clip).
-// Play/CrossFade switch the recorded state and restart it.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -13,7 +12,6 @@ namespace UnityEngine
         readonly Dictionary<int, float> m_FloatVelocities = new Dictionary<int, float>();
         readonly Dictionary<int, int> m_Ints = new Dictionary<int, int>();
         readonly Dictionary<int, bool> m_Bools = new Dictionary<int, bool>();
-        readonly Dictionary<int, float> m_LayerWeights = new Dictionary<int, float>();
         string m_StateName = "Entry";
         float m_StateTime;
 
@@ -24,9 +22,6 @@ namespace UnityEngine
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public Vector3 deltaPosition { get { return Vector3.zero; } }
         public Quaternion deltaRotation { get { return Quaternion.identity; } }
-        public bool isInitialized { get { return m_Awoken && m_GameObject.activeInHierarchy; } }
-        public int layerCount { get { return 1; } }
-        public bool hasRootMotion { get { return false; } }
 
         #region Hashes
         static readonly uint[] s_CrcTable = BuildCrcTable();
@@ -69,8 +64,6 @@ namespace UnityEngine
         public int GetInteger(int id) { int v; return m_Ints.TryGetValue(id, out v) ? v : 0; }
         public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
         public void SetBool(int id, bool value) { m_Bools[id] = value; }
-        public bool GetBool(string name) { return GetBool(StringToHash(name)); }
-        public bool GetBool(int id) { bool v; return m_Bools.TryGetValue(id, out v) && v; }
         /// <summary>A trigger is a bool that stays set until reset (there is no state machine to consume it).</summary>
         public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
         public void SetTrigger(int id) { m_Bools[id] = true; }
@@ -100,26 +93,8 @@ namespace UnityEngine
             float length = StateLength;
             return new AnimatorStateInfo(m_StateName, m_StateTime / length, length, speed);
         }
-        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(null, 0f, 0f, 0f); }
-        public bool IsInTransition(int layerIndex) { return false; }
 
-        public void Play(string stateName) { Play(stateName, -1, 0f); }
-        public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
-        public void Play(string stateName, int layer, float normalizedTime)
-        {
-            m_StateName = stateName;
-            m_StateTime = (float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime) * StateLength;
-        }
-        public void CrossFade(string stateName, float normalizedTransitionDuration) { Play(stateName, -1, 0f); }
-        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer) { Play(stateName, layer, 0f); }
         public void ForceStateNormalizedTime(float normalizedTime) { m_StateTime = normalizedTime * StateLength; }
-        public float GetLayerWeight(int layerIndex) { float w; return m_LayerWeights.TryGetValue(layerIndex, out w) ? w : (layerIndex == 0 ? 1f : 0f); }
-        public void SetLayerWeight(int layerIndex, float weight) { m_LayerWeights[layerIndex] = weight; }
-        public void Rebind()
-        {
-            m_StateName = "Entry";
-            m_StateTime = 0f;
-        }
 
         /// <summary>Evaluates the animator by deltaTime seconds (scaled by speed).</summary>
         public void Update(float deltaTime) { m_StateTime += deltaTime * speed; }
@@ -149,15 +124,6 @@ namespace UnityEngine
         }
 
         public float normalizedTime { get { return m_NormalizedTime; } }
-        public float length { get { return m_Length; } }
-        public float speed { get { return m_Speed; } }
-        public float speedMultiplier { get { return 1f; } }
-        public bool loop { get { return false; } }
-        public int shortNameHash { get { return m_Name == null ? 0 : Animator.StringToHash(m_Name); } }
-        public int fullPathHash { get { return m_Name == null ? 0 : Animator.StringToHash("Base Layer." + m_Name); } }
-        public int nameHash { get { return fullPathHash; } }
-        public int tagHash { get { return 0; } }
-        public bool IsName(string name) { return m_Name != null && (name == m_Name || name == "Base Layer." + m_Name); }
         /// <summary>States carry no tags (there is no controller asset).</summary>
         public bool IsTag(string tag) { return false; }
     }
@@ -188,8 +154,6 @@ namespace UnityEngine
             get { return m_Clips; }
             internal set { m_Clips = value ?? new AnimationClip[0]; }
         }
-        /// <summary>Gives the controller its clips (the Player or a test; the controller asset is not here).</summary>
-        public void SetClips(params AnimationClip[] clips) { m_Clips = clips ?? new AnimationClip[0]; }
     }
 
     public class AnimationClip : Object
@@ -197,8 +161,6 @@ namespace UnityEngine
         public AnimationClip() { }
 
         public float length { get; set; }
-        public float frameRate { get; set; } = 60f;
-        public bool legacy { get; set; }
     }
 
     /// <summary>Legacy Animation component: only its enabled flag is used.</summary>

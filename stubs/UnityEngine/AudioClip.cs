@@ -12,9 +12,6 @@ namespace UnityEngine
         internal AudioClip() { }
 
         public float length { get { return m_Frequency > 0 ? (float)m_Samples / m_Frequency : 0f; } }
-        public int samples { get { return m_Samples; } }
-        public int frequency { get { return m_Frequency; } }
-        public int channels { get { return m_Channels; } }
 
         /// <summary>Reads the format and data chunk sizes of a RIFF/WAVE file.</summary>
         internal static AudioClip FromWav(string name, byte[] data)

@@ -15,7 +15,6 @@ namespace UnityEngine
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
         public float spatialBlend { get; set; }
         public float spread { get; set; }
@@ -37,11 +36,6 @@ namespace UnityEngine
             m_Paused = false;
             m_Time = 0f;
             m_Delay = 0f;
-        }
-        public void PlayDelayed(float delay)
-        {
-            Play();
-            m_Delay = delay;
         }
         public void Stop()
         {
@@ -88,7 +82,6 @@ namespace UnityEngine
 
     public sealed class AudioListener : Behaviour
     {
-        public static float volume { get; set; } = 1f;
         public static bool pause { get; set; }
     }
 }

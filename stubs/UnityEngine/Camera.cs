@@ -15,10 +15,6 @@ namespace UnityEngine
         public float farClipPlane { get; set; } = 1000f;
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
-        public float depth { get; set; }
-        public int cullingMask { get; set; } = -1;
-        public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
-        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public RenderTexture targetTexture { get; set; }
         /// <summary>Normalised viewport rect on the screen.</summary>
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
@@ -35,7 +31,6 @@ namespace UnityEngine
                 return null;
             }
         }
-        public static Camera current { get { return null; } }
         public static Camera[] allCameras
         {
             get
@@ -56,8 +51,6 @@ namespace UnityEngine
                 return new Rect(r.x * w, r.y * h, r.width * w, r.height * h);
             }
         }
-        public int pixelWidth { get { return (int)pixelRect.width; } }
-        public int pixelHeight { get { return (int)pixelRect.height; } }
         public float aspect
         {
             get
@@ -68,7 +61,6 @@ namespace UnityEngine
             }
             set { m_Aspect = value; }
         }
-        public void ResetAspect() { m_Aspect = -1f; }
 
         public Matrix4x4 projectionMatrix
         {
@@ -84,7 +76,6 @@ namespace UnityEngine
             }
             set { m_Projection = value; }
         }
-        public void ResetProjectionMatrix() { m_Projection = null; }
 
         /// <summary>World to camera space (camera looks down -z), like Unity.</summary>
         public Matrix4x4 worldToCameraMatrix
@@ -103,12 +94,6 @@ namespace UnityEngine
             Vector4 clip = projectionMatrix * new Vector4(view.x, view.y, view.z, 1f);
             float w = clip.w != 0f ? clip.w : 1E-6f;
             return new Vector3((clip.x / w + 1f) * 0.5f, (clip.y / w + 1f) * 0.5f, -view.z);
-        }
-        public Vector3 WorldToScreenPoint(Vector3 position)
-        {
-            Vector3 v = WorldToViewportPoint(position);
-            Rect pr = pixelRect;
-            return new Vector3(pr.x + v.x * pr.width, pr.y + v.y * pr.height, v.z);
         }
         public Vector3 ViewportToWorldPoint(Vector3 position)
         {
@@ -130,41 +115,8 @@ namespace UnityEngine
             }
             return cameraToWorldMatrix.MultiplyPoint3x4(view);
         }
-        public Vector3 ScreenToWorldPoint(Vector3 position)
-        {
-            Rect pr = pixelRect;
-            return ViewportToWorldPoint(new Vector3((position.x - pr.x) / pr.width, (position.y - pr.y) / pr.height, position.z));
-        }
-        public Vector3 ScreenToViewportPoint(Vector3 position)
-        {
-            Rect pr = pixelRect;
-            return new Vector3((position.x - pr.x) / pr.width, (position.y - pr.y) / pr.height, position.z);
-        }
-        public Vector3 ViewportToScreenPoint(Vector3 position)
-        {
-            Rect pr = pixelRect;
-            return new Vector3(pr.x + position.x * pr.width, pr.y + position.y * pr.height, position.z);
-        }
-        public Ray ViewportPointToRay(Vector3 position)
-        {
-            Vector3 a = ViewportToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
-            Vector3 b = ViewportToWorldPoint(new Vector3(position.x, position.y, nearClipPlane + 1f));
-            return new Ray(orthographic ? a : transform.position, b - a);
-        }
-        public Ray ScreenPointToRay(Vector3 position) { return ViewportPointToRay(ScreenToViewportPoint(position)); }
-
-        public void Render() { }
 
         internal override void EngineAttached() { s_Cameras.Add(this); }
         internal override void EngineDestroy() { s_Cameras.Remove(this); }
-    }
-
-    public enum CameraClearFlags
-    {
-        Skybox = 1,
-        Color = 2,
-        SolidColor = 2,
-        Depth = 3,
-        Nothing = 4
     }
 }

@@ -15,12 +15,10 @@ namespace UnityEngine
             set { m_Enabled = value; }
         }
         public bool isTrigger { get; set; }
-        public float contactOffset { get; set; } = 0.01f;
         public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(true); } }
         public Bounds bounds { get { return WorldBounds(); } }
 
         internal virtual Bounds WorldBounds() { return new Bounds(transform.position, Vector3.zero); }
-        internal virtual Bounds WorldBounds(float inflate) { Bounds b = WorldBounds(); b.Expand(inflate * 2f); return b; }
         /// <summary>Ray (unit direction) against the shape grown by inflate; t is the entry distance (0 when starting inside).</summary>
         internal virtual bool IntersectRay(Vector3 origin, Vector3 dir, float inflate, out float t, out Vector3 normal)
         {
@@ -36,11 +34,6 @@ namespace UnityEngine
         internal bool ActiveForPhysics
         {
             get { return !m_Destroyed && m_Enabled && m_GameObject != null && m_GameObject.activeInHierarchy; }
-        }
-
-        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
-        {
-            return Physics.RaycastCollider(this, ray.origin, ray.direction, maxDistance, 0f, out hitInfo);
         }
 
         internal override void EngineAttached() { Physics.s_Colliders.Add(this); }

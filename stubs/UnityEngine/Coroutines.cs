@@ -144,23 +144,9 @@ namespace UnityEngine
             }
         }
 
-        internal static void Stop(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine c in s_Running.ToArray())
-            {
-                if (c.m_Owner == (object)owner && c.m_Routine == routine) Finish(c);
-            }
-        }
         internal static void Stop(MonoBehaviour owner, Coroutine routine)
         {
             if (routine != null && routine.m_Owner == (object)owner) Finish(routine);
-        }
-        internal static void Stop(MonoBehaviour owner, string methodName)
-        {
-            foreach (Coroutine c in s_Running.ToArray())
-            {
-                if (c.m_Owner == (object)owner && c.m_MethodName == methodName) Finish(c);
-            }
         }
         internal static void StopAll(MonoBehaviour owner)
         {

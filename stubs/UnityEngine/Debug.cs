@@ -7,8 +7,6 @@ namespace UnityEngine
     {
         static readonly object s_Lock = new object();
 
-        public static bool isDebugBuild { get { return false; } }
-
         static void Write(LogType type, string message)
         {
             string prefix = type == LogType.Warning ? "[Warning] " : (type == LogType.Log ? string.Empty : "[Error] ");
@@ -21,14 +19,9 @@ namespace UnityEngine
         static string Str(object message) { return message == null ? "Null" : message.ToString(); }
 
         public static void Log(object message) { Write(LogType.Log, Str(message)); }
-        public static void Log(object message, Object context) { Write(LogType.Log, Str(message)); }
-        public static void LogFormat(string format, params object[] args) { Write(LogType.Log, string.Format(format, args)); }
         public static void LogWarning(object message) { Write(LogType.Warning, Str(message)); }
-        public static void LogWarning(object message, Object context) { Write(LogType.Warning, Str(message)); }
-        public static void LogWarningFormat(string format, params object[] args) { Write(LogType.Warning, string.Format(format, args)); }
         public static void LogError(object message) { Write(LogType.Error, Str(message)); }
         public static void LogError(object message, Object context) { Write(LogType.Error, Str(message)); }
-        public static void LogErrorFormat(string format, params object[] args) { Write(LogType.Error, string.Format(format, args)); }
         /// <summary>One line "[Error] Type: message" on Console.Out; the full exception with its stack goes to Console.Error.</summary>
         public static void LogException(Exception exception) { LogException(exception, null); }
         public static void LogException(Exception exception, Object context)
@@ -39,21 +32,6 @@ namespace UnityEngine
                 Console.Error.WriteLine(exception.ToString());
             }
         }
-        public static void Assert(bool condition)
-        {
-            if (!condition) Write(LogType.Assert, "Assertion failed");
-        }
-        public static void Assert(bool condition, object message)
-        {
-            if (!condition) Write(LogType.Assert, Str(message));
-        }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
-        public static void Break() { }
     }
 
     public enum LogType
@@ -69,7 +47,6 @@ namespace UnityEngine
     {
         public UnityException() { }
         public UnityException(string message) : base(message) { }
-        public UnityException(string message, Exception innerException) : base(message, innerException) { }
     }
 
     public class MissingReferenceException : Exception

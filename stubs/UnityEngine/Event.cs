@@ -7,7 +7,6 @@ namespace UnityEngine
 
         public EventType type { get; set; }
         public KeyCode keyCode { get; set; }
-        public char character { get; set; }
         public int button { get; set; }
         public Vector2 mousePosition { get; set; }
         public bool isKey { get { return type == EventType.KeyDown || type == EventType.KeyUp; } }
@@ -15,7 +14,6 @@ namespace UnityEngine
         {
             get { return type == EventType.MouseDown || type == EventType.MouseUp || type == EventType.MouseMove || type == EventType.MouseDrag; }
         }
-        public void Use() { type = EventType.Used; }
     }
 
     public enum EventType

@@ -39,7 +39,6 @@ namespace UnityEngine
             }
         }
 
-        public GameObject gameObject { get { return this; } }
         public Transform transform { get { return m_Transform; } }
         public int layer { get { return m_Layer; } set { m_Layer = value; } }
         public string tag { get { return m_Tag; } set { m_Tag = string.IsNullOrEmpty(value) ? "Untagged" : value; } }
@@ -56,14 +55,6 @@ namespace UnityEngine
                     t = t.m_Parent;
                 }
                 return true;
-            }
-        }
-        public SceneManagement.Scene scene
-        {
-            get
-            {
-                if (m_IsAsset) return new SceneManagement.Scene(0);
-                return new SceneManagement.Scene(m_Transform.root.m_GameObject.m_SceneHandle);
             }
         }
 
@@ -105,23 +96,6 @@ namespace UnityEngine
         {
             return (T)(object)GetComponent(typeof(T));
         }
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in m_Components)
-            {
-                if (!c.m_Destroyed && (c.GetType().Name == type || c.GetType().FullName == type)) return c;
-            }
-            return null;
-        }
-        public Component[] GetComponents(Type type)
-        {
-            List<Component> list = new List<Component>();
-            foreach (Component c in m_Components)
-            {
-                if (!c.m_Destroyed && type.IsInstanceOfType(c)) list.Add(c);
-            }
-            return list.ToArray();
-        }
         public T[] GetComponents<T>()
         {
             List<T> list = new List<T>();
@@ -137,24 +111,6 @@ namespace UnityEngine
             }
         }
 
-        public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
-        public Component GetComponentInChildren(Type type, bool includeInactive)
-        {
-            if (includeInactive || activeInHierarchy)
-            {
-                Component c = GetComponent(type);
-                if (c != null) return c;
-            }
-            foreach (Transform child in m_Transform.m_Children)
-            {
-                Component c = child.m_GameObject.GetComponentInChildren(type, includeInactive);
-                if (c != null) return c;
-            }
-            return null;
-        }
-        public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T), false); }
-        public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
-
         internal void CollectInChildren(Type type, bool includeInactive, List<Component> results)
         {
             if (includeInactive || activeInHierarchy)
@@ -168,13 +124,6 @@ namespace UnityEngine
             {
                 child.m_GameObject.CollectInChildren(type, includeInactive, results);
             }
-        }
-        public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-        {
-            List<Component> list = new List<Component>();
-            CollectInChildren(type, includeInactive, list);
-            return list.ToArray();
         }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive)
@@ -190,9 +139,7 @@ namespace UnityEngine
             results.Clear();
             foreach (Component c in list) results.Add((T)(object)c);
         }
-        public void GetComponentsInChildren<T>(List<T> results) { GetComponentsInChildren(false, results); }
 
-        public Component GetComponentInParent(Type type) { return GetComponentInParent(type, false); }
         public Component GetComponentInParent(Type type, bool includeInactive)
         {
             Transform t = m_Transform;
@@ -209,29 +156,6 @@ namespace UnityEngine
         }
         public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T), false); }
         public T GetComponentInParent<T>(bool includeInactive) { return (T)(object)GetComponentInParent(typeof(T), includeInactive); }
-        public Component[] GetComponentsInParent(Type type) { return GetComponentsInParent(type, false); }
-        public Component[] GetComponentsInParent(Type type, bool includeInactive)
-        {
-            List<Component> list = new List<Component>();
-            Transform t = m_Transform;
-            while (t != null)
-            {
-                if (includeInactive || t.m_GameObject.activeInHierarchy)
-                {
-                    list.AddRange(t.m_GameObject.GetComponents(type));
-                }
-                t = t.m_Parent;
-            }
-            return list.ToArray();
-        }
-        public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
-        public T[] GetComponentsInParent<T>(bool includeInactive)
-        {
-            Component[] arr = GetComponentsInParent(typeof(T), includeInactive);
-            T[] res = new T[arr.Length];
-            for (int i = 0; i < arr.Length; i++) res[i] = (T)(object)arr[i];
-            return res;
-        }
         #endregion
 
         #region Find
@@ -256,7 +180,6 @@ namespace UnityEngine
             }
             return null;
         }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
         public static GameObject FindGameObjectWithTag(string tag)
         {
             foreach (GameObject go in Engine.s_GameObjects.ToArray())
@@ -264,15 +187,6 @@ namespace UnityEngine
                 if (!go.m_Destroyed && go.activeInHierarchy && go.m_Tag == tag) return go;
             }
             return null;
-        }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> list = new List<GameObject>();
-            foreach (GameObject go in Engine.s_GameObjects.ToArray())
-            {
-                if (!go.m_Destroyed && go.activeInHierarchy && go.m_Tag == tag) list.Add(go);
-            }
-            return list.ToArray();
         }
         #endregion
 

@@ -7,11 +7,7 @@ namespace UnityEngine
     public static class Gizmos
     {
         public static Color color { get; set; } = Color.white;
-        public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
         public static void DrawLine(Vector3 from, Vector3 to) { }
-        public static void DrawRay(Vector3 from, Vector3 direction) { }
-        public static void DrawWireCube(Vector3 center, Vector3 size) { }
-        public static void DrawWireSphere(Vector3 center, float radius) { }
     }
 
     public static class GL
@@ -24,13 +20,10 @@ namespace UnityEngine
         public static void PushMatrix() { s_Viewports.Push(s_Viewport); }
         public static void PopMatrix() { if (s_Viewports.Count > 0) s_Viewport = s_Viewports.Pop(); }
         public static void Viewport(Rect pixelRect) { s_Viewport = pixelRect; }
-        public static void LoadOrtho() { }
-        public static void LoadIdentity() { }
     }
 
     public static class Graphics
     {
         public static void DrawMeshNow(Mesh mesh, Matrix4x4 matrix) { }
-        public static void DrawMeshNow(Mesh mesh, Vector3 position, Quaternion rotation) { }
     }
 }

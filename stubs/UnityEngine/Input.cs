@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Input (Unity engine API). It reports what the Player feeds it for the current frame:
-// Input.SetKey / SetButton / SetAxis / SetMouseButton / mousePosition / mouseScrollDelta; the Down/Up flags last one frame.
+// Input.SetKey / SetButton / SetAxis / mousePosition / mouseScrollDelta; the Down/Up flags last one frame.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -55,11 +55,6 @@ namespace UnityEngine
         {
             s_Axes[axisName] = value;
         }
-        /// <summary>Sets mouse button 0..6 held or released (also the keys Mouse0..Mouse6).</summary>
-        public static void SetMouseButton(int button, bool down)
-        {
-            SetKey(KeyCode.Mouse0 + button, down);
-        }
         public static Vector3 mousePosition { get; set; }
         /// <summary>Scroll of the current frame; cleared at the end of the frame.</summary>
         public static Vector2 mouseScrollDelta { get; set; }
@@ -105,75 +100,11 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) { return !ResetThisFrame && s_Held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return !ResetThisFrame && s_Down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return !ResetThisFrame && s_Up.Contains(key); }
-        public static bool GetKey(string name) { return GetKey(KeyFromName(name)); }
-        public static bool GetKeyDown(string name) { return GetKeyDown(KeyFromName(name)); }
-        public static bool GetKeyUp(string name) { return GetKeyUp(KeyFromName(name)); }
 
-        /// <summary>Unity's key names: "a", "1", "[1]", "up", "left shift", "space", "f1", "mouse 0", "joystick 1 button 0"...</summary>
-        internal static KeyCode KeyFromName(string name)
-        {
-            string n = (name ?? string.Empty).Trim().ToLowerInvariant();
-            if (n.Length == 1)
-            {
-                char ch = n[0];
-                if (ch >= 'a' && ch <= 'z') return KeyCode.A + (ch - 'a');
-                if (ch >= '0' && ch <= '9') return KeyCode.Alpha0 + (ch - '0');
-                if (ch > ' ' && ch < 'a' && Enum.IsDefined(typeof(KeyCode), (int)ch)) return (KeyCode)ch;
-            }
-            if (n.Length == 3 && n[0] == '[' && n[2] == ']' && n[1] >= '0' && n[1] <= '9') return KeyCode.Keypad0 + (n[1] - '0');
-            switch (n)
-            {
-                case "up": return KeyCode.UpArrow;
-                case "down": return KeyCode.DownArrow;
-                case "left": return KeyCode.LeftArrow;
-                case "right": return KeyCode.RightArrow;
-                case "backspace": return KeyCode.Backspace;
-                case "tab": return KeyCode.Tab;
-                case "return": return KeyCode.Return;
-                case "enter": return KeyCode.KeypadEnter;
-                case "escape": return KeyCode.Escape;
-                case "space": return KeyCode.Space;
-                case "delete": return KeyCode.Delete;
-                case "insert": return KeyCode.Insert;
-                case "home": return KeyCode.Home;
-                case "end": return KeyCode.End;
-                case "page up": return KeyCode.PageUp;
-                case "page down": return KeyCode.PageDown;
-                case "right shift": return KeyCode.RightShift;
-                case "left shift": return KeyCode.LeftShift;
-                case "right ctrl": return KeyCode.RightControl;
-                case "left ctrl": return KeyCode.LeftControl;
-                case "right alt": return KeyCode.RightAlt;
-                case "left alt": return KeyCode.LeftAlt;
-                case "right cmd": return KeyCode.RightCommand;
-                case "left cmd": return KeyCode.LeftCommand;
-                case "numlock": return KeyCode.Numlock;
-                case "caps lock": return KeyCode.CapsLock;
-                case "scroll lock": return KeyCode.ScrollLock;
-            }
-            int num;
-            if (n.Length >= 2 && n[0] == 'f' && int.TryParse(n.Substring(1), out num) && num >= 1 && num <= 15) return KeyCode.F1 + (num - 1);
-            if (n.StartsWith("mouse ") && int.TryParse(n.Substring(6), out num) && num >= 0 && num <= 6) return KeyCode.Mouse0 + num;
-            if (n.StartsWith("joystick button ") && int.TryParse(n.Substring(16), out num) && num >= 0 && num < 20) return KeyCode.JoystickButton0 + num;
-            if (n.StartsWith("joystick "))
-            {
-                string[] parts = n.Split(' ');
-                int j, b;
-                if (parts.Length == 4 && parts[2] == "button" && int.TryParse(parts[1], out j) && int.TryParse(parts[3], out b) && j >= 1 && j <= 8 && b >= 0 && b < 20)
-                    return KeyCode.Joystick1Button0 + (j - 1) * 20 + b;
-            }
-            throw new ArgumentException("Input Key named: " + name + " is unknown");
-        }
-
-        public static bool anyKey
-        {
-            get { return !ResetThisFrame && (s_Held.Count > 0 || s_ButtonHeld.Count > 0); }
-        }
         public static bool anyKeyDown
         {
             get { return !ResetThisFrame && (s_Down.Count > 0 || s_ButtonDown.Count > 0); }
         }
-        public static string inputString { get { return ResetThisFrame ? string.Empty : s_InputString.ToString(); } }
         #endregion
 
         #region Buttons and axes
@@ -188,14 +119,10 @@ namespace UnityEngine
         public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
         /// <summary>All axes and buttons read as zero for the rest of this frame.</summary>
         public static void ResetInputAxes() { s_ResetFrame = Time.frameCount; }
-        public static string[] GetJoystickNames() { return new string[0]; }
         #endregion
 
         #region Mouse
-        public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
-        public static bool mousePresent { get { return true; } }
         #endregion
     }
 }

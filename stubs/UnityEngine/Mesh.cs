@@ -21,16 +21,6 @@ namespace UnityEngine
         public Vector2[] uv { get { return (Vector2[])m_Uv.Clone(); } set { m_Uv = (Vector2[])(value ?? new Vector2[0]).Clone(); } }
         public Color[] colors { get { return (Color[])m_Colors.Clone(); } set { m_Colors = (Color[])(value ?? new Color[0]).Clone(); } }
         public int[] triangles { get { return (int[])m_Triangles.Clone(); } set { m_Triangles = (int[])(value ?? new int[0]).Clone(); } }
-        public Bounds bounds
-        {
-            get
-            {
-                if (m_Vertices.Length == 0) return new Bounds(Vector3.zero, Vector3.zero);
-                Bounds b = new Bounds(m_Vertices[0], Vector3.zero);
-                foreach (Vector3 v in m_Vertices) b.Encapsulate(v);
-                return b;
-            }
-        }
 
         public void Clear()
         {
@@ -41,6 +31,5 @@ namespace UnityEngine
             m_Colors = new Color[0];
             m_Triangles = new int[0];
         }
-        public void RecalculateBounds() { }
     }
 }

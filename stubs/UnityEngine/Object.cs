@@ -66,8 +66,6 @@ namespace UnityEngine
             if (IsNativeNull(obj)) return;
             Engine.DestroyNow(obj);
         }
-        public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
-        public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
 
         /// <summary>Marks this object destroyed; overridden by GameObject/Component to run the engine's teardown.</summary>
         internal virtual void DestroyInternal()
@@ -91,26 +89,6 @@ namespace UnityEngine
         }
 
         #region Instantiate
-        public static Object Instantiate(Object original)
-        {
-            return Cloner.Clone(original, null, false, null, null);
-        }
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return Cloner.Clone(original, parent, false, null, null);
-        }
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-        {
-            return Cloner.Clone(original, parent, instantiateInWorldSpace, null, null);
-        }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Cloner.Clone(original, null, true, position, rotation);
-        }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            return Cloner.Clone(original, parent, true, position, rotation);
-        }
         public static T Instantiate<T>(T original) where T : Object
         {
             return (T)Cloner.Clone(original, null, false, null, null);
@@ -119,17 +97,9 @@ namespace UnityEngine
         {
             return (T)Cloner.Clone(original, parent, false, null, null);
         }
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)Cloner.Clone(original, parent, worldPositionStays, null, null);
-        }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             return (T)Cloner.Clone(original, null, true, position, rotation);
-        }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Cloner.Clone(original, parent, true, position, rotation);
         }
         #endregion
 
@@ -142,13 +112,6 @@ namespace UnityEngine
         public static T FindObjectOfType<T>() where T : Object
         {
             return (T)FindObjectOfType(typeof(T));
-        }
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            List<Object> list = Engine.FindObjects(type, false);
-            Object[] arr = (Object[])Array.CreateInstance(type, list.Count);
-            for (int i = 0; i < list.Count; i++) arr[i] = list[i];
-            return arr;
         }
         public static T[] FindObjectsOfType<T>() where T : Object
         {

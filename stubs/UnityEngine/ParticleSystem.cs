@@ -10,11 +10,6 @@ namespace UnityEngine
         internal bool m_EmissionEnabled = true;
 
         public bool isPlaying { get { return m_Playing && !m_Paused; } }
-        public bool isPaused { get { return m_Paused; } }
-        public bool isStopped { get { return !m_Playing && !m_Paused; } }
-        public bool isEmitting { get { return isPlaying && m_EmissionEnabled; } }
-        public float time { get { return m_Time; } set { m_Time = value; } }
-        public int particleCount { get { return 0; } }
 
         public EmissionModule emission { get { return new EmissionModule(this); } }
 
@@ -30,13 +25,6 @@ namespace UnityEngine
         {
             if (m_Playing) m_Paused = true;
             if (withChildren) foreach (ParticleSystem ps in Children()) ps.Pause(false);
-        }
-        public void Stop() { Stop(true); }
-        public void Stop(bool withChildren)
-        {
-            m_Playing = false;
-            m_Paused = false;
-            if (withChildren) foreach (ParticleSystem ps in Children()) ps.Stop(false);
         }
         public void Clear() { Clear(true); }
         public void Clear(bool withChildren)

@@ -17,8 +17,6 @@ namespace UnityEngine
         public Vector3 point { get { return m_Point; } set { m_Point = value; } }
         public Vector3 normal { get { return m_Normal; } set { m_Normal = value; } }
         public float distance { get { return m_Distance; } set { m_Distance = value; } }
-        public Transform transform { get { return m_Collider != null ? m_Collider.transform : null; } }
-        public Rigidbody rigidbody { get { return m_Collider != null ? m_Collider.attachedRigidbody : null; } }
     }
 
     public struct LayerMask
@@ -32,21 +30,10 @@ namespace UnityEngine
             "", "", "", "", "", "", "", ""
         };
 
-        int m_Mask;
-
-        public int value { get { return m_Mask; } set { m_Mask = value; } }
-
-        public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
-        public static implicit operator LayerMask(int intVal) { LayerMask m; m.m_Mask = intVal; return m; }
-
         public static int NameToLayer(string layerName)
         {
             if (string.IsNullOrEmpty(layerName)) return -1;
             return Array.IndexOf(s_Names, layerName);
-        }
-        public static string LayerToName(int layer)
-        {
-            return layer >= 0 && layer < 32 ? s_Names[layer] : string.Empty;
         }
         public static int GetMask(params string[] layerNames)
         {
@@ -65,7 +52,6 @@ namespace UnityEngine
     {
         public const int IgnoreRaycastLayer = 4;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = ~0;
 
         internal static readonly List<Collider> s_Colliders = new List<Collider>();
         internal static readonly List<Rigidbody> s_Bodies = new List<Rigidbody>();
@@ -133,64 +119,11 @@ namespace UnityEngine
         }
 
         #region Raycast
-        public static bool Raycast(Vector3 origin, Vector3 direction)
-        {
-            RaycastHit h;
-            return CastFirst(origin, direction, 0f, float.PositiveInfinity, DefaultRaycastLayers, QueryTriggerInteraction.UseGlobal, out h);
-        }
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance)
-        {
-            RaycastHit h;
-            return CastFirst(origin, direction, 0f, maxDistance, DefaultRaycastLayers, QueryTriggerInteraction.UseGlobal, out h);
-        }
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask)
-        {
-            RaycastHit h;
-            return CastFirst(origin, direction, 0f, maxDistance, layerMask, QueryTriggerInteraction.UseGlobal, out h);
-        }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo)
-        {
-            return CastFirst(origin, direction, 0f, float.PositiveInfinity, DefaultRaycastLayers, QueryTriggerInteraction.UseGlobal, out hitInfo);
-        }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
-        {
-            return CastFirst(origin, direction, 0f, maxDistance, DefaultRaycastLayers, QueryTriggerInteraction.UseGlobal, out hitInfo);
-        }
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
             return CastFirst(origin, direction, 0f, maxDistance, layerMask, QueryTriggerInteraction.UseGlobal, out hitInfo);
         }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask, QueryTriggerInteraction queryTriggerInteraction)
-        {
-            return CastFirst(origin, direction, 0f, maxDistance, layerMask, queryTriggerInteraction, out hitInfo);
-        }
-        public static bool Raycast(Ray ray)
-        {
-            return Raycast(ray.origin, ray.direction);
-        }
-        public static bool Raycast(Ray ray, float maxDistance)
-        {
-            return Raycast(ray.origin, ray.direction, maxDistance);
-        }
-        public static bool Raycast(Ray ray, float maxDistance, int layerMask)
-        {
-            return Raycast(ray.origin, ray.direction, maxDistance, layerMask);
-        }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo)
-        {
-            return Raycast(ray.origin, ray.direction, out hitInfo);
-        }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
-        {
-            return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance);
-        }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
-        {
-            return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask);
-        }
 
-        public static RaycastHit[] RaycastAll(Ray ray) { return RaycastAll(ray, float.PositiveInfinity, DefaultRaycastLayers); }
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance) { return RaycastAll(ray, maxDistance, DefaultRaycastLayers); }
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask)
         {
             return CastAll(ray.origin, ray.direction, 0f, maxDistance, layerMask, QueryTriggerInteraction.UseGlobal).ToArray();
@@ -206,8 +139,6 @@ namespace UnityEngine
             for (int i = 0; i < n; i++) results[i] = hits[i];
             return n;
         }
-        public static int RaycastNonAlloc(Ray ray, RaycastHit[] results) { return RaycastNonAlloc(ray, results, float.PositiveInfinity, DefaultRaycastLayers); }
-        public static int RaycastNonAlloc(Ray ray, RaycastHit[] results, float maxDistance) { return RaycastNonAlloc(ray, results, maxDistance, DefaultRaycastLayers); }
         public static int RaycastNonAlloc(Ray ray, RaycastHit[] results, float maxDistance, int layerMask)
         {
             return Fill(CastAll(ray.origin, ray.direction, 0f, maxDistance, layerMask, QueryTriggerInteraction.UseGlobal), results);
@@ -215,33 +146,13 @@ namespace UnityEngine
         #endregion
 
         #region SphereCast
-        public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo)
-        {
-            return CastFirst(origin, direction, radius, float.PositiveInfinity, DefaultRaycastLayers, QueryTriggerInteraction.UseGlobal, out hitInfo);
-        }
-        public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
-        {
-            return CastFirst(origin, direction, radius, maxDistance, DefaultRaycastLayers, QueryTriggerInteraction.UseGlobal, out hitInfo);
-        }
         public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
             return CastFirst(origin, direction, radius, maxDistance, layerMask, QueryTriggerInteraction.UseGlobal, out hitInfo);
         }
-        public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask, QueryTriggerInteraction queryTriggerInteraction)
-        {
-            return CastFirst(origin, direction, radius, maxDistance, layerMask, queryTriggerInteraction, out hitInfo);
-        }
-        public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float maxDistance, int layerMask)
-        {
-            return CastFirst(ray.origin, ray.direction, radius, maxDistance, layerMask, QueryTriggerInteraction.UseGlobal, out hitInfo);
-        }
         public static int SphereCastNonAlloc(Ray ray, float radius, RaycastHit[] results, float maxDistance, int layerMask)
         {
             return Fill(CastAll(ray.origin, ray.direction, radius, maxDistance, layerMask, QueryTriggerInteraction.UseGlobal), results);
-        }
-        public static int SphereCastNonAlloc(Vector3 origin, float radius, Vector3 direction, RaycastHit[] results, float maxDistance, int layerMask)
-        {
-            return Fill(CastAll(origin, direction, radius, maxDistance, layerMask, QueryTriggerInteraction.UseGlobal), results);
         }
         #endregion
 
@@ -331,12 +242,6 @@ namespace UnityEngine
 
         static readonly HashSet<long> s_Ignored = new HashSet<long>();
         static bool IsIgnored(Collider a, Collider b) { return s_Ignored.Contains(PairKey(a, b)); }
-        public static void IgnoreCollision(Collider collider1, Collider collider2) { IgnoreCollision(collider1, collider2, true); }
-        public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore)
-        {
-            if (ignore) s_Ignored.Add(PairKey(collider1, collider2));
-            else s_Ignored.Remove(PairKey(collider1, collider2));
-        }
 
         static void UpdateTriggers()
         {

@@ -30,8 +30,6 @@ namespace UnityEngine
             return s_Rng.Next(min, max);
         }
         [Obsolete("Use Random.Range instead")]
-        public static float RandomRange(float min, float max) { return Range(min, max); }
-        [Obsolete("Use Random.Range instead")]
         public static int RandomRange(int min, int max) { return Range(min, max); }
 
         public static Vector2 insideUnitCircle

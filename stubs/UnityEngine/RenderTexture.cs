@@ -21,9 +21,7 @@ namespace UnityEngine
         public int depth { get; set; }
         public RenderTextureFormat format { get; set; }
 
-        public bool Create() { m_Created = true; return true; }
         public bool IsCreated() { return m_Created; }
-        public void Release() { m_Created = false; }
     }
 
     public enum RenderTextureFormat

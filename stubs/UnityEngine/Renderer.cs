@@ -15,8 +15,6 @@ namespace UnityEngine
         {
             get { return enabled && m_GameObject.activeInHierarchy && Camera.allCameras.Length > 0; }
         }
-        public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
 
         public Material sharedMaterial
         {
@@ -63,7 +61,6 @@ namespace UnityEngine
             }
             set { sharedMaterials = value; m_Instances = (Material[])m_SharedMaterials.Clone(); }
         }
-        public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
     }
 
     public class MeshRenderer : Renderer
@@ -79,16 +76,12 @@ namespace UnityEngine
     {
         Vector3[] m_Positions = new Vector3[2];
 
-        public bool useWorldSpace { get; set; } = true;
-        public float startWidth { get; set; } = 1f;
-        public float endWidth { get; set; } = 1f;
         public int positionCount
         {
             get { return m_Positions.Length; }
             set { System.Array.Resize(ref m_Positions, value < 0 ? 0 : value); }
         }
         public void SetPosition(int index, Vector3 position) { m_Positions[index] = position; }
-        public Vector3 GetPosition(int index) { return m_Positions[index]; }
     }
 
     public sealed class MeshFilter : Component
@@ -96,19 +89,5 @@ namespace UnityEngine
         Mesh m_Mesh;
 
         public Mesh sharedMesh { get { return m_Mesh; } set { m_Mesh = value; } }
-        public Mesh mesh
-        {
-            get
-            {
-                if (m_Mesh != null && !m_Mesh.name.EndsWith(" Instance"))
-                {
-                    Mesh copy = (Mesh)Object.Instantiate(m_Mesh);
-                    copy.name = m_Mesh.name + " Instance";
-                    m_Mesh = copy;
-                }
-                return m_Mesh;
-            }
-            set { m_Mesh = value; }
-        }
     }
 }

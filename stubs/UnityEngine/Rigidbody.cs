@@ -26,11 +26,6 @@ namespace UnityEngine
             get { return transform.position; }
             set { transform.position = value; }
         }
-        public Quaternion rotation
-        {
-            get { return transform.rotation; }
-            set { transform.rotation = value; }
-        }
 
         public void MovePosition(Vector3 position) { m_MoveTarget = position; m_Sleeping = false; }
         public void Sleep() { m_Sleeping = true; m_Velocity = Vector3.zero; angularVelocity = Vector3.zero; }

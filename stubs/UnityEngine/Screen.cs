@@ -9,11 +9,6 @@ namespace UnityEngine
         public static int width { get { return s_Width; } }
         public static int height { get { return s_Height; } }
         public static bool fullScreen { get; set; } = true;
-        public static float dpi { get { return 96f; } }
-        public static Resolution currentResolution
-        {
-            get { return new Resolution { width = s_Width, height = s_Height, refreshRate = 60 }; }
-        }
         public static Resolution[] resolutions
         {
             get
@@ -32,10 +27,6 @@ namespace UnityEngine
             s_Width = width;
             s_Height = height;
             fullScreen = fullscreen;
-        }
-        public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate)
-        {
-            SetResolution(width, height, fullscreen);
         }
 
         internal static void Reset()

@@ -9,8 +9,6 @@ namespace UnityEngine
         static readonly string[] s_Names = { "Very Low", "Low", "Medium", "High", "Very High", "Ultra" };
         static int s_Level = 5;
 
-        public static string[] names { get { return (string[])s_Names.Clone(); } }
-        public static int GetQualityLevel() { return s_Level; }
         public static void SetQualityLevel(int index) { SetQualityLevel(index, true); }
         public static void SetQualityLevel(int index, bool applyExpensiveChanges)
         {
@@ -18,20 +16,11 @@ namespace UnityEngine
         }
         public static int masterTextureLimit { get; set; }
         public static int vSyncCount { get; set; } = 1;
-        public static int antiAliasing { get; set; }
     }
 
     public static class Cursor
     {
         public static bool visible { get; set; } = true;
-        public static CursorLockMode lockState { get; set; }
-    }
-
-    public enum CursorLockMode
-    {
-        None = 0,
-        Locked = 1,
-        Confined = 2
     }
 
     public static class SystemInfo
@@ -44,8 +33,5 @@ namespace UnityEngine
         public static int graphicsMemorySize { get { return 2048; } }
         public static int maxTextureSize { get { return 16384; } }
         public static string graphicsDeviceVersion { get { return "OpenGL 4.5 (stand-in)"; } }
-        public static string graphicsDeviceName { get { return "Stand-in GPU"; } }
-        public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
-        public static string deviceUniqueIdentifier { get { return Environment.MachineName; } }
     }
 }

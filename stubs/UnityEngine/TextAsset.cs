@@ -11,7 +11,6 @@ namespace UnityEngine
         public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text ?? string.Empty); }
         internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
 
-        public byte[] bytes { get { return (byte[])m_Bytes.Clone(); } }
         public string text
         {
             get

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.WWW, WWWForm and AssetBundle (Unity engine API). There is no network: file:// URLs read the
-// file, any other URL ends at once with the error "no network". Asset bundles cannot be read (LoadFromFile gives null).
+// file, any other URL ends at once with the error "no network". Asset bundles cannot be read.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -31,18 +31,12 @@ namespace UnityEngine
         }
 
         public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
-        public static WWW LoadFromCacheOrDownload(string url, int version, uint crc) { return new WWW(url); }
 
-        public string url { get { return m_Url; } }
         public bool isDone { get { return true; } }
         public float progress { get { return 1f; } }
         public string error { get { return m_Error; } }
-        public byte[] bytes { get { return m_Bytes; } }
-        public string text { get { return Encoding.UTF8.GetString(m_Bytes); } }
-        public int bytesDownloaded { get { return m_Bytes.Length; } }
         /// <summary>Bundles cannot be read by the stand-in.</summary>
         public AssetBundle assetBundle { get { return null; } }
-        public Texture2D texture { get { return new Texture2D(2, 2); } }
 
         public void Dispose() { }
     }
@@ -51,8 +45,6 @@ namespace UnityEngine
     {
         readonly List<KeyValuePair<string, string>> m_Fields = new List<KeyValuePair<string, string>>();
 
-        public void AddField(string fieldName, string value) { m_Fields.Add(new KeyValuePair<string, string>(fieldName, value)); }
-        public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
         public byte[] data
         {
             get
@@ -71,13 +63,5 @@ namespace UnityEngine
     public class AssetBundle : Object
     {
         public AssetBundle() { }
-
-        public static AssetBundle LoadFromFile(string path) { return null; }
-        public Object mainAsset { get { return null; } }
-        public Object LoadAsset(string name) { return null; }
-        public Object LoadAsset(string name, Type type) { return null; }
-        public T LoadAsset<T>(string name) where T : Object { return null; }
-        public bool Contains(string name) { return false; }
-        public void Unload(bool unloadAllLoadedObjects) { }
     }
 }

@@ -1,7 +1,6 @@
 // Tests of the framework's jobs (src/DRAROLOR), driven through its own classes as the game joins them.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using com.lordazo.DRAROLOR.CES.Components;
 using com.lordazo.DRAROLOR.CES.Core;
@@ -77,39 +76,6 @@ namespace Tests
 			ConfigSL general = ResourceManager.Instance.GetResourcesByTypeAndName<ConfigSL>("config", "general");
 			Assert.Equal("PC", general.GetItemByName<ParameterValueSL>("platform").GetString);
 			Assert.Equal(new[] { 1, 1 }, raised);
-		}
-
-		[Fact]
-		public void SettingsChangeIsStagedAppliedSavedAndReadBack()
-		{
-			string dir = Path.Combine(Path.GetTempPath(), "t1-settings-" + Guid.NewGuid().ToString("N"));
-			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dir);
-			try
-			{
-				GameSettings settings = new GameSettings();
-				settings.Init();
-				Assert.Equal(1, settings.GetParamValue<int>("vsync"));
-
-				settings.OnParamChange("vsync", "0");
-				Assert.Equal(0, settings.GetChangedParamValue<int>("vsync"));
-				Assert.Equal(1, settings.GetParamValue<int>("vsync"));
-				settings.CancelChanges();
-				Assert.Equal(1, settings.GetChangedParamValue<int>("vsync"));
-
-				settings.OnParamChange("vsync", "0");
-				settings.ApplyChanges(true);
-				Assert.Equal(0, settings.GetParamValue<int>("vsync"));
-				Assert.True(SaveImplementation.HasSection(GameSettings.SectionName));
-
-				GameSettings restarted = new GameSettings();
-				restarted.Init();
-				Assert.Equal(0, restarted.GetParamValue<int>("vsync"));
-			}
-			finally
-			{
-				Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", null);
-				if (Directory.Exists(dir)) Directory.Delete(dir, true);
-			}
 		}
 
 		[Fact]

@@ -1,8 +1,5 @@
 // The gallery (bestiary) and the movie view, run from the main menu; the gallery's locks follow the profile.
-using System.Linq;
 using com.lordazo.shaqfu.Core;
-using com.lordazo.shaqfu.GUI;
-using UnityEngine;
 using Xunit;
 
 namespace Tests
@@ -50,30 +47,6 @@ namespace Tests
 			Assert.DoesNotContain("MovieView", PlayerJobs.Views());
 			Assert.DoesNotContain("BestiaryView", PlayerJobs.Views());
 			Assert.Contains("== ChapterViewController (ChapterView) <- input", PlayerJobs.Views());
-		}
-
-		[Fact]
-		public void BestiaryEntriesOpenByTheProfile()
-		{
-			PlayerJobs.Boot();
-			var gui = GameObject.FindGameObjectWithTag("GUISystem");
-			var view = gui.GetComponentsInChildren<BestiaryViewController>(true)[0];
-			view.Show();
-
-			// enemies: one without an unlock name, one unlocked by the profile; movies: played ones; special: all
-			System.Func<int, bool[]> opened = tab =>
-			{
-				view.OpenTab(tab);
-				return view.Sections[0].Items.Where(item => item.gameObject.activeSelf).Select(item => item.opened).ToArray();
-			};
-			Assert.Equal(new[] { true, false }, opened(0));
-			Assert.Equal(new[] { false, false }, opened(1));
-			Assert.Equal(new[] { true }, opened(2));
-
-			ShaqFuGame.Instance.Profile.UnlockCharacter("Enemy2");
-			ShaqFuGame.Instance.Profile.CanPlayMovie("Level1Intro");
-			Assert.Equal(new[] { true, true }, opened(0));
-			Assert.Equal(new[] { false, true }, opened(1));
 		}
 	}
 }

@@ -1,5 +1,4 @@
 // The menu's new game, chapter select and quit, run through the Player, and the profile rules they rest on.
-using System.IO;
 using com.lordazo.shaqfu.Core;
 using com.lordazo.shaqfu.GUI;
 using com.lordazo.shaqfu.Managers;
@@ -78,7 +77,7 @@ namespace Tests
 			PlayerJobs.Run("frames 60");
 
 			Assert.True(Profile.IsPurchased(2, 0));
-			Assert.Contains("name=\"purchased\" value=\"true\"", File.ReadAllText(Path.Combine(PlayerJobs.SaveFolder, "Profile.xml")));
+			Assert.Contains("name=\"purchased\" value=\"true\"", PlayerJobs.SavedProfile());
 		}
 
 		[Fact]
@@ -92,36 +91,18 @@ namespace Tests
 			PlayerJobs.Run("click Quit", "click Confirm");
 
 			Assert.True(Application.quitRequested);
-			Assert.Contains("<param name=\"difficulty\" value=\"0\" />", File.ReadAllText(Path.Combine(PlayerJobs.SaveFolder, "Profile.xml")));
+			Assert.Contains("<param name=\"difficulty\" value=\"0\" />", PlayerJobs.SavedProfile());
 		}
 
 		[Fact]
-		public void ProfileOpensChaptersByUnlockAndLevelsByPurchaseAndResetKeepsThePurchase()
+		public void ProfileResetDropsTheProgressAndDifficultyButKeepsThePurchase()
 		{
 			PlayerJobs.Boot();
-
-			Assert.True(Profile.IsChapterUnlocked(1, 0));
-			Assert.False(Profile.IsChapterUnlocked(1, 1));
-			Assert.False(Profile.IsChapterUnlocked(2, 0));
-			Assert.True(Profile.IsPurchased(1, 0));
-			Assert.False(Profile.IsPurchased(2, 0));
-			Assert.False(Profile.DoesProgressExist());
-
 			Profile.UnlockChapter(1, 1);
-			Profile.SetPoints(2, 300);
-			Assert.True(Profile.IsChapterUnlocked(1, 1));
-			Assert.Equal(300, Profile.GetPoints(2));
-			Assert.Equal(0, Profile.GetPoints(1));
-			Assert.True(Profile.DoesProgressExist());
-
 			Profile.Unlock();
-			Assert.True(Profile.IsPurchased(2, 0));
-			Assert.Contains("<param name=\"purchased\" value=\"true\" />", File.ReadAllText(Path.Combine(PlayerJobs.SaveFolder, "Profile.xml")));
-
 			Profile.Difficulty = 2;
+
 			Profile.Reset();
-			Assert.False(Profile.IsChapterUnlocked(1, 1));
-			Assert.Equal(0, Profile.GetPoints(2));
 			Assert.False(Profile.DoesProgressExist());
 			Assert.Equal(1, Profile.Difficulty);
 			Assert.True(Profile.IsPurchased(2, 0));

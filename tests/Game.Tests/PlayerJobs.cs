@@ -1,6 +1,7 @@
 // Shared start for the jobs that run from the Player: a fresh save folder, then the Player's own boot.
 using System;
 using System.IO;
+using com.lordazo.shaqfu.Managers;
 using Player;
 
 namespace Tests
@@ -15,6 +16,9 @@ namespace Tests
 			SaveFolder = saveFolder ?? Path.Combine(Path.GetTempPath(), "shaqfu-test-" + Guid.NewGuid().ToString("N"));
 			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", SaveFolder);
 			PlayerHost.Output = TextWriter.Null;
+			// A new process starts with fresh session singletons; a test may have left a level without leaving its mode.
+			ZoneManager.Instance.FullClear();
+			SlotManager.Instance.Clear();
 			PlayerHost.Start();
 			Run("key Space");
 		}
@@ -34,6 +38,37 @@ namespace Tests
 		public static string Views()
 		{
 			return PlayerHost.DescribeViews();
+		}
+
+		/// <summary>A new game from the menu, past the loading screen and the intro movie, to the prologue's play.</summary>
+		public static void NewGameToPrologue()
+		{
+			Run("click NewGame", "click Confirm");
+			WaitFor(AnyKeyPrompt);
+			Run("key Space");
+			WaitFor("== MovieViewController (MovieView) <- input");
+			Run("key Space");
+		}
+
+		public const string AnyKeyPrompt = "HintText: Press <color=#FFFFFF>any key</color> to continue";
+
+		/// <summary>Runs frames until the views show the text (the level's loading spreads its work over frames by the wall clock).</summary>
+		public static void WaitFor(string text)
+		{
+			for (int frame = 0; frame < 1200 && !Views().Contains(text); frame++)
+			{
+				PlayerHost.Frames(1);
+			}
+			if (!Views().Contains(text))
+			{
+				throw new InvalidOperationException("never shown: " + text);
+			}
+		}
+
+		/// <summary>The profile as saved in the save folder.</summary>
+		public static string SavedProfile()
+		{
+			return File.ReadAllText(Path.Combine(SaveFolder, "Profile.xml"));
 		}
 	}
 }

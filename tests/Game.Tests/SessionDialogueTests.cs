@@ -18,7 +18,8 @@ namespace Tests
 			PlayerJobs.Boot();
 			var printed = new StringWriter();
 			PlayerHost.Output = printed;
-			PlayerJobs.Run("click NewGame", "click Confirm", "wait 3", "key Space", "key Space", "wait 2");
+			PlayerJobs.NewGameToPrologue();
+			PlayerJobs.Run("wait 2");
 			Assert.Equal(PlayStateTypes.PLAY, Game.Instance.CurrentGameState.CurrentPlayState);
 			Assert.DoesNotContain("DialogueView", PlayerJobs.Views());
 

@@ -13,7 +13,8 @@ namespace Tests
 		public void ThePauseMenuResumesOpensTheSettingsAndBackAndRestartsTheLevel()
 		{
 			PlayerJobs.Boot();
-			PlayerJobs.Run("click NewGame", "click Confirm", "wait 3", "key Space", "key Space", "key Escape");
+			PlayerJobs.NewGameToPrologue();
+			PlayerJobs.Run("key Escape");
 			Assert.Equal(PlayStateTypes.PAUSE, Game.Instance.CurrentGameState.CurrentPlayState);
 			Assert.Contains("== PauseViewController (PauseView) <- input", PlayerJobs.Views());
 
@@ -40,7 +41,9 @@ namespace Tests
 		public void TheDeadPlayerLosesTheLevelAndRetryReloadsItAtTheCheckpoint()
 		{
 			PlayerJobs.Boot();
-			PlayerJobs.Run("click NewGame", "click Confirm", "wait 3", "key Space");
+			PlayerJobs.Run("click NewGame", "click Confirm");
+			PlayerJobs.WaitFor(PlayerJobs.AnyKeyPrompt);
+			PlayerJobs.Run("key Space");
 			var world = ((SessionGameMode)ShaqFuGame.Instance.CurrentGameMode).EntityWorld;
 			var healths = world.ComponentsManager.GetComponentsMapByType<HealthComponent>();
 			var health = healths[world.PlayerIndex];

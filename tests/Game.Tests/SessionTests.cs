@@ -16,8 +16,8 @@ namespace Tests
 		public void NewGamePlaysThePrologueWithThePlayerAtTheCheckpointAndThePauseMenuReturnsToTheMenu()
 		{
 			PlayerJobs.Boot();
-			PlayerJobs.Run("click NewGame", "click Confirm", "wait 5");
-			Assert.Contains("HintText: Press <color=#FFFFFF>any key</color> to continue", PlayerJobs.Views());
+			PlayerJobs.Run("click NewGame", "click Confirm");
+			PlayerJobs.WaitFor(PlayerJobs.AnyKeyPrompt);
 
 			PlayerJobs.Run("key Space", "wait 1");
 			Assert.Contains("== MovieViewController (MovieView) <- input", PlayerJobs.Views());

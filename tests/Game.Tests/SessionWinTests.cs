@@ -1,5 +1,4 @@
 // Winning a level through the Player: the wave's dialogue is skipped, its enemy falls, the Win view counts the stats, the next level is unlocked and Continue loads it.
-using System.IO;
 using com.lordazo.DRAROLOR.Core;
 using com.lordazo.shaqfu.Core;
 using com.lordazo.shaqfu.Managers;
@@ -13,7 +12,8 @@ namespace Tests
 		public void ClearingThePrologueShowsTheWinViewUnlocksTheNextLevelAndContinueLoadsIt()
 		{
 			PlayerJobs.Boot();
-			PlayerJobs.Run("click NewGame", "click Confirm", "wait 3", "key Space", "key Space", "wait 5", "click Skip", "wait 4");
+			PlayerJobs.NewGameToPrologue();
+			PlayerJobs.Run("wait 5", "click Skip", "wait 4");
 			Assert.Equal(PlayStateTypes.PLAY, Game.Instance.CurrentGameState.CurrentPlayState);
 			PlayerJobs.Run("wait 4");
 			Assert.Equal(PlayStateTypes.WIN, Game.Instance.CurrentGameState.CurrentPlayState);
@@ -30,7 +30,7 @@ namespace Tests
 			var profile = ShaqFuGame.Instance.Profile;
 			Assert.True(profile.IsChapterUnlocked(1, 0));
 			Assert.Equal(100, profile.GetPoints(0));
-			Assert.Contains("<value>100</value>", File.ReadAllText(Path.Combine(PlayerJobs.SaveFolder, "Profile.xml")));
+			Assert.Contains("<value>100</value>", PlayerJobs.SavedProfile());
 
 			PlayerJobs.Run("click Continue", "wait 5");
 			Assert.Equal(1, LevelManager.Instance.CurrentLevelIndex);

@@ -1,9 +1,7 @@
-using com.lordazo.DRAROLOR.RMS;
-
 namespace com.lordazo.DRAROLOR.Core
 {
 	/// <summary>
-	/// A game mode: a set of managers keyed by name, plus its init, save and clear steps.
+	/// A game mode: a set of managers keyed by name, plus its pre-init step.
 	/// </summary>
 	public interface IGameMode
 	{
@@ -14,10 +12,5 @@ namespace com.lordazo.DRAROLOR.Core
 		bool HasManager(string key);
 
 		void PreInitMode();
-		void InitMode();
-		void SaveMode();
-		void SaveModeToSave(SaveData save);
-		void Clear();
-		void OnDrawGizmos();
 	}
 }

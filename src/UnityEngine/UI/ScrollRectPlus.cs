@@ -1,13 +1,11 @@
 using System;
 using UnityEngine.Events;
-using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
 	/// <summary>
 	/// Scroll view that snaps to one item at a time. Items are the active children of the content;
-	/// selectedIndex counts them from the first one, and the view eases to the selected item when it
-	/// is not dragged. A drag picks the item nearest to where it was let go.
+	/// selectedIndex counts them from the first one, and the view eases to the selected item.
 	/// </summary>
 	[AddComponentMenu("UI/Scroll Rect Plus", 37)]
 	public class ScrollRectPlus : ScrollRect
@@ -31,7 +29,6 @@ namespace UnityEngine.UI
 		private Button m_PrevButton;
 
 		private int m_SelectedIndex;
-		private bool m_Dragging;
 
 		protected ScrollRectPlus()
 		{}
@@ -48,7 +45,6 @@ namespace UnityEngine.UI
 		public int selectedIndex
 		{
 			get { return m_SelectedIndex; }
-			set { SetSelectedIndex(value); }
 		}
 
 		/// <summary>
@@ -105,8 +101,6 @@ namespace UnityEngine.UI
 				m_NextButton.onClick.RemoveListener(SelectNext);
 			if (null != m_PrevButton)
 				m_PrevButton.onClick.RemoveListener(SelectPrev);
-
-			m_Dragging = false;
 
 			base.OnDisable();
 		}
@@ -168,7 +162,7 @@ namespace UnityEngine.UI
 		{
 			base.LateUpdate();
 
-			if (m_Dragging || null == content)
+			if (null == content)
 				return;
 
 			float t = Mathf.Clamp01(Time.unscaledDeltaTime * m_SnapSpeed);
@@ -178,28 +172,6 @@ namespace UnityEngine.UI
 				horizontalNormalizedPosition = Mathf.Lerp(horizontalNormalizedPosition, selectedPosition, t);
 			else if (vertical)
 				verticalNormalizedPosition = Mathf.Lerp(verticalNormalizedPosition, 1f - selectedPosition, t);
-		}
-
-		public override void OnBeginDrag(PointerEventData eventData)
-		{
-			base.OnBeginDrag(eventData);
-
-			m_Dragging = true;
-		}
-
-		public override void OnEndDrag(PointerEventData eventData)
-		{
-			base.OnEndDrag(eventData);
-
-			m_Dragging = false;
-
-			int count = itemCount;
-			if (count <= 1)
-				return;
-
-			float position = horizontal ? horizontalNormalizedPosition : 1f - verticalNormalizedPosition;
-			StopMovement();
-			SetSelectedIndex(Mathf.RoundToInt(Mathf.Clamp01(position) * (count - 1)));
 		}
 	}
 }

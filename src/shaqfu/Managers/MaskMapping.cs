@@ -19,7 +19,7 @@ namespace com.lordazo.shaqfu.Managers
 		/// </summary>
 		public void AddHitboxCollision(int hitboxIndex, CollisionMask mask)
 		{
-			GameMode sessionGm = (GameMode)Game.Instance.Modes.GetState("SessionGameMode");
+			GameMode sessionGm = Game.Instance.GetGameModeByName("SessionGameMode");
 			GameObject hitbox = sessionGm.EntityWorld.ComponentsManager.GetComponentsMapByType<GameObjectComponent>()[hitboxIndex].gameObject;
 			foreach (Collider collider in hitbox.GetComponentsInChildren<Collider>(true))
 			{

@@ -31,7 +31,6 @@ namespace com.lordazo.shaqfu.Managers
 		/// Entity holding each slot, -1 when free; slots alternate right and left per row.
 		/// </summary>
 		private readonly int[] slotOwners = new int[SLOT_OFFSETS_Z.Length * 2];
-		private int backstabOwner = -1;
 		private Vector3 backstabOrigPosition;
 
 		public NavMeshPath Path { get; private set; }
@@ -107,7 +106,6 @@ namespace com.lordazo.shaqfu.Managers
 		/// </summary>
 		public void TakeBackstabSlot(int entityIndex, Vector3 origPosition)
 		{
-			backstabOwner = entityIndex;
 			backstabOrigPosition = origPosition;
 		}
 
@@ -128,9 +126,12 @@ namespace com.lordazo.shaqfu.Managers
 			return backstabOrigPosition;
 		}
 
+		/// <summary>
+		/// Only the origin is kept and nobody asks who holds the backstab slot, so there is nothing
+		/// to free.
+		/// </summary>
 		public void ReleaseBackstabSlot()
 		{
-			backstabOwner = -1;
 		}
 
 		/// <summary>
@@ -142,12 +143,11 @@ namespace com.lordazo.shaqfu.Managers
 			{
 				slotOwners[i] = -1;
 			}
-			backstabOwner = -1;
 		}
 
 		private static EntityWorld GetEntityWorld()
 		{
-			return ((GameMode)Game.Instance.Modes.GetState("SessionGameMode")).EntityWorld;
+			return Game.Instance.GetGameModeByName("SessionGameMode").EntityWorld;
 		}
 
 		private static Vector3 GetPlayerPosition()

@@ -36,7 +36,6 @@ namespace com.lordazo.shaqfu.Managers
 			LiveIndexes = new ReuseList<int>(64, 64);
 			HpScales = new DifficultyScales();
 			DamageScales = new DifficultyScales();
-			GlobalMana = new ManaPool();
 			GlobalCooldowns = new CooldownPool();
 			FullClear();
 		}
@@ -146,7 +145,7 @@ namespace com.lordazo.shaqfu.Managers
 				return null;
 			}
 
-			GameMode sessionGm = (GameMode)Game.Instance.Modes.GetState("SessionGameMode");
+			GameMode sessionGm = Game.Instance.GetGameModeByName("SessionGameMode");
 			return sessionGm.EntityWorld.ComponentsManager.GetComponentsMapByType<GameObjectComponent>()[LastZoneId].transform.position;
 		}
 

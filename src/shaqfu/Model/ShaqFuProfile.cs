@@ -45,7 +45,7 @@ namespace com.lordazo.shaqfu.Model
 		public ShaqFuProfile(EntitiesSL profileSL)
 		{
 			ProfileSL = profileSL != null
-				? SerializeUtility.XmlStr2Obj<EntitiesSL>(SerializeUtility.Obj2XmlStr(profileSL))
+				? SerializeUtility.DeepClone(profileSL)
 				: EntitiesSL.CreateEntities(SaveSections.Profile.ToString(), new EntitySL[0]);
 			Change(currentProfile);
 		}
@@ -113,7 +113,7 @@ namespace com.lordazo.shaqfu.Model
 					: Array.Find(defaultSL.entities[currentProfile].components, component => component.name == PROFILE_COMPONENT);
 				if (defaultComponent != null && defaultComponent.parameters != null)
 				{
-					profileComponent.parameters = Array.ConvertAll(defaultComponent.parameters, CopyParam);
+					profileComponent.parameters = SerializeUtility.DeepClone(defaultComponent.parameters);
 				}
 			}
 
@@ -285,13 +285,6 @@ namespace com.lordazo.shaqfu.Model
 			int result;
 			int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out result);
 			return result;
-		}
-
-		private static ParameterValueSL CopyParam(ParameterValueSL param)
-		{
-			ParameterValueSL copy = ParameterValueSL.CreateParameter(param.name, param.value);
-			copy.values = param.values != null ? (string[])param.values.Clone() : null;
-			return copy;
 		}
 
 		#endregion

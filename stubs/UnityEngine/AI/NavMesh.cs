@@ -20,18 +20,12 @@ namespace UnityEngine.AI
 
         public NavMeshPath() { }
 
-        public Vector3[] corners { get { return (Vector3[])m_Corners.Clone(); } }
         public NavMeshPathStatus status { get; internal set; } = NavMeshPathStatus.PathInvalid;
         public int GetCornersNonAlloc(Vector3[] results)
         {
             int n = System.Math.Min(results.Length, m_Corners.Length);
             for (int i = 0; i < n; i++) results[i] = m_Corners[i];
             return n;
-        }
-        public void ClearCorners()
-        {
-            m_Corners = new Vector3[0];
-            status = NavMeshPathStatus.PathInvalid;
         }
     }
 

@@ -14,7 +14,6 @@ namespace UnityEngine.Audio
         /// <summary>An empty mixer (the Player or a test makes one where the scene had the asset).</summary>
         public AudioMixer() { }
 
-        public AudioMixerGroup outputAudioMixerGroup { get; set; }
         /// <summary>The last snapshot transitioned to.</summary>
         public AudioMixerSnapshot currentSnapshot { get; private set; }
 
@@ -57,11 +56,6 @@ namespace UnityEngine.Audio
             m_Parameters[name] = value;
             return true;
         }
-        public bool GetFloat(string name, out float value)
-        {
-            return m_Parameters.TryGetValue(name, out value);
-        }
-        public bool ClearFloat(string name) { return m_Parameters.Remove(name); }
     }
 
     public class AudioMixerGroup : Object
@@ -74,6 +68,5 @@ namespace UnityEngine.Audio
     {
         internal AudioMixerSnapshot(AudioMixer mixer) { audioMixer = mixer; }
         public AudioMixer audioMixer { get; private set; }
-        public void TransitionTo(float timeToReach) { audioMixer.TransitionToSnapshots(new[] { this }, new[] { 1f }, timeToReach); }
     }
 }

@@ -75,56 +75,18 @@ namespace UnityEngine.SceneManagement
             return s_Active != null ? s_Active.handle : 0;
         }
 
-        public static int sceneCount { get { return s_Scenes.Count; } }
-        public static int sceneCountInBuildSettings { get { return BuildSettingsScenes.Count; } }
         public static Scene GetActiveScene() { return new Scene(s_Active != null ? s_Active.handle : 0); }
-        public static bool SetActiveScene(Scene scene)
-        {
-            SceneData d = DataFor(scene.handle);
-            if (d == null || d == s_DontDestroyOnLoad || !d.isLoaded) return false;
-            s_Active = d;
-            return true;
-        }
-        public static Scene GetSceneAt(int index) { return new Scene(s_Scenes[index].handle); }
-        public static Scene GetSceneByName(string name)
-        {
-            foreach (SceneData d in s_Scenes) if (d.name == name) return new Scene(d.handle);
-            return new Scene(0);
-        }
-
-        static string NameForIndex(int sceneBuildIndex)
-        {
-            if (sceneBuildIndex < 0 || sceneBuildIndex >= BuildSettingsScenes.Count)
-            {
-                Debug.LogError("Scene with build index: " + sceneBuildIndex + " couldn't be loaded because it has not been added to the build settings.");
-                return null;
-            }
-            return BuildSettingsScenes[sceneBuildIndex];
-        }
 
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
         public static void LoadScene(string sceneName, LoadSceneMode mode)
         {
             s_Pending.Add(new PendingLoad { name = sceneName, mode = mode, operation = null });
         }
-        public static void LoadScene(int sceneBuildIndex) { LoadScene(sceneBuildIndex, LoadSceneMode.Single); }
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode)
-        {
-            string name = NameForIndex(sceneBuildIndex);
-            if (name != null) LoadScene(name, mode);
-        }
-        public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             AsyncOperation op = new AsyncOperation();
             s_Pending.Add(new PendingLoad { name = sceneName, mode = mode, operation = op });
             return op;
-        }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return LoadSceneAsync(sceneBuildIndex, LoadSceneMode.Single); }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode)
-        {
-            string name = NameForIndex(sceneBuildIndex);
-            return name != null ? LoadSceneAsync(name, mode) : null;
         }
 
         [Obsolete("Use SceneManager.UnloadSceneAsync. This function is not safe to use during triggers and under other circumstances. See Scripting reference for more details.")]
@@ -135,32 +97,6 @@ namespace UnityEngine.SceneManagement
                 if (d.name == sceneName) { Unload(d); return true; }
             }
             return false;
-        }
-        [Obsolete("Use SceneManager.UnloadSceneAsync. This function is not safe to use during triggers and under other circumstances. See Scripting reference for more details.")]
-        public static bool UnloadScene(Scene scene)
-        {
-            SceneData d = DataFor(scene.handle);
-            if (d == null || d == s_DontDestroyOnLoad) return false;
-            Unload(d);
-            return true;
-        }
-        public static AsyncOperation UnloadSceneAsync(string sceneName)
-        {
-            AsyncOperation op = new AsyncOperation();
-            foreach (SceneData d in s_Scenes.ToArray())
-            {
-                if (d.name == sceneName) { Unload(d); op.Complete(); return op; }
-            }
-            return null;
-        }
-        public static AsyncOperation UnloadSceneAsync(Scene scene)
-        {
-            SceneData d = DataFor(scene.handle);
-            if (d == null || d == s_DontDestroyOnLoad) return null;
-            Unload(d);
-            AsyncOperation op = new AsyncOperation();
-            op.Complete();
-            return op;
         }
 
         /// <summary>Destroys the scene's root objects (DontDestroyOnLoad ones live in their own scene) and drops the scene.</summary>

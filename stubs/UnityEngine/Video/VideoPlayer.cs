@@ -25,19 +25,12 @@ namespace UnityEngine.Video
             get { return m_Url; }
             set { m_Url = value; source = VideoSource.Url; m_Prepared = false; }
         }
-        public VideoClip clip
-        {
-            get { return m_Clip; }
-            set { m_Clip = value; source = VideoSource.VideoClip; m_Prepared = false; }
-        }
         public RenderTexture targetTexture { get; set; }
         public bool isLooping { get; set; }
         public bool playOnAwake { get; set; } = true;
         public float playbackSpeed { get; set; } = 1f;
         public bool isPrepared { get { return m_Prepared; } }
         public bool isPlaying { get { return m_Playing && !m_Paused; } }
-        public bool isPaused { get { return m_Paused; } }
-        public double time { get { return m_Time; } set { m_Time = value; } }
         /// <summary>The length of the missing video a URL names.</summary>
         public const double UrlPlaceholderLength = 5.0;
 
@@ -49,8 +42,6 @@ namespace UnityEngine.Video
                 return m_Clip != null ? m_Clip.length : 0.0;
             }
         }
-        public long frame { get { return (long)(m_Time * frameRate); } }
-        public float frameRate { get { return source == VideoSource.VideoClip && m_Clip != null ? (float)m_Clip.frameRate : 30f; } }
 
         public void Prepare()
         {
@@ -67,7 +58,6 @@ namespace UnityEngine.Video
             EventHandler h = started;
             if (h != null) h(this);
         }
-        public void Pause() { if (m_Playing) m_Paused = true; }
         public void Stop()
         {
             m_Playing = false;
@@ -102,14 +92,7 @@ namespace UnityEngine.Video
 
     public sealed class VideoClip : Object
     {
-        /// <summary>A clip of the given length (the Player or a test; the clip assets are not here).</summary>
-        public VideoClip(double length, double frameRate)
-        {
-            this.length = length;
-            this.frameRate = frameRate;
-        }
         public double length { get; private set; }
-        public double frameRate { get; private set; }
     }
 
     public enum VideoSource

@@ -34,20 +34,14 @@ namespace com.lordazo.DRAROLOR.CES.Model
 
 		/// <summary>
 		/// Writes the object's parameters into the same-named fields of objectInstance, as
-		/// ParameterValueSL.SetObjectParameters does. Each group then fills the field named after
-		/// it: a dictionary field gets one entry per parameter (name → value), a list field gets
-		/// one new element per group, built from the group's parameters, and any other
-		/// field gets an object built from them. Groups naming no field are ignored.
+		/// ParameterValueSL.SetObjectParameters does. Each group then fills the collection field
+		/// named after it: a dictionary field gets one entry per parameter (name → value), a list
+		/// field gets one new element per group, built from the group's parameters. Groups naming
+		/// no field are ignored.
 		/// </summary>
 		public static void SetObjectParameters(Type objectType, object objectInstance, ParamObjectSL paramObject)
 		{
-			if (paramObject.parameters != null)
-			{
-				foreach (ParameterValueSL parameter in paramObject.parameters)
-				{
-					ParameterValueSL.SetObjectParameters(objectType, objectInstance, parameter);
-				}
-			}
+			SetParameters(objectType, objectInstance, paramObject.parameters);
 
 			if (paramObject.groups == null)
 			{
@@ -62,64 +56,37 @@ namespace com.lordazo.DRAROLOR.CES.Model
 					continue;
 				}
 
-				Type fieldType = field.FieldType;
 				object fieldValue = field.GetValue(objectInstance);
-
-				if (typeof(IDictionary).IsAssignableFrom(fieldType))
+				IDictionary dictionary = fieldValue as IDictionary;
+				if (dictionary != null)
 				{
-					if (fieldValue == null)
-					{
-						fieldValue = Activator.CreateInstance(fieldType);
-						field.SetValue(objectInstance, fieldValue);
-					}
-
-					Type[] keyValueTypes = fieldType.GetGenericArguments();
-					IDictionary dictionary = (IDictionary)fieldValue;
 					if (group.parameters != null)
 					{
 						foreach (ParameterValueSL parameter in group.parameters)
 						{
-							dictionary[ConvertValue(parameter.name, keyValueTypes[0])] = ConvertValue(parameter.value, keyValueTypes[1]);
+							dictionary[parameter.name] = parameter.value;
 						}
 					}
 				}
-				else if (typeof(IList).IsAssignableFrom(fieldType))
-				{
-					if (fieldValue == null)
-					{
-						fieldValue = Activator.CreateInstance(fieldType);
-						field.SetValue(objectInstance, fieldValue);
-					}
-
-					((IList)fieldValue).Add(CreateFromGroup(fieldType.GetGenericArguments()[0], group));
-				}
 				else
 				{
-					field.SetValue(objectInstance, CreateFromGroup(fieldType, group));
+					Type itemType = field.FieldType.GetGenericArguments()[0];
+					object item = Activator.CreateInstance(itemType);
+					SetParameters(itemType, item, group.parameters);
+					((IList)fieldValue).Add(item);
 				}
 			}
 		}
 
-		private static object CreateFromGroup(Type type, ParametersGroupSL group)
+		private static void SetParameters(Type type, object instance, ParameterValueSL[] parameters)
 		{
-			object instance = Activator.CreateInstance(type);
-			if (group.parameters != null)
+			if (parameters != null)
 			{
-				foreach (ParameterValueSL parameter in group.parameters)
+				foreach (ParameterValueSL parameter in parameters)
 				{
 					ParameterValueSL.SetObjectParameters(type, instance, parameter);
 				}
 			}
-			return instance;
-		}
-
-		private static object ConvertValue(string value, Type type)
-		{
-			if (type.IsEnum)
-			{
-				return Enum.Parse(type, value);
-			}
-			return Convert.ChangeType(value, type, global::System.Globalization.CultureInfo.InvariantCulture);
 		}
 	}
 }

@@ -28,15 +28,7 @@ namespace com.lordazo.shaqfu.CES.Components
 				{
 					foreach (ParameterValueSL param in group.parameters)
 					{
-						switch (param.name)
-						{
-							case "type": spell.type = param.GetString; break;
-							case "modGroup": spell.modGroup = param.GetString; break;
-							case "minEnergy": spell.minEnergy = param.GetFloat; break;
-							case "maxEnergy": spell.maxEnergy = param.GetFloat; break;
-							case "minHealth": spell.minHealth = param.GetFloat; break;
-							case "maxHealth": spell.maxHealth = param.GetFloat; break;
-						}
+						ParameterValueSL.SetObjectParameters(typeof(AutoSpellObject), spell, param);
 					}
 				}
 				spells.Add(spell);

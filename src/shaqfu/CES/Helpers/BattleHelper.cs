@@ -110,7 +110,7 @@ namespace com.lordazo.shaqfu.CES.Helpers
 		/// <summary>
 		/// The first entity holding a T, or -1.
 		/// </summary>
-		private static int GetFirstIndexWith<T>(EntityWorld entityWorld)
+		internal static int GetFirstIndexWith<T>(EntityWorld entityWorld)
 		{
 			for (int i = 0; i < entityWorld.EntitiesBitMask.Count; i++)
 			{

@@ -25,29 +25,17 @@ namespace com.lordazo.shaqfu.CES.Helpers
 				return;
 			}
 
-			fog.enabled = null != lighting && lighting.HasComponent(FOG_COMPONENT);
-			if (!fog.enabled)
+			ComponentSL fogComponent = null != lighting ? lighting.GetComponentByName(FOG_COMPONENT) : null;
+			fog.enabled = null != fogComponent;
+			if (!fog.enabled || null == fogComponent.parameters)
 			{
 				return;
 			}
 
-			fog.distanceFog = GetBool(lighting, "distanceFog", fog.distanceFog);
-			fog.excludeFarPixels = GetBool(lighting, "excludeFarPixels", fog.excludeFarPixels);
-			fog.useRadialDistance = GetBool(lighting, "useRadialDistance", fog.useRadialDistance);
-			fog.heightFog = GetBool(lighting, "heightFog", fog.heightFog);
-			fog.height = GetFloat(lighting, "height", fog.height);
-			fog.heightDensity = GetFloat(lighting, "heightDensity", fog.heightDensity);
-			fog.startDistance = GetFloat(lighting, "startDistance", fog.startDistance);
-		}
-
-		private static bool GetBool(EntitySL lighting, string paramName, bool current)
-		{
-			return lighting.HasParameter(FOG_COMPONENT, paramName) ? lighting.GetParameterValue(FOG_COMPONENT, paramName).GetBool : current;
-		}
-
-		private static float GetFloat(EntitySL lighting, string paramName, float current)
-		{
-			return lighting.HasParameter(FOG_COMPONENT, paramName) ? lighting.GetParameterValue(FOG_COMPONENT, paramName).GetFloat : current;
+			foreach (ParameterValueSL param in fogComponent.parameters)
+			{
+				ParameterValueSL.SetObjectParameters(typeof(GlobalFog), fog, param);
+			}
 		}
 	}
 }

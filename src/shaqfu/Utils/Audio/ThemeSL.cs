@@ -35,16 +35,12 @@ namespace com.lordazo.shaqfu.Utils.Audio
 		[NonSerialized]
 		private int trackIndex;
 
-		[NonSerialized]
-		private Random random;
-
 		/// <summary>
 		/// Starts the theme over: the next track is the first one.
 		/// </summary>
 		public void Init()
 		{
 			trackIndex = -1;
-			random = new Random();
 		}
 
 		/// <summary>
@@ -56,7 +52,7 @@ namespace com.lordazo.shaqfu.Utils.Audio
 			{
 				return null;
 			}
-			return tracks[random.Next(tracks.Length)];
+			return ArrayUtils.GetRandom(tracks);
 		}
 
 		/// <summary>

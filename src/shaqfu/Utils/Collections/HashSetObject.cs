@@ -8,10 +8,6 @@ namespace com.lordazo.shaqfu.Utils.Collections
 	/// </summary>
 	public class HashSetObject<T> : HashSet<T>
 	{
-		public HashSetObject()
-		{
-		}
-
 		public HashSetObject(IEnumerable<T> items)
 			: base(items)
 		{

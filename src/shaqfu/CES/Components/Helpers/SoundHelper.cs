@@ -1,6 +1,7 @@
 using com.lordazo.DRAROLOR.CES.Core;
 using com.lordazo.DRAROLOR.Utils.Collections;
 using com.lordazo.shaqfu.CES.Components;
+using com.lordazo.shaqfu.CES.Helpers;
 using com.lordazo.shaqfu.Core;
 using com.lordazo.shaqfu.Managers;
 using UnityEngine;
@@ -22,7 +23,7 @@ namespace com.lordazo.shaqfu.CES.Components.Helpers
 		/// </summary>
 		public static void StartVODialogue(EntityWorld entityWorld, string dialogue = null, float delay = 0f)
 		{
-			int dialogueIndex = GetFirstIndexWith<DialogueComponent>(entityWorld);
+			int dialogueIndex = BattleHelper.GetFirstIndexWith<DialogueComponent>(entityWorld);
 			if (dialogueIndex < 0)
 			{
 				Debug.LogError("No dialogue entity for: " + dialogue);
@@ -52,7 +53,7 @@ namespace com.lordazo.shaqfu.CES.Components.Helpers
 		/// </summary>
 		public static bool IsDialogue(EntityWorld entityWorld)
 		{
-			int dialogueIndex = GetFirstIndexWith<DialogueComponent>(entityWorld);
+			int dialogueIndex = BattleHelper.GetFirstIndexWith<DialogueComponent>(entityWorld);
 
 			return dialogueIndex >= 0
 				&& null != entityWorld.ComponentsManager.GetComponentsMapByType<DialogueComponent>()[dialogueIndex].Dialogue;
@@ -111,22 +112,6 @@ namespace com.lordazo.shaqfu.CES.Components.Helpers
 					soundSource.AudioSource.Pause();
 				}
 			}
-		}
-
-		/// <summary>
-		/// The first entity holding a T, or -1.
-		/// </summary>
-		private static int GetFirstIndexWith<T>(EntityWorld entityWorld)
-		{
-			for (int i = 0; i < entityWorld.EntitiesBitMask.Count; i++)
-			{
-				if (entityWorld.EntityHasComponent<T>(i))
-				{
-					return i;
-				}
-			}
-
-			return -1;
 		}
 	}
 }

@@ -331,18 +331,10 @@ namespace com.lordazo.shaqfu.CES.Components.Mods
 
 		/// <summary>
 		/// Ends every current mod (ModSystem undoes their effects) and drops all waiting and
-		/// delayed mods.
-		/// </summary>
-		public void Clear()
-		{
-			Clear(null);
-		}
-
-		/// <summary>
-		/// Like Clear, but mods of keepType stay, for example Clear("Finisher") keeps the
+		/// delayed mods, except those of keepType: for example Clear("Finisher") keeps the
 		/// finishing mod of a dying actor.
 		/// </summary>
-		public void Clear(string keepType)
+		public void Clear(string keepType = null)
 		{
 			for (int i = CurrentModifiers.Total - 1; i >= 0; i--)
 			{
