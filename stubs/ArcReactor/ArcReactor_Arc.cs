@@ -3,7 +3,5 @@ using UnityEngine;
 
 public class ArcReactor_Arc : MonoBehaviour
 {
-    // The arc runs through these transforms, or through shapePoints when no transforms are set.
-    public Transform[] shapeTransforms;
     public Vector3[] shapePoints;
 }

@@ -1,4 +1,4 @@
-// Stand-in for CnControls.CnInputManager (CN Controls on-screen pad); merges the registered virtual axes and buttons with Unity's Input, as the asset does.
+// Stand-in for CnControls.CnInputManager (CN Controls on-screen pad); merges the registered virtual axes with Unity's Input, as the asset does; buttons are Unity's Input alone, as no virtual button is made.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -14,24 +14,13 @@ namespace CnControls
         }
 
         private readonly Dictionary<string, List<VirtualAxis>> _virtualAxisDictionary = new Dictionary<string, List<VirtualAxis>>();
-        private readonly Dictionary<string, List<VirtualButton>> _virtualButtonsDictionary = new Dictionary<string, List<VirtualButton>>();
 
         private CnInputManager() { }
 
+        // Unity's axis wins when it is not zero; otherwise the first virtual axis that is not zero.
         public static float GetAxis(string axisName)
         {
-            return GetAxis(axisName, false);
-        }
-
-        public static float GetAxisRaw(string axisName)
-        {
-            return GetAxis(axisName, true);
-        }
-
-        // Unity's axis wins when it is not zero; otherwise the first virtual axis that is not zero.
-        private static float GetAxis(string axisName, bool isRaw)
-        {
-            float axisValue = isRaw ? Input.GetAxisRaw(axisName) : Input.GetAxis(axisName);
+            float axisValue = Input.GetAxis(axisName);
             if (!Mathf.Approximately(axisValue, 0f))
                 return axisValue;
 
@@ -50,35 +39,17 @@ namespace CnControls
 
         public static bool GetButton(string buttonName)
         {
-            if (Input.GetButton(buttonName))
-                return true;
-            List<VirtualButton> list;
-            if (Instance._virtualButtonsDictionary.TryGetValue(buttonName, out list))
-                foreach (var button in list)
-                    if (button.IsPressed) return true;
-            return false;
+            return Input.GetButton(buttonName);
         }
 
         public static bool GetButtonDown(string buttonName)
         {
-            if (Input.GetButtonDown(buttonName))
-                return true;
-            List<VirtualButton> list;
-            if (Instance._virtualButtonsDictionary.TryGetValue(buttonName, out list))
-                foreach (var button in list)
-                    if (button.GetButtonDown) return true;
-            return false;
+            return Input.GetButtonDown(buttonName);
         }
 
         public static bool GetButtonUp(string buttonName)
         {
-            if (Input.GetButtonUp(buttonName))
-                return true;
-            List<VirtualButton> list;
-            if (Instance._virtualButtonsDictionary.TryGetValue(buttonName, out list))
-                foreach (var button in list)
-                    if (button.GetButtonUp) return true;
-            return false;
+            return Input.GetButtonUp(buttonName);
         }
 
         public static void RegisterVirtualAxis(VirtualAxis virtualAxis)
@@ -94,21 +65,6 @@ namespace CnControls
             List<VirtualAxis> list;
             if (Instance._virtualAxisDictionary.TryGetValue(virtualAxis.Name, out list))
                 list.Remove(virtualAxis);
-        }
-
-        public static void RegisterVirtualButton(VirtualButton virtualButton)
-        {
-            List<VirtualButton> list;
-            if (!Instance._virtualButtonsDictionary.TryGetValue(virtualButton.Name, out list))
-                Instance._virtualButtonsDictionary[virtualButton.Name] = list = new List<VirtualButton>();
-            list.Add(virtualButton);
-        }
-
-        public static void UnregisterVirtualButton(VirtualButton virtualButton)
-        {
-            List<VirtualButton> list;
-            if (Instance._virtualButtonsDictionary.TryGetValue(virtualButton.Name, out list))
-                list.Remove(virtualButton);
         }
     }
 }

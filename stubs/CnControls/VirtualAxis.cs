@@ -10,11 +10,5 @@ namespace CnControls
         {
             Name = name;
         }
-
-        public VirtualAxis(string name, float value)
-        {
-            Name = name;
-            Value = value;
-        }
     }
 }

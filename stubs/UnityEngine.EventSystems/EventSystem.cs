@@ -30,8 +30,6 @@ namespace UnityEngine.EventSystems
         private bool m_SelectionGuard;
         private BaseEventData m_DummyData;
 
-        protected EventSystem() { }
-
         public GameObject currentSelectedGameObject
         {
             get { return m_CurrentSelected; }

@@ -20,8 +20,6 @@ namespace UnityEngine.EventSystems
         [SerializeField]
         private float m_RepeatDelay = 0.5f;
 
-        protected StandaloneInputModule() { }
-
         public override bool ShouldActivateModule()
         {
             if (!base.ShouldActivateModule())

@@ -33,11 +33,5 @@ namespace UnityEngine.Events
         {
             return m_Calls.ToArray();
         }
-
-        // The scene's inspector wiring is not kept here, so there are no persistent listeners.
-        public int GetPersistentEventCount()
-        {
-            return 0;
-        }
     }
 }

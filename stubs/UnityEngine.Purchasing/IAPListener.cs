@@ -12,7 +12,6 @@ namespace UnityEngine.Purchasing
         [Serializable]
         public class OnPurchaseFailedEvent : UnityEvent<Product, PurchaseFailureReason> { }
 
-        public bool consumePurchase = true;
         public bool dontDestroyOnLoad = true;
 
         public OnPurchaseCompletedEvent onPurchaseComplete = new OnPurchaseCompletedEvent();

@@ -14,8 +14,6 @@ namespace UnityEngine.UI
         [SerializeField]
         private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
-        protected Button() { }
-
         public ButtonClickedEvent onClick
         {
             get { return m_OnClick; }

@@ -15,7 +15,6 @@ namespace UnityEngine.UI
     {
         void Rebuild(CanvasUpdate executing);
         Transform transform { get; }
-        void LayoutComplete();
         void GraphicUpdateComplete();
         bool IsDestroyed();
     }

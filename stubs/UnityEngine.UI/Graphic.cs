@@ -26,21 +26,15 @@ namespace UnityEngine.UI
         protected Material m_Material;
         [SerializeField]
         private Color m_Color = Color.white;
-        [SerializeField]
-        private bool m_RaycastTarget = true;
 
         [System.NonSerialized] private RectTransform m_RectTransform;
         [System.NonSerialized] private CanvasRenderer m_CanvasRenderer;
         [System.NonSerialized] private Canvas m_Canvas;
         [System.NonSerialized] private bool m_VertsDirty;
         [System.NonSerialized] private bool m_MaterialDirty;
-        [System.NonSerialized] protected UnityAction m_OnDirtyLayoutCallback;
         [System.NonSerialized] protected UnityAction m_OnDirtyVertsCallback;
-        [System.NonSerialized] protected UnityAction m_OnDirtyMaterialCallback;
         [System.NonSerialized] protected static Mesh s_Mesh;
         [System.NonSerialized] private static readonly VertexHelper s_VertexHelper = new VertexHelper();
-
-        protected Graphic() { }
 
         public virtual Color color
         {
@@ -54,25 +48,10 @@ namespace UnityEngine.UI
             }
         }
 
-        public virtual bool raycastTarget
-        {
-            get { return m_RaycastTarget; }
-            set { m_RaycastTarget = value; }
-        }
-
         public virtual void SetAllDirty()
         {
-            SetLayoutDirty();
             SetVerticesDirty();
             SetMaterialDirty();
-        }
-
-        public virtual void SetLayoutDirty()
-        {
-            if (!IsActive())
-                return;
-            if (m_OnDirtyLayoutCallback != null)
-                m_OnDirtyLayoutCallback();
         }
 
         // Queues a mesh rebuild and tells the listeners at once.
@@ -92,20 +71,7 @@ namespace UnityEngine.UI
                 return;
             m_MaterialDirty = true;
             CanvasUpdateRegistry.RegisterCanvasElementForGraphicRebuild(this);
-            if (m_OnDirtyMaterialCallback != null)
-                m_OnDirtyMaterialCallback();
         }
-
-        protected override void OnRectTransformDimensionsChange()
-        {
-            if (gameObject.activeInHierarchy)
-            {
-                SetLayoutDirty();
-                SetVerticesDirty();
-            }
-        }
-
-        public int depth { get { return rectTransform != null ? rectTransform.GetSiblingIndex() : -1; } }
 
         public RectTransform rectTransform
         {
@@ -180,13 +146,6 @@ namespace UnityEngine.UI
             base.OnDisable();
         }
 
-        protected override void OnTransformParentChanged()
-        {
-            base.OnTransformParentChanged();
-            m_Canvas = null;
-            SetAllDirty();
-        }
-
         public virtual void Rebuild(CanvasUpdate update)
         {
             if (update != CanvasUpdate.PreRender)
@@ -203,7 +162,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public virtual void LayoutComplete() { }
         public virtual void GraphicUpdateComplete() { }
 
         protected virtual void UpdateMaterial()
@@ -306,12 +264,8 @@ namespace UnityEngine.UI
             CrossFadeColor(new Color(1f, 1f, 1f, alpha), duration, ignoreTimeScale, true, false);
         }
 
-        public void RegisterDirtyLayoutCallback(UnityAction action) { m_OnDirtyLayoutCallback += action; }
-        public void UnregisterDirtyLayoutCallback(UnityAction action) { m_OnDirtyLayoutCallback -= action; }
         public void RegisterDirtyVerticesCallback(UnityAction action) { m_OnDirtyVertsCallback += action; }
         public void UnregisterDirtyVerticesCallback(UnityAction action) { m_OnDirtyVertsCallback -= action; }
-        public void RegisterDirtyMaterialCallback(UnityAction action) { m_OnDirtyMaterialCallback += action; }
-        public void UnregisterDirtyMaterialCallback(UnityAction action) { m_OnDirtyMaterialCallback -= action; }
 
         Transform ICanvasElement.transform { get { return transform; } }
         bool ICanvasElement.IsDestroyed() { return IsDestroyed(); }

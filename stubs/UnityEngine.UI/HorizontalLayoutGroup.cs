@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI.HorizontalLayoutGroup (Unity UI); places the active child rects side by side, spacing apart, aligned by childAlignment.
+// Stand-in for UnityEngine.UI.HorizontalLayoutGroup (Unity UI); places the active child rects side by side, spacing apart, from the top-left.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -9,9 +9,6 @@ namespace UnityEngine.UI
     public class HorizontalLayoutGroup : UIBehaviour
     {
         [SerializeField] private float m_Spacing = 0;
-        [SerializeField] private TextAnchor m_ChildAlignment = TextAnchor.UpperLeft;
-
-        protected HorizontalLayoutGroup() { }
 
         public float spacing
         {
@@ -25,32 +22,9 @@ namespace UnityEngine.UI
             }
         }
 
-        public TextAnchor childAlignment
-        {
-            get { return m_ChildAlignment; }
-            set
-            {
-                if (m_ChildAlignment == value)
-                    return;
-                m_ChildAlignment = value;
-                SetDirty();
-            }
-        }
-
         protected override void OnEnable()
         {
             base.OnEnable();
-            SetDirty();
-        }
-
-        protected override void OnRectTransformDimensionsChange()
-        {
-            base.OnRectTransformDimensionsChange();
-            SetDirty();
-        }
-
-        protected virtual void OnTransformChildrenChanged()
-        {
             SetDirty();
         }
 
@@ -61,31 +35,14 @@ namespace UnityEngine.UI
             SetLayout();
         }
 
-        // Children keep their sizes; the row is placed in the group's rect by the alignment, each child anchored top-left.
+        // Children keep their sizes; the row starts at the group's top-left corner, each child anchored top-left.
         private void SetLayout()
         {
             var rect = transform as RectTransform;
             if (rect == null)
                 return;
 
-            float alongX = ((int)m_ChildAlignment % 3) * 0.5f;
-            float alongY = ((int)m_ChildAlignment / 3) * 0.5f;
-
-            float total = 0f;
-            int count = 0;
-            for (int i = 0; i < rect.childCount; i++)
-            {
-                var child = rect.GetChild(i) as RectTransform;
-                if (child == null || !child.gameObject.activeInHierarchy)
-                    continue;
-                total += child.sizeDelta.x;
-                count++;
-            }
-            if (count == 0)
-                return;
-            total += m_Spacing * (count - 1);
-
-            float pos = (rect.rect.width - total) * alongX;
+            float pos = 0f;
             for (int i = 0; i < rect.childCount; i++)
             {
                 var child = rect.GetChild(i) as RectTransform;
@@ -93,10 +50,9 @@ namespace UnityEngine.UI
                     continue;
 
                 Vector2 size = child.sizeDelta;
-                float top = (rect.rect.height - size.y) * alongY;
                 child.anchorMin = Vector2.up;
                 child.anchorMax = Vector2.up;
-                child.anchoredPosition = new Vector2(pos + size.x * child.pivot.x, -top - size.y * (1f - child.pivot.y));
+                child.anchoredPosition = new Vector2(pos + size.x * child.pivot.x, -size.y * (1f - child.pivot.y));
                 pos += size.x + m_Spacing;
             }
         }

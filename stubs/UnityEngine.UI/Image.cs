@@ -23,15 +23,9 @@ namespace UnityEngine.UI
         [SerializeField] private Sprite m_Sprite;
         [System.NonSerialized] private Sprite m_OverrideSprite;
         [SerializeField] private Type m_Type = Type.Simple;
-        [SerializeField] private bool m_PreserveAspect = false;
-        [SerializeField] private bool m_FillCenter = true;
         [SerializeField] private FillMethod m_FillMethod = FillMethod.Radial360;
         [Range(0, 1)]
         [SerializeField] private float m_FillAmount = 1.0f;
-        [SerializeField] private bool m_FillClockwise = true;
-        [SerializeField] private int m_FillOrigin;
-
-        protected Image() { }
 
         public Sprite sprite
         {
@@ -64,22 +58,10 @@ namespace UnityEngine.UI
             set { if (m_Type == value) return; m_Type = value; SetVerticesDirty(); }
         }
 
-        public bool preserveAspect
-        {
-            get { return m_PreserveAspect; }
-            set { if (m_PreserveAspect == value) return; m_PreserveAspect = value; SetVerticesDirty(); }
-        }
-
-        public bool fillCenter
-        {
-            get { return m_FillCenter; }
-            set { if (m_FillCenter == value) return; m_FillCenter = value; SetVerticesDirty(); }
-        }
-
         public FillMethod fillMethod
         {
             get { return m_FillMethod; }
-            set { if (m_FillMethod == value) return; m_FillMethod = value; SetVerticesDirty(); m_FillOrigin = 0; }
+            set { if (m_FillMethod == value) return; m_FillMethod = value; SetVerticesDirty(); }
         }
 
         // Kept between 0 and 1.
@@ -94,18 +76,6 @@ namespace UnityEngine.UI
                 m_FillAmount = clamped;
                 SetVerticesDirty();
             }
-        }
-
-        public bool fillClockwise
-        {
-            get { return m_FillClockwise; }
-            set { if (m_FillClockwise == value) return; m_FillClockwise = value; SetVerticesDirty(); }
-        }
-
-        public int fillOrigin
-        {
-            get { return m_FillOrigin; }
-            set { if (m_FillOrigin == value) return; m_FillOrigin = value; SetVerticesDirty(); }
         }
 
         public override Texture mainTexture

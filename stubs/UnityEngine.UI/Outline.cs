@@ -5,8 +5,6 @@ namespace UnityEngine.UI
 {
     public class Outline : Shadow
     {
-        protected Outline() { }
-
         public override void ModifyMesh(VertexHelper vh)
         {
             if (!IsActive())

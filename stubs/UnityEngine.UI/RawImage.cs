@@ -6,8 +6,6 @@ namespace UnityEngine.UI
         [SerializeField] private Texture m_Texture;
         [SerializeField] private Rect m_UVRect = new Rect(0f, 0f, 1f, 1f);
 
-        protected RawImage() { }
-
         public override Texture mainTexture
         {
             get

@@ -20,11 +20,8 @@ namespace UnityEngine.UI
         private Bounds m_ViewBounds;
 
         private Vector2 m_Velocity;
-        private bool m_Dragging;
 
         private readonly Vector3[] m_Corners = new Vector3[4];
-
-        protected ScrollRect() { }
 
         public RectTransform content { get { return m_Content; } set { m_Content = value; } }
         public bool horizontal { get { return m_Horizontal; } set { m_Horizontal = value; } }
@@ -52,27 +49,6 @@ namespace UnityEngine.UI
             base.OnDisable();
         }
 
-        public virtual void StopMovement()
-        {
-            m_Velocity = Vector2.zero;
-        }
-
-        public virtual void OnBeginDrag(PointerEventData eventData)
-        {
-            if (eventData.button != PointerEventData.InputButton.Left)
-                return;
-            if (!IsActive() || m_Content == null)
-                return;
-            m_Dragging = true;
-        }
-
-        public virtual void OnEndDrag(PointerEventData eventData)
-        {
-            if (eventData.button != PointerEventData.InputButton.Left)
-                return;
-            m_Dragging = false;
-        }
-
         private void SetContentAnchoredPosition(Vector2 position)
         {
             if (!m_Horizontal)
@@ -96,7 +72,7 @@ namespace UnityEngine.UI
             UpdateBounds();
             float deltaTime = Time.unscaledDeltaTime;
             Vector2 offset = CalculateOffset();
-            if (!m_Dragging && offset != Vector2.zero)
+            if (offset != Vector2.zero)
             {
                 Vector2 position = m_Content.anchoredPosition;
                 for (int axis = 0; axis < 2; axis++)

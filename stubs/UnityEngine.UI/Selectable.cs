@@ -9,7 +9,6 @@ namespace UnityEngine.UI
     public class Selectable : UIBehaviour,
         IMoveHandler,
         IPointerDownHandler, IPointerUpHandler,
-        IPointerEnterHandler, IPointerExitHandler,
         ISelectHandler, IDeselectHandler
     {
         private static readonly List<Selectable> s_List = new List<Selectable>();
@@ -28,11 +27,8 @@ namespace UnityEngine.UI
         [SerializeField] private bool m_Interactable = true;
         [SerializeField] private Graphic m_TargetGraphic;
 
-        private bool isPointerInside { get; set; }
         private bool isPointerDown { get; set; }
         private bool hasSelection { get; set; }
-
-        protected Selectable() { }
 
         public Navigation navigation { get { return m_Navigation; } set { m_Navigation = value; OnSetProperty(); } }
         public ColorBlock colors { get { return m_Colors; } set { m_Colors = value; OnSetProperty(); } }
@@ -96,15 +92,12 @@ namespace UnityEngine.UI
                     return SelectionState.Pressed;
                 if (hasSelection)
                     return SelectionState.Selected;
-                if (isPointerInside)
-                    return SelectionState.Highlighted;
                 return SelectionState.Normal;
             }
         }
 
         protected virtual void InstantClearState()
         {
-            isPointerInside = false;
             isPointerDown = false;
             hasSelection = false;
 
@@ -255,13 +248,6 @@ namespace UnityEngine.UI
             m_TargetGraphic.CrossFadeColor(targetColor, instant ? 0f : m_Colors.fadeDuration, true, true);
         }
 
-        protected bool IsPressed()
-        {
-            if (!IsActive() || !IsInteractable())
-                return false;
-            return isPointerDown;
-        }
-
         private void EvaluateAndTransitionToSelectionState()
         {
             if (!IsActive() || !IsInteractable())
@@ -288,18 +274,6 @@ namespace UnityEngine.UI
                 return;
 
             isPointerDown = false;
-            EvaluateAndTransitionToSelectionState();
-        }
-
-        public virtual void OnPointerEnter(PointerEventData eventData)
-        {
-            isPointerInside = true;
-            EvaluateAndTransitionToSelectionState();
-        }
-
-        public virtual void OnPointerExit(PointerEventData eventData)
-        {
-            isPointerInside = false;
             EvaluateAndTransitionToSelectionState();
         }
 

@@ -14,8 +14,6 @@ namespace UnityEngine.UI
 
         private const float kMaxEffectDistance = 600f;
 
-        protected Shadow() { }
-
         public Color effectColor
         {
             get { return m_EffectColor; }
@@ -39,17 +37,6 @@ namespace UnityEngine.UI
                 if (m_EffectDistance == value)
                     return;
                 m_EffectDistance = value;
-                if (graphic != null)
-                    graphic.SetVerticesDirty();
-            }
-        }
-
-        public bool useGraphicAlpha
-        {
-            get { return m_UseGraphicAlpha; }
-            set
-            {
-                m_UseGraphicAlpha = value;
                 if (graphic != null)
                     graphic.SetVerticesDirty();
             }

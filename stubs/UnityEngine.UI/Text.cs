@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI.Text (Unity UI); keeps the text and its settings, lays it out with the stand-in TextGenerator and estimates its preferred size from it.
+// Stand-in for UnityEngine.UI.Text (Unity UI); keeps the text and its settings, lays it out with the stand-in TextGenerator.
 namespace UnityEngine.UI
 {
     public class Text : MaskableGraphic
@@ -6,11 +6,7 @@ namespace UnityEngine.UI
         [SerializeField] private Font m_Font;
         [SerializeField] private int m_FontSize = 14;
         [SerializeField] private FontStyle m_FontStyle = FontStyle.Normal;
-        [SerializeField] private bool m_BestFit = false;
-        [SerializeField] private int m_MinSize = 10;
-        [SerializeField] private int m_MaxSize = 40;
         [SerializeField] private TextAnchor m_Alignment = TextAnchor.UpperLeft;
-        [SerializeField] private bool m_AlignByGeometry;
         [SerializeField] private bool m_RichText = true;
         [SerializeField] private HorizontalWrapMode m_HorizontalOverflow = HorizontalWrapMode.Wrap;
         [SerializeField] private VerticalWrapMode m_VerticalOverflow = VerticalWrapMode.Truncate;
@@ -18,18 +14,10 @@ namespace UnityEngine.UI
         [SerializeField] protected string m_Text = string.Empty;
 
         protected TextGenerator m_TextCache;
-        protected TextGenerator m_TextCacheForLayout;
-
-        protected Text() { }
 
         public TextGenerator cachedTextGenerator
         {
             get { return m_TextCache ?? (m_TextCache = m_Text.Length != 0 ? new TextGenerator(m_Text.Length) : new TextGenerator()); }
-        }
-
-        public TextGenerator cachedTextGeneratorForLayout
-        {
-            get { return m_TextCacheForLayout ?? (m_TextCacheForLayout = new TextGenerator()); }
         }
 
         public override Texture mainTexture
@@ -72,75 +60,32 @@ namespace UnityEngine.UI
                 {
                     m_Text = value;
                     SetVerticesDirty();
-                    SetLayoutDirty();
                 }
             }
-        }
-
-        public bool supportRichText
-        {
-            get { return m_RichText; }
-            set { if (m_RichText == value) return; m_RichText = value; SetVerticesDirty(); SetLayoutDirty(); }
-        }
-
-        public bool resizeTextForBestFit
-        {
-            get { return m_BestFit; }
-            set { if (m_BestFit == value) return; m_BestFit = value; SetVerticesDirty(); SetLayoutDirty(); }
-        }
-
-        public int resizeTextMinSize
-        {
-            get { return m_MinSize; }
-            set { if (m_MinSize == value) return; m_MinSize = value; SetVerticesDirty(); SetLayoutDirty(); }
-        }
-
-        public int resizeTextMaxSize
-        {
-            get { return m_MaxSize; }
-            set { if (m_MaxSize == value) return; m_MaxSize = value; SetVerticesDirty(); SetLayoutDirty(); }
         }
 
         public TextAnchor alignment
         {
             get { return m_Alignment; }
-            set { if (m_Alignment == value) return; m_Alignment = value; SetVerticesDirty(); SetLayoutDirty(); }
-        }
-
-        public bool alignByGeometry
-        {
-            get { return m_AlignByGeometry; }
-            set { if (m_AlignByGeometry == value) return; m_AlignByGeometry = value; SetVerticesDirty(); }
+            set { if (m_Alignment == value) return; m_Alignment = value; SetVerticesDirty(); }
         }
 
         public int fontSize
         {
             get { return m_FontSize; }
-            set { if (m_FontSize == value) return; m_FontSize = value; SetVerticesDirty(); SetLayoutDirty(); }
-        }
-
-        public HorizontalWrapMode horizontalOverflow
-        {
-            get { return m_HorizontalOverflow; }
-            set { if (m_HorizontalOverflow == value) return; m_HorizontalOverflow = value; SetVerticesDirty(); SetLayoutDirty(); }
+            set { if (m_FontSize == value) return; m_FontSize = value; SetVerticesDirty(); }
         }
 
         public VerticalWrapMode verticalOverflow
         {
             get { return m_VerticalOverflow; }
-            set { if (m_VerticalOverflow == value) return; m_VerticalOverflow = value; SetVerticesDirty(); SetLayoutDirty(); }
-        }
-
-        public float lineSpacing
-        {
-            get { return m_LineSpacing; }
-            set { if (m_LineSpacing == value) return; m_LineSpacing = value; SetVerticesDirty(); SetLayoutDirty(); }
+            set { if (m_VerticalOverflow == value) return; m_VerticalOverflow = value; SetVerticesDirty(); }
         }
 
         public FontStyle fontStyle
         {
             get { return m_FontStyle; }
-            set { if (m_FontStyle == value) return; m_FontStyle = value; SetVerticesDirty(); SetLayoutDirty(); }
+            set { if (m_FontStyle == value) return; m_FontStyle = value; SetVerticesDirty(); }
         }
 
         // The canvas's scale factor (1 without a canvas).
@@ -160,29 +105,14 @@ namespace UnityEngine.UI
             var settings = new TextGenerationSettings();
 
             settings.generationExtents = extents;
-            if (font != null && font.dynamic)
-            {
-                settings.fontSize = m_FontSize;
-                settings.resizeTextMinSize = m_MinSize;
-                settings.resizeTextMaxSize = m_MaxSize;
-            }
-            else
-            {
-                settings.fontSize = m_FontSize;
-            }
+            settings.fontSize = m_FontSize;
             settings.textAnchor = m_Alignment;
-            settings.alignByGeometry = m_AlignByGeometry;
             settings.scaleFactor = pixelsPerUnit;
             settings.color = color;
-            settings.font = font;
             settings.pivot = rectTransform != null ? rectTransform.pivot : new Vector2(0.5f, 0.5f);
             settings.richText = m_RichText;
             settings.lineSpacing = m_LineSpacing;
-            settings.fontStyle = m_FontStyle;
-            settings.resizeTextForBestFit = m_BestFit;
-            settings.updateBounds = false;
             settings.horizontalOverflow = m_HorizontalOverflow;
-            settings.verticalOverflow = m_VerticalOverflow;
 
             return settings;
         }
@@ -215,28 +145,5 @@ namespace UnityEngine.UI
                 if (tempVertsIndex == 3)
                     toFill.AddUIVertexQuad(tempVerts);
             }
-        }
-
-        public virtual float minWidth { get { return 0; } }
-
-        public virtual float preferredWidth
-        {
-            get
-            {
-                var settings = GetGenerationSettings(Vector2.zero);
-                return cachedTextGeneratorForLayout.GetPreferredWidth(m_Text, settings) / pixelsPerUnit;
-            }
-        }
-
-        public virtual float minHeight { get { return 0; } }
-
-        public virtual float preferredHeight
-        {
-            get
-            {
-                var settings = GetGenerationSettings(new Vector2(rectTransform != null ? rectTransform.rect.size.x : 0f, 0.0f));
-                return cachedTextGeneratorForLayout.GetPreferredHeight(m_Text, settings) / pixelsPerUnit;
-            }
-        }
-    }
+        }    }
 }

@@ -8,8 +8,6 @@ namespace UnityEngine
     public class TextGenerator
     {
         private readonly List<UIVertex> m_Verts;
-        private int m_LineCount;
-        private Rect m_Extents;
 
         public TextGenerator() : this(50) { }
 
@@ -19,15 +17,10 @@ namespace UnityEngine
         }
 
         public IList<UIVertex> verts { get { return m_Verts; } }
-        public int vertexCount { get { return m_Verts.Count; } }
-        public int characterCount { get { return m_Verts.Count / 4; } }
-        public int lineCount { get { return m_LineCount; } }
-        public Rect rectExtents { get { return m_Extents; } }
 
         public void Invalidate()
         {
             m_Verts.Clear();
-            m_LineCount = 0;
         }
 
         private static float Advance(TextGenerationSettings settings)
@@ -137,12 +130,6 @@ namespace UnityEngine
                 Vector3 p = quads[i];
                 AddQuad(p.x, p.y, w, w > 0 ? lineHeight : 0f, color);
             }
-
-            m_LineCount = lines.Count;
-            float maxWidth = 0f;
-            foreach (var width in lineWidths)
-                maxWidth = Mathf.Max(maxWidth, width);
-            m_Extents = new Rect(left + (extents.x - maxWidth) * anchor.x, firstLineTop - textHeight, maxWidth, textHeight);
             return true;
         }
 
@@ -155,24 +142,6 @@ namespace UnityEngine
             v.position = new Vector3(x + width, top, 0f); v.uv0 = new Vector2(1f, 1f); m_Verts.Add(v);
             v.position = new Vector3(x + width, top - height, 0f); v.uv0 = new Vector2(1f, 0f); m_Verts.Add(v);
             v.position = new Vector3(x, top - height, 0f); v.uv0 = new Vector2(0f, 0f); m_Verts.Add(v);
-        }
-
-        public float GetPreferredWidth(string str, TextGenerationSettings settings)
-        {
-            settings.horizontalOverflow = HorizontalWrapMode.Overflow;
-            List<float> lineWidths;
-            Layout(str ?? string.Empty, settings, out lineWidths);
-            float max = 0f;
-            foreach (var w in lineWidths)
-                max = Mathf.Max(max, w);
-            return max;
-        }
-
-        public float GetPreferredHeight(string str, TextGenerationSettings settings)
-        {
-            List<float> lineWidths;
-            var lines = Layout(str ?? string.Empty, settings, out lineWidths);
-            return lines.Count * LineHeight(settings);
         }
 
         internal static Vector2 TextAnchorPivot(TextAnchor anchor)

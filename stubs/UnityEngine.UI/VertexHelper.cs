@@ -21,25 +21,6 @@ namespace UnityEngine.UI
 
         public VertexHelper() { }
 
-        public VertexHelper(Mesh m)
-        {
-            m_Positions.AddRange(m.vertices);
-            foreach (var c in m.colors)
-                m_Colors.Add(c);
-            m_Uv0S.AddRange(m.uv);
-            m_Normals.AddRange(m.normals);
-            m_Tangents.AddRange(m.tangents);
-            m_Indices.AddRange(m.triangles);
-            // Meshes without these channels get the defaults.
-            while (m_Colors.Count < m_Positions.Count) m_Colors.Add(new Color32(255, 255, 255, 255));
-            while (m_Uv0S.Count < m_Positions.Count) m_Uv0S.Add(Vector2.zero);
-            while (m_Uv1S.Count < m_Positions.Count) m_Uv1S.Add(Vector2.zero);
-            while (m_Uv2S.Count < m_Positions.Count) m_Uv2S.Add(Vector2.zero);
-            while (m_Uv3S.Count < m_Positions.Count) m_Uv3S.Add(Vector2.zero);
-            while (m_Normals.Count < m_Positions.Count) m_Normals.Add(s_DefaultNormal);
-            while (m_Tangents.Count < m_Positions.Count) m_Tangents.Add(s_DefaultTangent);
-        }
-
         public void Clear()
         {
             m_Positions.Clear();
@@ -54,7 +35,6 @@ namespace UnityEngine.UI
         }
 
         public int currentVertCount { get { return m_Positions.Count; } }
-        public int currentIndexCount { get { return m_Indices.Count; } }
 
         public void PopulateUIVertex(ref UIVertex vertex, int i)
         {
@@ -146,15 +126,6 @@ namespace UnityEngine.UI
                 AddVert(verts[i]);
             AddTriangle(startIndex, startIndex + 1, startIndex + 2);
             AddTriangle(startIndex + 2, startIndex + 3, startIndex);
-        }
-
-        public void AddUIVertexStream(List<UIVertex> verts, List<int> indices)
-        {
-            if (verts != null)
-                foreach (var v in verts)
-                    AddVert(v);
-            if (indices != null)
-                m_Indices.AddRange(indices);
         }
 
         // Every three vertices of the stream make a triangle.
