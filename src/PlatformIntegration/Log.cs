@@ -1,9 +1,8 @@
-using System.Collections.Generic;
-
 namespace PlatformIntegration
 {
 	/// <summary>
-	/// Keeps a record of log messages, by category and level, for tools that show them later.
+	/// Log categories and levels. Record saves a message for the editor's Custom Settings window,
+	/// which is editor tooling and not part of a player, so a player keeps nothing.
 	/// </summary>
 	public static class Log
 	{
@@ -18,11 +17,8 @@ namespace PlatformIntegration
 			Minor
 		}
 
-		private static List<string> records = new List<string>();
-
 		public static void Record(Category category, Level level, string message)
 		{
-			records.Add("[" + category + "][" + level + "] " + message);
 		}
 	}
 }

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Purchasing.CodelessIAPStoreListener (Unity IAP billing service). It answers unpaid: every purchase
 // started through it fails with PaymentDeclined and never completes on its own. Only a test's own call to
-// IAPTestStore.CompletePurchase records a purchase; nothing in the program or the Player calls it.
+// IAPTestStore.CompletePurchase records a purchase, telling the enabled buttons of the product and the listeners; nothing
+// in the program or the Player calls it.
 using System.Collections.Generic;
 
 namespace UnityEngine.Purchasing
@@ -9,6 +10,7 @@ namespace UnityEngine.Purchasing
     {
         private static CodelessIAPStoreListener instance;
         private readonly List<IAPListener> activeListeners = new List<IAPListener>();
+        private readonly List<IAPButton> activeButtons = new List<IAPButton>();
 
         public static CodelessIAPStoreListener Instance
         {
@@ -28,6 +30,17 @@ namespace UnityEngine.Purchasing
             activeListeners.Remove(listener);
         }
 
+        public void AddButton(IAPButton button)
+        {
+            if (!activeButtons.Contains(button))
+                activeButtons.Add(button);
+        }
+
+        public void RemoveButton(IAPButton button)
+        {
+            activeButtons.Remove(button);
+        }
+
         // No payment can be taken here: the purchase is declined, and the button and the listeners hear so.
         public void InitiatePurchase(string productId, IAPButton button)
         {
@@ -40,7 +53,9 @@ namespace UnityEngine.Purchasing
 
         internal void CompleteForTest(string productId)
         {
-            var product = new Product(new ProductDefinition(productId)) { receipt = "test:" + productId };
+            var product = new Product(new ProductDefinition(productId));
+            foreach (var button in activeButtons.FindAll(b => b.productId == productId))
+                button.onPurchaseComplete.Invoke(product);
             foreach (var listener in activeListeners.ToArray())
                 listener.ProcessPurchase(product);
         }

@@ -17,6 +17,16 @@ namespace UnityEngine.Purchasing
         public OnPurchaseCompletedEvent onPurchaseComplete = new OnPurchaseCompletedEvent();
         public OnPurchaseFailedEvent onPurchaseFailed = new OnPurchaseFailedEvent();
 
+        private void OnEnable()
+        {
+            CodelessIAPStoreListener.Instance.AddButton(this);
+        }
+
+        private void OnDisable()
+        {
+            CodelessIAPStoreListener.Instance.RemoveButton(this);
+        }
+
         public void PurchaseProduct()
         {
             CodelessIAPStoreListener.Instance.InitiatePurchase(productId, this);

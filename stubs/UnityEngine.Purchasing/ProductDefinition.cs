@@ -4,12 +4,10 @@ namespace UnityEngine.Purchasing
     public class ProductDefinition
     {
         public string id { get; private set; }
-        public string storeSpecificId { get; private set; }
 
         public ProductDefinition(string id)
         {
             this.id = id;
-            storeSpecificId = id;
         }
     }
 }

@@ -8,8 +8,6 @@ namespace UnityEngine
     {
         /// <summary>Set by Quit(); the Player ends its frame loop when it sees it.</summary>
         public static bool quitRequested { get; internal set; }
-        /// <summary>Raised by Quit() after OnApplicationQuit was sent.</summary>
-        public static event Action quitting;
 
         public static string persistentDataPath
         {
@@ -38,8 +36,6 @@ namespace UnityEngine
                 if (!mb.m_Destroyed) Messages.Send(mb, "OnApplicationQuit");
             }
             quitRequested = true;
-            Action handler = quitting;
-            if (handler != null) handler();
         }
 
         public static void OpenURL(string url)

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Resources (Unity engine API). Reads the Resources folder copied beside the program
-// (AppContext.BaseDirectory/Resources): text files give TextAssets; a prefab or art asset that is not there gives a blank
-// placeholder of the asked type (missing art), cached per path and type like a loaded asset.
+// (AppContext.BaseDirectory/Resources): text files give TextAssets; prefabs are the ones the Player registers (any other
+// answers null, as in Unity); an art asset that is not there gives a blank placeholder of the asked type (missing art),
+// cached per path and type like a loaded asset.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -75,13 +76,6 @@ namespace UnityEngine
                 AudioClip clip = file != null && file.EndsWith(".wav") ? AudioClip.FromWav(assetName, File.ReadAllBytes(file)) : new AudioClip();
                 clip.name = assetName;
                 return clip;
-            }
-            if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
-            {
-                GameObject go = new GameObject(assetName, true);
-                if (type == typeof(GameObject)) return go;
-                if (type.IsAbstract || type.IsInterface) return null;
-                return Engine.AddComponent(go, type, false);
             }
             if (type == typeof(Texture) || type == typeof(Texture2D))
             {

@@ -1,6 +1,9 @@
 // Stand-in for UnityEngine.QualitySettings, Cursor and SystemInfo (Unity engine API): the settings keep what is set;
-// SystemInfo reports this machine where .NET can tell, and fixed desktop-class values for the graphics device.
+// SystemInfo reports this machine, and no graphics device.
 using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -26,12 +29,21 @@ namespace UnityEngine
     public static class SystemInfo
     {
         public static int processorCount { get { return Environment.ProcessorCount; } }
-        /// <summary>MHz; .NET cannot read it, a common desktop value.</summary>
-        public static int processorFrequency { get { return 3000; } }
+        /// <summary>MHz, as the kernel reports the first core; 0 where it does not.</summary>
+        public static int processorFrequency
+        {
+            get
+            {
+                string path = "/proc/cpuinfo";
+                string line = File.Exists(path) ? File.ReadLines(path).FirstOrDefault(l => l.StartsWith("cpu MHz")) : null;
+                return line == null ? 0 : (int)double.Parse(line.Substring(line.IndexOf(':') + 1), CultureInfo.InvariantCulture);
+            }
+        }
         /// <summary>MB of memory available to the process.</summary>
         public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024)); } }
-        public static int graphicsMemorySize { get { return 2048; } }
-        public static int maxTextureSize { get { return 16384; } }
-        public static string graphicsDeviceVersion { get { return "OpenGL 4.5 (stand-in)"; } }
+        // No graphics device: the renderer is a stand-in, so it has no memory, no texture size and no version.
+        public static int graphicsMemorySize { get { return 0; } }
+        public static int maxTextureSize { get { return 0; } }
+        public static string graphicsDeviceVersion { get { return string.Empty; } }
     }
 }

@@ -1,9 +1,7 @@
 // Stand-in for UnityEngine.WWW, WWWForm and AssetBundle (Unity engine API). There is no network: file:// URLs read the
 // file, any other URL ends at once with the error "no network". Asset bundles cannot be read.
 using System;
-using System.Collections.Generic;
 using System.IO;
-using System.Text;
 
 namespace UnityEngine
 {
@@ -14,7 +12,7 @@ namespace UnityEngine
         string m_Error;
 
         public WWW(string url) : this(url, (byte[])null) { }
-        public WWW(string url, WWWForm form) : this(url, form != null ? form.data : null) { }
+        public WWW(string url, WWWForm form) : this(url, (byte[])null) { }
         public WWW(string url, byte[] postData)
         {
             m_Url = url;
@@ -43,21 +41,6 @@ namespace UnityEngine
 
     public sealed class WWWForm
     {
-        readonly List<KeyValuePair<string, string>> m_Fields = new List<KeyValuePair<string, string>>();
-
-        public byte[] data
-        {
-            get
-            {
-                StringBuilder sb = new StringBuilder();
-                foreach (KeyValuePair<string, string> kv in m_Fields)
-                {
-                    if (sb.Length > 0) sb.Append('&');
-                    sb.Append(Uri.EscapeDataString(kv.Key)).Append('=').Append(Uri.EscapeDataString(kv.Value ?? string.Empty));
-                }
-                return Encoding.UTF8.GetBytes(sb.ToString());
-            }
-        }
     }
 
     public class AssetBundle : Object

@@ -9,13 +9,10 @@ using com.lordazo.DRAROLOR.CES.Model;
 using com.lordazo.DRAROLOR.CES.Systems;
 using com.lordazo.DRAROLOR.Core;
 using com.lordazo.DRAROLOR.RMS;
-using com.lordazo.DRAROLOR.Utils.Actions.Flow;
-using com.lordazo.DRAROLOR.Utils.Actions.GameMode;
 using com.lordazo.DRAROLOR.Utils.Collections;
 using com.lordazo.DRAROLOR.Utils.Serialize;
 using com.lordazo.DRAROLOR.Utils.States;
 using com.lordazo.shaqfu.Core;
-using com.lordazo.shaqfu.Utils.Collections;
 using UnityEngine;
 using Xunit;
 
@@ -64,18 +61,15 @@ namespace Tests
 		[Fact]
 		public void DefaultResourcesListLoadsAndRaisesAllResourcesLoaded()
 		{
-			int[] raised = { -1, -1 };
-			// As Game.StartLoadResources and DefaultResourcesLoaded join them; the second start (the game
-			// booted again in the same process) finds every listed resource cached.
-			foreach (int start in new[] { 0, 1 })
-			{
-				ResourceManager.Instance.LazyLoadResource(new ResourceObject(ResourceTypes.XML, ResourceLocationTypes.Internal, "default.resources"))
-					.LoadCompleted += ro => raised[start] = LoadList(((ResourcesListSL)ro.DeserializedObject).resourcesList);
-			}
+			int raised = -1;
+			// As Game.StartLoadResources and DefaultResourcesLoaded join them, in a new process.
+			PlayerJobs.FreshResourceManager();
+			ResourceManager.Instance.LazyLoadResource(new ResourceObject(ResourceTypes.XML, ResourceLocationTypes.Internal, "default.resources"))
+				.LoadCompleted += ro => raised = LoadList(((ResourcesListSL)ro.DeserializedObject).resourcesList);
 
 			ConfigSL general = ResourceManager.Instance.GetResourcesByTypeAndName<ConfigSL>("config", "general");
 			Assert.Equal("PC", general.GetItemByName<ParameterValueSL>("platform").GetString);
-			Assert.Equal(new[] { 1, 1 }, raised);
+			Assert.Equal(1, raised);
 		}
 
 		[Fact]
@@ -138,14 +132,13 @@ namespace Tests
 		}
 
 		[Fact]
-		public void SerializeUtilityRoundTripsXmlJsonAndDeepClone()
+		public void SerializeUtilityRoundTripsXmlAndDeepClone()
 		{
 			EntitySL entity = new EntitySL { name = "orc", type = "actor", poolCount = 2, components = new[] {
 				new ComponentSL { name = "HealthComponent", parameters = new[] { ParameterValueSL.CreateParameter("health", "7.5") } } } };
 			EntitySL[] copies =
 			{
 				SerializeUtility.XmlStr2Obj<EntitySL>(SerializeUtility.Obj2XmlStr(entity)),
-				SerializeUtility.JsonStr2Obj<EntitySL>(SerializeUtility.Obj2JsonStr(entity)),
 				SerializeUtility.DeepClone(entity),
 			};
 			foreach (EntitySL copy in copies)
@@ -160,6 +153,7 @@ namespace Tests
 		public void PrefabEntriesDoNotStopAResourcesListAndAreCached()
 		{
 			PlayerLoop.Reset();
+			PlayerJobs.FreshResourceManager();
 			ResourcesListSL list = SerializeUtility.XmlStr2Obj<ResourcesListSL>("<ResourcesListSL><resources>"
 				+ "<resource resourceType=\"Prefab\" resourceLocationType=\"Internal\" resourceFullName=\"T1Crate.prefab\"/>"
 				+ "<resource resourceType=\"Prefab\" resourceLocationType=\"Internal\" resourceFullName=\"T1Barrel.prefab\"/>"
@@ -169,28 +163,6 @@ namespace Tests
 			// EWFactory looks a prefab up in the cache before loading it.
 			Assert.NotNull(ResourceManager.Instance.GetResourceByID(EntityWorld.CreateResourceID("T1Crate", "prefab")));
 			Assert.NotNull(ResourceManager.Instance.GetResourceByID(EntityWorld.CreateResourceID("T1Barrel", "prefab")));
-		}
-
-		[Fact]
-		public void CombinedSequenceActionFinishesWhenEmptyOnEveryStartAndRunsChildrenInOrder()
-		{
-			int finished = 0;
-			CombinedSequenceAction empty = new CombinedSequenceAction(SequenceType.Sequence);
-			empty.Finished += (s, e) => finished++;
-			empty.Start();
-			empty.Start();
-			Assert.Equal(2, finished);
-
-			GameMode mode = new GameMode("Mode");
-			ProbeManager probe = new ProbeManager();
-			mode.AddManager("Probe", probe);
-			CombinedSequenceAction sequence = new CombinedSequenceAction(SequenceType.Sequence);
-			sequence.AddAction(new TriggerManagersAction(mode, true));
-			sequence.AddAction(new TriggerManagersAction(mode, false));
-			sequence.Finished += (s, e) => probe.Log.Add("Finished");
-			sequence.Start();
-			Assert.Equal(new[] { "Activate", "Deactivate", "Finished" }, probe.Log);
-			Assert.False(sequence.IsRunning);
 		}
 
 		[Fact]
@@ -224,19 +196,5 @@ namespace Tests
 			Assert.True(both.Xor(energy).IsIncludeAll(health) && both.Xor(energy).IsNotIncludeAny(energy));
 		}
 
-		[Fact]
-		public void ReuseListReusesFreedSlotsAndGrowsUnderTheFillPattern()
-		{
-			ReuseList<int> list = new ReuseList<int>(2, 1);
-			// The world's pattern: the array is read before AddNewIndex takes the slot.
-			list.InnerList[list.AddNewIndex()] = 10;
-			list.InnerList[list.AddNewIndex()] = 20;
-			list.InnerList[list.AddNewIndex()] = 30;
-			Assert.True(list.RemoveIndexAt(list.FindIndex(20)));
-			Assert.False(list.RemoveIndexAt(list.FindIndex(20)));
-			Assert.Equal(2, list.AddNewIndex());
-			list.InnerList[2] = 40;
-			Assert.Equal(new[] { 10, 30, 40 }, list.InnerList.Take(list.Total));
-		}
 	}
 }

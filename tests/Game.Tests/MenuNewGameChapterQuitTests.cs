@@ -75,6 +75,8 @@ namespace Tests
 
 			UnityEngine.Purchasing.IAPTestStore.CompletePurchase("unlock_levels");
 			PlayerJobs.Run("frames 60");
+			Assert.DoesNotContain("UnlockView", PlayerJobs.Views());
+			Assert.DoesNotContain("[Buy]", PlayerJobs.Views());
 
 			Assert.True(Profile.IsPurchased(2, 0));
 			Assert.Contains("name=\"purchased\" value=\"true\"", PlayerJobs.SavedProfile());

@@ -1,6 +1,8 @@
 // Shared start for the jobs that run from the Player: a fresh save folder, then the Player's own boot.
 using System;
 using System.IO;
+using System.Reflection;
+using com.lordazo.DRAROLOR.RMS;
 using com.lordazo.shaqfu.Managers;
 using Player;
 
@@ -19,8 +21,16 @@ namespace Tests
 			// A new process starts with fresh session singletons; a test may have left a level without leaving its mode.
 			ZoneManager.Instance.FullClear();
 			SlotManager.Instance.Clear();
+			FreshResourceManager();
+			SaveManager.Instance.CurrentSave = null;
 			PlayerHost.Start();
 			Run("key Space");
+		}
+
+		/// <summary>The resource cache of a new process: the next ResourceManager.Instance is a new one.</summary>
+		public static void FreshResourceManager()
+		{
+			typeof(ResourceManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		}
 
 		/// <summary>Typed lines, as a user gives them to the Player.</summary>

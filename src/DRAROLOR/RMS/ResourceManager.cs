@@ -111,11 +111,6 @@ namespace com.lordazo.DRAROLOR.RMS
 					// Loads into the cached instance when one exists, otherwise into the argument.
 					this.LoadResource(ref returnedResourceObject);
 				}
-				else
-				{
-					// A cached item raises no load event, so a list goes on from here.
-					this.LoadNextListItem();
-				}
 				
 				return returnedResourceObject;
 			}
@@ -355,11 +350,6 @@ namespace com.lordazo.DRAROLOR.RMS
 				this.SetResource(loader.CurrentResourceObject.GetID(), loader.CurrentResourceObject);
 			}
 			
-			this.LoadNextListItem();
-		}
-
-		private void LoadNextListItem()
-		{
 			if (this.isLoadingResourcesList)
 			{
 				// Is there resources need to be loaded?

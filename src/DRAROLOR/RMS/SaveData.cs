@@ -25,6 +25,11 @@ namespace com.lordazo.DRAROLOR.RMS
 			sections[section] = sectionObject;
 		}
 
+		public bool TryGetSection(SaveSections section, out object sectionObject)
+		{
+			return sections.TryGetValue(section, out sectionObject);
+		}
+
 		public void RemoveSection(SaveSections section)
 		{
 			sections.Remove(section);

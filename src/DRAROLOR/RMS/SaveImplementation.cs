@@ -43,16 +43,33 @@ namespace com.lordazo.DRAROLOR.RMS
 		}
 
 		/// <summary>
-		/// Reads the section and hands the object to done; a section that was never saved gives
-		/// default(T). The file is read at once, so done runs before this call returns.
+		/// The section's object in SaveManager's current save, while there is one: the game's
+		/// state in memory comes before the file.
+		/// </summary>
+		private static object GetCurrentSection(string section)
+		{
+			SaveData save = SaveManager.Instance.CurrentSave;
+			SaveSections key;
+			object sectionObject;
+			return null != save && Enum.TryParse(section, out key) && save.TryGetSection(key, out sectionObject) ? sectionObject : null;
+		}
+
+		/// <summary>
+		/// Hands the section's object to done: the current save's one in memory, else the file's;
+		/// a section that was never saved gives default(T). done runs before this call returns.
 		/// </summary>
 		public static void LoadSectionAsync<T>(string section, Action<T> done)
 		{
 			EnsureStorage();
 
 			T result = default(T);
+			object current = GetCurrentSection(section);
 			string path = GetSectionPath(section);
-			if (File.Exists(path))
+			if (current is T)
+			{
+				result = (T)current;
+			}
+			else if (File.Exists(path))
 			{
 				result = SerializeUtility.XmlStr2Obj<T>(File.ReadAllText(path));
 			}

@@ -486,10 +486,7 @@ namespace com.lordazo.shaqfu.Core
         private void OnCloseMovie(object sender, EventArgs eventArgs)
         {
             AudioManager.Instance.TransitionToSnapshots("Menu", 0.0f);
-            // Hide gives input back to the screen the movie was started from while it is still shown.
-            movieViewController.Hide();
-            // A chapter screen stays open under a movie started from it; otherwise the movie came
-            // from the bestiary, which is shown again.
+            (movieViewController.gameObject).SetActive(false);
             if (!Array.Exists(chapterViewControllers, chapter => chapter.gameObject.activeSelf))
                 bestiaryViewController.ShowWithoutAnim();
         }

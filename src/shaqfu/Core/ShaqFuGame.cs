@@ -313,9 +313,6 @@ namespace com.lordazo.shaqfu.Core
 		public override void StartNewGame(int param) 
 		{
 			CurrentGameState.CreateDefault();
-			// The re-init of the load reads the profile back from the save, so the choices made for
-			// this game (reset, difficulty, unlocked chapter) are saved first.
-			Profile.Save();
 			LoadGameWithMode(SaveManager.Instance.CurrentSave, "SessionGameMode");
 		}
 

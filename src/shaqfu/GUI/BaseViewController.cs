@@ -62,16 +62,21 @@ namespace com.lordazo.shaqfu.GUI
 		{
 		}
 
+		/// <summary>
+		/// A screen that is switched on takes input, and gives it back when it is switched off.
+		/// </summary>
 		public virtual void OnEnable()
 		{
 			InputManager.Instance.OnChangeInputSource += OnChangeInputSource;
 			Localization.OnChangeLanguage += OnChangeLanguage;
+			TakeInput();
 		}
 
 		public virtual void OnDisable()
 		{
 			InputManager.Instance.OnChangeInputSource -= OnChangeInputSource;
 			Localization.OnChangeLanguage -= OnChangeLanguage;
+			RemoveFromActiveViewController();
 		}
 
 		#endregion
@@ -88,14 +93,19 @@ namespace com.lordazo.shaqfu.GUI
 				animator.SetBool("Show", true);
 			}
 
+			TakeInput();
+
+			Cursor.visible = enableCursor;
+		}
+
+		private void TakeInput()
+		{
 			var hudManager = GetPreciseHudManager();
 			if (null != hudManager && hudManager.activeViewController != this)
 			{
 				_previousViewController = hudManager.activeViewController;
 				hudManager.activeViewController = this;
 			}
-
-			Cursor.visible = enableCursor;
 		}
 
 		public virtual void Hide()

@@ -45,7 +45,7 @@ namespace com.lordazo.shaqfu.GUI
             // Kept before OpenTab, which reselects the first button, so focus can go back to the
             // entry that was selected.
             var lastSelected = null != _bestiaryButton ? _bestiaryButton.gameObject : null;
-            base.Show();
+            gameObject.SetActive(true);
             // Advancing the animator by a large step jumps it to its end pose.
             GetComponent<Animator>().Update(100f); //to skip animation
             OpenTab(1);

@@ -52,10 +52,6 @@ namespace com.lordazo.DRAROLOR.CES.Managers
             return new BitArrayMask(TotalBytesCount, GetBitMaskFor(componentType));
         }
 
-        /// <summary>
-        /// Walks the mask as 8 bits per byte index, as GetBitMaskFor packs them; the bit at
-        /// byteIndex 1 and bitIndex 3 is read at position 11.
-        /// </summary>
         public static List<Type> GetComponentsFromMask(BitArrayMask bitArrayMask)
         {
             List<Type> components = new List<Type>();

@@ -56,7 +56,7 @@ namespace com.lordazo.shaqfu.CES.Systems
                   
                 if (mat.Value.RandomType == RANDOM_MATERIAL_TYPE.OFFSET)
                 {
-                    // Texture mode needs a stored random parameter under the same key; without one
+                    // Offset mode needs a stored random parameter under the same key; without one
                     // the material is left as is.
                     if (randomParameterComponents[entityIndex].parameters == null)
                         continue;

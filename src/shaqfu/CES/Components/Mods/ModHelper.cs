@@ -170,7 +170,6 @@ namespace com.lordazo.shaqfu.CES.Components.Mods
                 return;
             }
 
-            // The stored element is changed in place, so the list keeps the new value.
             modComponent.CurrentModifiers.InnerList[mod_index].FloatValueCopy += delta;
         }
 
