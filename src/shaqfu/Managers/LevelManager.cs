@@ -338,8 +338,8 @@ namespace com.lordazo.shaqfu.Managers
                     var cpComponent = cpComponents[cpIndex];
                     cpComponent.Index = index1;
                     cpComponent.CompletedZone = chapter.CompletedZone;
-                    // Only the checkpoint the level was started from is marked activated, and only
-                    // for a checkpoint start, not a zone start.
+                    // Only the checkpoint the level was started from is marked activated, with its
+                    // chapter unlocked, and only for a checkpoint start, not a zone start.
                     if (checkPointName == chapter.CheckPointName && zoneIndex < 0)
                     {
                         var mecanimComponents =
@@ -348,6 +348,7 @@ namespace com.lordazo.shaqfu.Managers
                         cpMecanim.SetTrigger("ActionEndTrigger", "level");
                         mecanimComponents.SetElement(cpIndex, cpMecanim);
                         cpComponent.Activated = true;
+                        UnlockChapter(index1);
                     }
                     // Checkpoints tied to a completed zone play the same end animation but stay
                     // not activated.
