@@ -20,15 +20,14 @@ namespace Tests
 		}
 
 		[Fact]
-		public void MissingProfileSectionIsSeededFromTheDefaultAndSavedThenReadBack()
+		public void MissingProfileSectionIsSeededFromTheDefaultAndSavedAndTheQuitSaveIsReadBack()
 		{
 			PlayerJobs.Boot();
 			string saved = Path.Combine(PlayerJobs.SaveFolder, "Profile.xml");
 			Assert.True(SaveImplementation.HasSection("Profile"));
 			Assert.False(ShaqFuGame.Instance.Profile.DoesProgressExist());
 
-			ShaqFuGame.Instance.Profile.Difficulty = 2;
-			ShaqFuGame.Instance.Profile.Save();
+			PlayerJobs.Run("click SelectLevel", "click DifficultyNext", "click Back", "key Escape", "click Confirm");
 			PlayerJobs.Boot(PlayerJobs.SaveFolder);
 
 			Assert.True(File.Exists(saved));

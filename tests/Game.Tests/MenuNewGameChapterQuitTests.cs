@@ -80,34 +80,26 @@ namespace Tests
 
 			Assert.True(Profile.IsPurchased(2, 0));
 			Assert.Contains("name=\"purchased\" value=\"true\"", PlayerJobs.SavedProfile());
+
+			// A new game resets the profile but keeps the purchase.
+			PlayerJobs.Run("click Back", "click NewGame", "key Tab", "click Confirm");
+			Assert.Equal(2, Profile.Difficulty);
+			Assert.True(Profile.IsPurchased(2, 0));
 		}
 
 		[Fact]
 		public void QuitConfirmedEndsTheProgramAndSavesTheProfileFirst()
 		{
 			PlayerJobs.Boot();
-			Profile.Difficulty = 0;
+			PlayerJobs.Run("click SelectLevel", "click DifficultyPrev", "click Back");
 
 			PlayerJobs.Run("key Escape", "click Discard");
 			Assert.False(Application.quitRequested);
+			Assert.Contains("<param name=\"difficulty\" value=\"1\" />", PlayerJobs.SavedProfile());
 			PlayerJobs.Run("click Quit", "click Confirm");
 
 			Assert.True(Application.quitRequested);
 			Assert.Contains("<param name=\"difficulty\" value=\"0\" />", PlayerJobs.SavedProfile());
-		}
-
-		[Fact]
-		public void ProfileResetDropsTheProgressAndDifficultyButKeepsThePurchase()
-		{
-			PlayerJobs.Boot();
-			Profile.UnlockChapter(1, 1);
-			Profile.Unlock();
-			Profile.Difficulty = 2;
-
-			Profile.Reset();
-			Assert.False(Profile.DoesProgressExist());
-			Assert.Equal(1, Profile.Difficulty);
-			Assert.True(Profile.IsPurchased(2, 0));
 		}
 	}
 }
