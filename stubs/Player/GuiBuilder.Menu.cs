@@ -136,7 +136,6 @@ namespace Player
             view.Name = Label(t, "Name");
             view.Description = Label(t, "Description");
 
-            // The view plays only while the panel two levels above the Play button is shown.
             var buttons = Node(Node(t, "Details").transform, "Buttons").transform;
             view.PlayButton = Btn(buttons, "Play", "BESTIARY_PLAY", null);
             view.InfoButton = Btn(buttons, "Info", "BESTIARY_INFO", null);
@@ -191,11 +190,44 @@ namespace Player
             Btn(t, "Defaults", "OPT_DEFAULTS", view.OnDefault);
             view.RestoreButtonGameObject = Btn(t, "Restore", "OPT_RESTORE", view.OnRestore).gameObject;
             view.CreditsButtonGameObject = Btn(t, "Credits", "MENU_CREDITS", view.OnCreditsClick).gameObject;
+            Btn(t, "KeyboardControls", "OPT_KEYBOARD", view.OnKeyboardControls);
+            Btn(t, "GamepadControls", "OPT_GAMEPAD", view.OnGamepadControls);
             Btn(t, "Back", "MENU_BACK", view.OnBack);
 
             var hint = Label(t, "AHint");
             view.AHint = hint.gameObject.AddComponent<com.lordazo.shaqfu.Unity.LocalizedText>();
             view.AHint.Key = "{MENU_SELECT}";
+        }
+
+        /// <summary>
+        /// One KeyBinder per key action of settings.config (the cheat keys aside), named as its param, its label showing
+        /// the bound key.
+        /// </summary>
+        static void BuildKeyboardView(Transform root)
+        {
+            var view = View<KeyboardViewController>(root, "KeyboardView");
+            var t = view.transform;
+            Label(t, "Title", "OPT_KEYBOARD");
+            var actions = new[] { "HorizontalNegative", "HorizontalPositive", "VerticalPositive", "VerticalNegative", "Attack", "SuperAttack", "PowerAttack", "Dash", "Jump", "ContextAttack" };
+            view.Binders = System.Array.ConvertAll(actions, action =>
+            {
+                var image = Panel(t, action);
+                var binder = image.gameObject.AddComponent<KeyBinder>();
+                binder.targetGraphic = image;
+                binder.label = Label(binder.transform, action + "Key");
+                return binder;
+            });
+            Btn(t, "Back", "MENU_BACK", view.OnBack);
+        }
+
+        /// <summary>The gamepad's layout (a picture, blank here: missing art) and Back.</summary>
+        static void BuildGamepadView(Transform root)
+        {
+            var view = View<GamepadViewController>(root, "GamepadView");
+            var t = view.transform;
+            Label(t, "Title", "OPT_GAMEPAD");
+            Add<RawImage>(t, "Layout").texture = Resources.Load<Texture>("GUI/Textures/Settings/GamepadLayout");
+            Btn(t, "Back", "MENU_BACK", view.OnBack);
         }
 
         static T Popup<T>(Transform root, string name) where T : ConfirmViewController

@@ -37,6 +37,7 @@ namespace Player
             SceneManager.BuildSettingsScenes.Clear();
             SceneManager.BuildSettingsScenes.AddRange(new[] { "Loader", "Main", "EmptyMain" });
             GuiBuilder.RegisterPrefabs();
+            Speakers.Register();
             SceneManager.LoadScene("Loader");
             Frames(3 * SettleFrames);
         }
@@ -150,17 +151,20 @@ namespace Player
             return name != null && Enum.TryParse(name, true, out key);
         }
 
-        /// <summary>The active object with this name that takes clicks (the n-th of that name, from 1), preferring the view that has the input.</summary>
+        /// <summary>
+        /// The active object with this name that takes clicks (the n-th of that name, from 1) in the view on top: as on a
+        /// screen, the view drawn last covers the views under it.
+        /// </summary>
         static GameObject FindClickable(string name, int nth = 1)
         {
             if (name == null) return null;
             var candidates = UnityEngine.Object.FindObjectsOfType<Selectable>()
                 .Where(s => s.gameObject.activeInHierarchy && string.Equals(s.name, name, StringComparison.OrdinalIgnoreCase))
                 .Select(s => s.gameObject).ToList();
-            foreach (var view in ActiveViews().Reverse())
+            var top = ActiveViews().LastOrDefault();
+            if (top != null)
             {
-                var inView = candidates.Where(c => c.transform.IsChildOf(view.transform)).ToList();
-                if (inView.Count > 0) return nth <= inView.Count ? inView[nth - 1] : null;
+                candidates = candidates.Where(c => c.transform.IsChildOf(top.transform)).ToList();
             }
             return nth <= candidates.Count ? candidates[nth - 1] : null;
         }

@@ -26,10 +26,11 @@ namespace Player
                 case "Prologue":
                 case "Level1":
                 case "Level2":
-                    Activate(Ground());
+                    Activate(Ground(), EventSystemRoot());
                     break;
                 default:
-                    // "EmptyMain" holds only art here, which is missing.
+                    // "EmptyMain" holds its EventSystem; the rest of it is art, which is missing.
+                    Activate(EventSystemRoot());
                     break;
             }
         }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.AudioClip (Unity engine API); a clip's length (from a WAV header when the file is one), no sound.
+// Stand-in for UnityEngine.AudioClip (Unity engine API); a clip's length (from a WAV header when the file is one, or as created), no sound.
 using System;
 
 namespace UnityEngine
@@ -12,6 +12,12 @@ namespace UnityEngine
         internal AudioClip() { }
 
         public float length { get { return m_Frequency > 0 ? (float)m_Samples / m_Frequency : 0f; } }
+
+        /// <summary>A clip of the given length whose samples are all silence until set (the Player's placeholders for missing audio).</summary>
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
+        {
+            return new AudioClip { name = name, m_Samples = lengthSamples, m_Channels = channels, m_Frequency = frequency };
+        }
 
         /// <summary>Reads the format and data chunk sizes of a RIFF/WAVE file.</summary>
         internal static AudioClip FromWav(string name, byte[] data)

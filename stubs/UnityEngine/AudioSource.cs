@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.AudioSource and AudioListener (Unity engine API): a source "plays" for its clip's length
-// (time moves on with the frames, scaled by pitch); no sound is made.
+// (time moves on with the frames, scaled by pitch); no sound is made: the Speakers hook is told what starts.
 using UnityEngine.Audio;
 
 namespace UnityEngine
@@ -12,7 +12,14 @@ namespace UnityEngine
         float m_Delay;
 
         public AudioClip clip { get; set; }
-        public float volume { get; set; } = 1f;
+        float m_Volume = 1f;
+
+        /// <summary>Clamped to 0..1, as Unity's.</summary>
+        public float volume
+        {
+            get { return m_Volume; }
+            set { m_Volume = value < 0f ? 0f : value > 1f ? 1f : value; }
+        }
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
         public bool playOnAwake { get; set; } = true;
@@ -30,12 +37,16 @@ namespace UnityEngine
             set { m_Time = value < 0f ? 0f : value; }
         }
 
+        /// <summary>The speakers: told of each source that starts playing (the Player prints it).</summary>
+        public static System.Action<AudioSource> Speakers;
+
         public void Play()
         {
             m_Playing = true;
             m_Paused = false;
             m_Time = 0f;
             m_Delay = 0f;
+            if (Speakers != null) Speakers(this);
         }
         public void Stop()
         {

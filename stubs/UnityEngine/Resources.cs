@@ -61,6 +61,11 @@ namespace UnityEngine
             int slash = assetName.LastIndexOf('/');
             if (slash >= 0) assetName = assetName.Substring(slash + 1);
 
+            // Untyped, the asset at the path is a text or, as Unity finds any asset there, an audio clip.
+            if (type == typeof(Object) && FindFile(path, s_TextExtensions) == null && FindFile(path, s_AudioExtensions) != null)
+            {
+                type = typeof(AudioClip);
+            }
             if (type == typeof(Object) || type == typeof(TextAsset))
             {
                 string file = FindFile(path, s_TextExtensions);

@@ -1,4 +1,4 @@
-// The start: the Player boots the game to the main menu, and the profile's error path on a first start.
+// The start: the Player boots the game to the main menu past the loader's prompt, and the profile's error path on a first start.
 using System.IO;
 using com.lordazo.DRAROLOR.RMS;
 using com.lordazo.shaqfu.Core;
@@ -9,10 +9,13 @@ namespace Tests
 	public class BootTests
 	{
 		[Fact]
-		public void BootsToTheMenuWithItsLocalisedTexts()
+		public void BootsToTheMenuWithItsLocalisedTextsPastTheLoadersPromptThatCoversIt()
 		{
-			PlayerJobs.Boot();
+			PlayerJobs.Start();
+			Assert.False(Player.PlayerHost.Execute("click Settings"));
+			Assert.DoesNotContain("SettingsView", PlayerJobs.Views());
 
+			PlayerJobs.Run("key Space");
 			Assert.IsType<MenuGameMode>(ShaqFuGame.Instance.CurrentGameMode);
 			Assert.Contains("== MenuViewController (MenuView) <- input", PlayerJobs.Views());
 			Assert.Contains("NewGameLabel: New game", PlayerJobs.Views());

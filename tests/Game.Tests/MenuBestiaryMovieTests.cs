@@ -35,6 +35,17 @@ namespace Tests
 		}
 
 		[Fact]
+		public void SubmitOnALockedMovieDoesNotPlayIt()
+		{
+			PlayerJobs.Boot();
+
+			PlayerJobs.Run("click Bestiary", "button RB Button");
+			Assert.Contains("Name: Locked", PlayerJobs.Views());
+			PlayerJobs.Run("button Submit");
+			Assert.DoesNotContain("MovieView", PlayerJobs.Views());
+		}
+
+		[Fact]
 		public void MovieChapterShowsSubtitlesAndAKeySkipsBackToTheChapters()
 		{
 			PlayerJobs.Boot();

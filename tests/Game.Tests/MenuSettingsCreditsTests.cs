@@ -1,4 +1,6 @@
-// The settings and credits screens, run from the main menu: settings are staged, applied and saved, or cancelled.
+// The settings and credits screens, run from the main menu: settings are staged, applied and saved, or cancelled; the
+// volumes and the language (and the menu's sound toggle) apply and save at once.
+using System.IO;
 using com.lordazo.DRAROLOR.Core;
 using com.lordazo.shaqfu.Core;
 using com.lordazo.shaqfu.GUI;
@@ -58,25 +60,34 @@ namespace Tests
 		}
 
 		[Fact]
+		public void TheSoundToggleMutesAtOnceAndStaysOffAfterARestart()
+		{
+			var printed = new StringWriter();
+			PlayerJobs.Boot(null, printed);
+
+			PlayerJobs.Run("click SoundToggle");
+			Assert.Equal(0f, Settings.GetParamValue<float>("soundVolume"));
+			Assert.Equal(0f, Settings.GetParamValue<float>("voiceVolume"));
+			Assert.Contains("Player: mixer VolumeMusic = -80 dB", printed.ToString());
+			Assert.Contains("Player: mixer VolumeEffects = -80 dB", printed.ToString());
+
+			printed = new StringWriter();
+			PlayerJobs.Boot(PlayerJobs.SaveFolder, printed);
+			Assert.Equal(0f, Settings.GetParamValue<float>("musicVolume"));
+			Assert.Contains("Player: mixer VolumeMusic = -80 dB", printed.ToString());
+		}
+
+		[Fact]
 		public void BackDropsStagedValuesAndDefaultsResetOnlyAfterConfirm()
 		{
 			PlayerJobs.Boot();
 
-			// The sliders and the language only stage; Back drops them and restores the texts.
-			PlayerJobs.Run("click Settings", "set Music 0.2", "click LanguageNext");
-			Assert.Equal(1f, Settings.GetParamValue<float>("musicVolume"));
-			Assert.Equal(0.2f, Settings.GetChangedParamValue<float>("musicVolume"));
+			// The quality only stages; Back drops it.
+			PlayerJobs.Run("click Settings", "click QualityPrev");
+			Assert.Equal(2, Settings.GetParamValue<int>("qualityPresetCorrect"));
+			Assert.Equal(1, Settings.GetChangedParamValue<int>("qualityPresetCorrect"));
 			PlayerJobs.Run("click Back");
-			Assert.Equal(1f, Settings.GetChangedParamValue<float>("musicVolume"));
-			Assert.Equal("English", Localization.CurrentLanguage);
-
-			// The menu's sound toggle stages the volumes too, and Settings shows them staged.
-			PlayerJobs.Run("click SoundToggle");
-			Assert.Equal(1f, Settings.GetParamValue<float>("soundVolume"));
-			PlayerJobs.Run("click Settings");
-			Assert.Contains("Sound = 0", PlayerJobs.Views());
-			PlayerJobs.Run("click Back");
-			Assert.Equal(1f, Settings.GetChangedParamValue<float>("soundVolume"));
+			Assert.Equal(2, Settings.GetChangedParamValue<int>("qualityPresetCorrect"));
 
 			PlayerJobs.Run("click Settings", "click QualityPrev", "click Apply", "click Settings", "click Defaults");
 			Assert.Contains("== ConfirmViewController (ConfirmView) <- input", PlayerJobs.Views());

@@ -1,6 +1,8 @@
 // Shared start for the jobs that run from the Player: a fresh save folder, then the Player's own boot.
 using System;
 using System.IO;
+using System.Reflection;
+using com.lordazo.DRAROLOR.RIS;
 using com.lordazo.shaqfu.Managers;
 using Player;
 
@@ -11,16 +13,23 @@ namespace Tests
 		public static string SaveFolder { get; private set; }
 
 		/// <summary>Boots through the Player's scenes and frame loop with an empty save folder (or the given one) and passes the loader.</summary>
-		public static void Boot(string saveFolder = null)
+		public static void Boot(string saveFolder = null, TextWriter output = null)
+		{
+			Start(saveFolder, output);
+			Run("key Space");
+		}
+
+		/// <summary>Boots to the loader's "press any key", printing to the output given (or nowhere).</summary>
+		public static void Start(string saveFolder = null, TextWriter output = null)
 		{
 			SaveFolder = saveFolder ?? Path.Combine(Path.GetTempPath(), "shaqfu-test-" + Guid.NewGuid().ToString("N"));
 			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", SaveFolder);
-			PlayerHost.Output = TextWriter.Null;
+			PlayerHost.Output = output ?? TextWriter.Null;
 			// A new process starts with fresh session singletons; a test may have left a level without leaving its mode.
 			ZoneManager.Instance.FullClear();
 			SlotManager.Instance.Clear();
+			typeof(InputManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 			PlayerHost.Start();
-			Run("key Space");
 		}
 
 		/// <summary>Typed lines, as a user gives them to the Player.</summary>

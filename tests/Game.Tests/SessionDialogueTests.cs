@@ -1,31 +1,35 @@
-// An in-level dialogue run through the Player: the prologue wave's dialogue pauses the play, shows its lines and Skip resumes.
+// An in-level dialogue run through the Player: the prologue wave's dialogue pauses the play, speaks and shows its lines and
+// Skip resumes; the music and sounds on the way play.
 using System.IO;
 using com.lordazo.DRAROLOR.Core;
 using com.lordazo.shaqfu.GUI;
 using com.lordazo.shaqfu.Managers;
-using Player;
 using Xunit;
 
 namespace Tests
 {
 	public class SessionDialogueTests
 	{
-		/// <summary>The first line's voice-over has no clip (missing art), so that line moves on at once: the printed
-		/// output shows it, the screen then holds the second line, which has no voice and waits for the player.</summary>
+		/// <summary>The first line's voice-over (a silent placeholder clip of a second) plays, then that line moves on
+		/// to the second, which has no voice and waits for the player. The menu and level themes and the click sounds
+		/// play too, as printed.</summary>
 		[Fact]
-		public void TheWaveDialoguePausesThePlayShowsItsLinesAndSkipReturnsToPlay()
+		public void TheWaveDialoguePausesThePlaySpeaksAndShowsItsLinesAndSkipReturnsToPlay()
 		{
-			PlayerJobs.Boot();
 			var printed = new StringWriter();
-			PlayerHost.Output = printed;
+			PlayerJobs.Boot(null, printed);
 			PlayerJobs.NewGameToPrologue();
 			PlayerJobs.Run("wait 2");
+			Assert.Contains("Player: audio MenuTheme plays (Music, volume 1)", printed.ToString());
+			Assert.Contains("Player: audio UISelect plays (Effects", printed.ToString());
+			Assert.Contains("Player: audio Level0Theme plays (Music, volume 1)", printed.ToString());
 			Assert.Equal(PlayStateTypes.PLAY, Game.Instance.CurrentGameState.CurrentPlayState);
 			Assert.DoesNotContain("DialogueView", PlayerJobs.Views());
 
 			PlayerJobs.Run("wait 3", "wait 2");
 			Assert.Equal(PlayStateTypes.PAUSE, Game.Instance.CurrentGameState.CurrentPlayState);
 			Assert.True(ZoneManager.Instance.IsDialogueActive);
+			Assert.Contains("Player: audio VO_Dialogue1_1 plays (Voice, volume 1)", printed.ToString());
 			Assert.Contains("LeftName: Shaq", printed.ToString());
 			Assert.Contains("LeftText: Let's go.", printed.ToString());
 			string dialogue = PlayerJobs.Views();

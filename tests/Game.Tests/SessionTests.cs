@@ -1,4 +1,5 @@
-// A level session run through the Player: new game to play with the player at the checkpoint, and back to the menu.
+// A level session run through the Player: new game to play with the player at the checkpoint, and back to the menu, whose
+// screens then open.
 using com.lordazo.DRAROLOR.CES.Components;
 using com.lordazo.DRAROLOR.Core;
 using com.lordazo.shaqfu.CES.Components;
@@ -37,6 +38,14 @@ namespace Tests
 			PlayerJobs.Run("key Escape", "click MainMenu", "click Confirm", "wait 3");
 			Assert.IsType<MenuGameMode>(ShaqFuGame.Instance.CurrentGameMode);
 			Assert.Contains("== MenuViewController (MenuView) <- input", PlayerJobs.Views());
+
+			// The menu's screens work after a level (the level's scene held its own EventSystem).
+			PlayerJobs.Run("click SelectLevel");
+			Assert.Contains("== ChapterViewController (ChapterView) <- input", PlayerJobs.Views());
+			PlayerJobs.Run("click Back", "click Credits");
+			Assert.Contains("== CreditsViewController (CreditsView) <- input", PlayerJobs.Views());
+			PlayerJobs.Run("click Back", "click Bestiary");
+			Assert.Contains("SectionName: Enemies", PlayerJobs.Views());
 		}
 	}
 }

@@ -19,6 +19,8 @@ namespace com.lordazo.shaqfu.Core
 
         private MenuViewController menuViewController;
         private SettingsViewController settingsViewController;
+        private KeyboardViewController keyboardViewController;
+        private GamepadViewController gamepadViewController;
         private ChapterViewController[] chapterViewControllers;
         private LoadingViewController loadingViewController;
         private ConfirmViewController confirmViewController;
@@ -138,6 +140,18 @@ namespace com.lordazo.shaqfu.Core
                 AddViewController(settingsViewController);
             }
 
+            if (null == keyboardViewController)
+            {
+                keyboardViewController = canvas.GetComponentsInChildren<KeyboardViewController>(true)[0];
+                AddViewController(keyboardViewController);
+            }
+
+            if (null == gamepadViewController)
+            {
+                gamepadViewController = canvas.GetComponentsInChildren<GamepadViewController>(true)[0];
+                AddViewController(gamepadViewController);
+            }
+
             if (null == confirmViewController)
             {
                 // Index 0 of ConfirmViewController is the quit and reset dialog; the unlock popup
@@ -231,6 +245,10 @@ namespace com.lordazo.shaqfu.Core
             }
 
             settingsViewController.BackEvent += OnBackEvent;
+            settingsViewController.KeyboardEvent += OnKeyboardEvent;
+            settingsViewController.GamepadEvent += OnGamepadEvent;
+            keyboardViewController.BackEvent += OnCloseControls;
+            gamepadViewController.BackEvent += OnCloseControls;
             creditsViewController.BackEvent += OnCloseCredits;
             bestiaryViewController.BackEvent += OnBackEvent;
             bestiaryViewController.PlayMovieEvent += OnPlayMovieEvent;
@@ -265,6 +283,10 @@ namespace com.lordazo.shaqfu.Core
             }
 
             settingsViewController.BackEvent -= OnBackEvent;
+            settingsViewController.KeyboardEvent -= OnKeyboardEvent;
+            settingsViewController.GamepadEvent -= OnGamepadEvent;
+            keyboardViewController.BackEvent -= OnCloseControls;
+            gamepadViewController.BackEvent -= OnCloseControls;
             creditsViewController.BackEvent -= OnCloseCredits;
             bestiaryViewController.BackEvent -= OnBackEvent;
             bestiaryViewController.PlayMovieEvent -= OnPlayMovieEvent;
@@ -367,6 +389,25 @@ namespace com.lordazo.shaqfu.Core
 
         private void OnSettingsEvent(object sender, EventArgs eventArgs)
         {
+            settingsViewController.Show();
+        }
+
+        private void OnKeyboardEvent(object sender, EventArgs eventArgs)
+        {
+            keyboardViewController.Show();
+        }
+
+        private void OnGamepadEvent(object sender, EventArgs eventArgs)
+        {
+            gamepadViewController.Show();
+        }
+
+        /// <summary>
+        /// Back from the keyboard or gamepad controls returns to the settings.
+        /// </summary>
+        private void OnCloseControls(object sender, EventArgs eventArgs)
+        {
+            (sender as BaseViewController).Hide();
             settingsViewController.Show();
         }
 

@@ -38,6 +38,8 @@ namespace com.lordazo.shaqfu.Core
 	    private DialogueViewController dialogueViewController;
         private CutsceneViewController cutsceneViewController;
         private SettingsViewController settingsViewController;
+        private KeyboardViewController keyboardViewController;
+        private GamepadViewController gamepadViewController;
         private ConfirmViewController confirmViewController;
         private ConfirmViewController rateViewController;
         private ConfirmViewController unlockViewController;
@@ -761,6 +763,8 @@ namespace com.lordazo.shaqfu.Core
             dialogueViewController = guiSystemTransform.GetComponentsInChildren<DialogueViewController>(true)[0];
             cutsceneViewController = guiSystemTransform.GetComponentsInChildren<CutsceneViewController>(true)[0];
             settingsViewController = guiSystemTransform.GetComponentsInChildren<SettingsViewController>(true)[0];
+            keyboardViewController = guiSystemTransform.GetComponentsInChildren<KeyboardViewController>(true)[0];
+            gamepadViewController = guiSystemTransform.GetComponentsInChildren<GamepadViewController>(true)[0];
             confirmViewController = guiSystemTransform.GetComponentsInChildren<ConfirmViewController>(true)[0];
             // Rate and unlock views are the third and fourth ConfirmViewController under the GUI
             // root, so the scene order of those objects must not change.
@@ -775,6 +779,8 @@ namespace com.lordazo.shaqfu.Core
             AddViewController(dialogueViewController);
             AddViewController(cutsceneViewController);
             AddViewController(settingsViewController);
+            AddViewController(keyboardViewController);
+            AddViewController(gamepadViewController);
             AddViewController(confirmViewController);
             AddViewController(rateViewController);
             AddViewController(unlockViewController);
@@ -798,6 +804,10 @@ namespace com.lordazo.shaqfu.Core
             movieViewController.ResumeEvent           += OnPauseViewControllerResumeEvent;
             dialogueViewController.ResumeEvent        += OnDialogueViewControllerResumeEvent;
             settingsViewController.BackEvent          += OnSettingsViewControllerCloseEvent;
+            settingsViewController.KeyboardEvent      += OnSettingsViewControllerKeyboardEvent;
+            settingsViewController.GamepadEvent       += OnSettingsViewControllerGamepadEvent;
+            keyboardViewController.BackEvent          += OnControlsCloseEvent;
+            gamepadViewController.BackEvent           += OnControlsCloseEvent;
             InputManager.Instance.OnChangeInputSource += OnChangeInputSource;
             Localization.OnChangeLanguage             += OnChangeLanguage;
         }
@@ -815,6 +825,10 @@ namespace com.lordazo.shaqfu.Core
             movieViewController.ResumeEvent           -= OnPauseViewControllerResumeEvent;
             dialogueViewController.ResumeEvent        -= OnDialogueViewControllerResumeEvent;
             settingsViewController.BackEvent          -= OnSettingsViewControllerCloseEvent;
+            settingsViewController.KeyboardEvent      -= OnSettingsViewControllerKeyboardEvent;
+            settingsViewController.GamepadEvent       -= OnSettingsViewControllerGamepadEvent;
+            keyboardViewController.BackEvent          -= OnControlsCloseEvent;
+            gamepadViewController.BackEvent           -= OnControlsCloseEvent;
             InputManager.Instance.OnChangeInputSource -= OnChangeInputSource;
             Localization.OnChangeLanguage             -= OnChangeLanguage;
         }
@@ -934,6 +948,25 @@ namespace com.lordazo.shaqfu.Core
         {
             settingsViewController.Hide();
             pauseViewController.Show();
+        }
+
+        private void OnSettingsViewControllerKeyboardEvent(object sender, EventArgs eventArgs)
+        {
+            keyboardViewController.Show();
+        }
+
+        private void OnSettingsViewControllerGamepadEvent(object sender, EventArgs eventArgs)
+        {
+            gamepadViewController.Show();
+        }
+
+        /// <summary>
+        /// Back from the keyboard or gamepad controls returns to the settings.
+        /// </summary>
+        private void OnControlsCloseEvent(object sender, EventArgs eventArgs)
+        {
+            (sender as BaseViewController).Hide();
+            settingsViewController.Show();
         }
 
         private void OnDialogueViewControllerResumeEvent(object sender, EventArgs eventArgs)

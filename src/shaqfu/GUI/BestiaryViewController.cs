@@ -82,8 +82,8 @@ namespace com.lordazo.shaqfu.GUI
             {
                 if(_currentTabIndex == 1)
                 {
-                    // Play is only triggered while the panel two levels above the button is shown.
-                    if (PlayButton.transform.parent.parent.gameObject.activeSelf)
+                    // Play is only triggered while the button is shown (an opened movie).
+                    if (PlayButton.gameObject.activeSelf)
                     {
                         PlayButton.onClick.Invoke();
                     }

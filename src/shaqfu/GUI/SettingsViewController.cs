@@ -56,12 +56,11 @@ namespace com.lordazo.shaqfu.GUI
 
             base.Show();
             
-            MusicSlider.value = Game.Instance.CurrentGameSettings.GetChangedParamValue<float>("musicVolume");
-            SoundSlider.value = Game.Instance.CurrentGameSettings.GetChangedParamValue<float>("soundVolume");
-            VoiceSlider.value = Game.Instance.CurrentGameSettings.GetChangedParamValue<float>("voiceVolume");
+            MusicSlider.value = Game.Instance.CurrentGameSettings.GetParamValue<float>("musicVolume");
+            SoundSlider.value = Game.Instance.CurrentGameSettings.GetParamValue<float>("soundVolume");
             
             UpdateResolutionUI();
-            QualitySwitcher.SetManualValue(Game.Instance.CurrentGameSettings.GetChangedParamValue<int>("qualityPresetCorrect"));
+            QualitySwitcher.SetManualValue(Game.Instance.CurrentGameSettings.GetParamValue<int>("qualityPresetCorrect"));
 
             var quality = new string[]
             {
@@ -78,7 +77,7 @@ namespace com.lordazo.shaqfu.GUI
             };
             SubtitlesSwitcher.SetValuesManual(value, false);
 
-            SubtitlesSwitcher.value = Game.Instance.CurrentGameSettings.GetChangedParamValue<int>("subtitles");
+            SubtitlesSwitcher.value = Game.Instance.CurrentGameSettings.GetParamValue<int>("subtitles");
 
             LanguageSwitcher.SetValuesManual(Localization.Languages, false);
             LanguageSwitcher.value = Array.IndexOf(Localization.Languages, Localization.CurrentLanguage);
@@ -267,7 +266,6 @@ namespace com.lordazo.shaqfu.GUI
             StartCoroutine(_Hide(() =>
                 {
                     Game.Instance.CurrentGameSettings.CancelChanges();
-                    Localization.SetLanguage(Game.Instance.CurrentGameSettings.GetParamValue<string>("language"));
                     InvokeBackEvent();
                 }));
         }

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Audio.AudioMixer, AudioMixerGroup, AudioMixerSnapshot (Unity engine API). The mixer asset is not
-// here: groups and snapshots are made on first request by their path/name; exposed parameters keep what is set.
+// here: groups and snapshots are made on first request by their path/name; exposed parameters keep what is set, and the Output hook
+// is told of a change.
 using System;
 using System.Collections.Generic;
 
@@ -51,9 +52,15 @@ namespace UnityEngine.Audio
             }
             currentSnapshot = best;
         }
+        /// <summary>The output: told of each exposed parameter whose value changes (the Player prints it).</summary>
+        public static Action<string, float> Output;
+
         public bool SetFloat(string name, float value)
         {
+            float old;
+            bool changed = !m_Parameters.TryGetValue(name, out old) || old != value;
             m_Parameters[name] = value;
+            if (changed && Output != null) Output(name, value);
             return true;
         }
     }
