@@ -10,7 +10,10 @@ namespace Tests
 		public void BestiarySwitchesTabsShowsLocksOpensInfoAndPlaysAPlayedMovie()
 		{
 			PlayerJobs.Boot();
-			ShaqFuGame.Instance.Profile.CanPlayMovie("Intro");
+			// The intro movie plays at a new game's start; back in the menu, the gallery offers it.
+			PlayerJobs.NewGameToPrologue();
+			PlayerJobs.Run("wait 1", "key Escape", "click MainMenu", "click Confirm");
+			PlayerJobs.WaitFor("== MenuViewController (MenuView) <- input");
 
 			PlayerJobs.Run("click Bestiary", "axis Vertical -1", "axis Vertical 0");
 			Assert.Contains("SectionName: Enemies", PlayerJobs.Views());
