@@ -63,6 +63,7 @@ namespace Player
                 PlayerLoop.RunFrame();
                 Canvas.ForceUpdateCanvases();
                 PrintViewIfChanged();
+                FightView.PrintIfChanged(Output);
             }
         }
 

@@ -8,8 +8,20 @@ namespace Player
     {
         public static void Register()
         {
-            Actor("Prefabs/Shaq");
-            Actor("Prefabs/Thug");
+            LayerCollisions();
+            Actor("Prefabs/Shaq", Controllers.Shaq());
+            Actor("Prefabs/Thug", Controllers.Thug());
+
+            // An attack's reach in front of the fighter; the hitboxes (trigger capsules on their layers); the player's
+            // collector around him (its layer comes with its mask); a loot pickup that falls and flies.
+            Box(Resources.CreatePrefab("Prefabs/AttackBox"), new Vector3(0f, 1f, 0.8f), new Vector3(1f, 1f, 1.4f));
+            Hitbox("Prefabs/PlayerHitbox", "PlayerHitBox");
+            Hitbox("Prefabs/EnemyHitbox", "EnemyHitBox");
+            Box(Resources.CreatePrefab("Prefabs/Collector"), new Vector3(0f, 1f, 0f), new Vector3(4f, 2f, 2f));
+            var pickup = Resources.CreatePrefab("Prefabs/HealthPickup");
+            pickup.layer = LayerMask.NameToLayer("Loot");
+            pickup.AddComponent<Rigidbody>();
+            pickup.AddComponent<SphereCollider>().radius = 0.3f;
 
             var checkPoint = Resources.CreatePrefab("Prefabs/CheckPoint");
             checkPoint.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController();
@@ -27,16 +39,66 @@ namespace Player
             CameraPath("Prefabs/Cameras/Level2Camera");
         }
 
-        /// <summary>A fighter: animator, body and a capsule standing on its pivot.</summary>
-        static void Actor(string path)
+        /// <summary>
+        /// The project's layer collision matrix: attacks meet only the other side's hitboxes, the camera's side walls
+        /// ("Level") stop only the player, and loot passes through the fighters.
+        /// </summary>
+        static void LayerCollisions()
+        {
+            int attackPlayer = LayerMask.NameToLayer("AttackPlayerLayer"), attackEnemy = LayerMask.NameToLayer("AttackEnemyLayer");
+            int playerHitbox = LayerMask.NameToLayer("PlayerHitBox"), enemyHitbox = LayerMask.NameToLayer("EnemyHitBox");
+            foreach (int layer in new[] { attackPlayer, attackEnemy, playerHitbox, enemyHitbox })
+            {
+                for (int other = 0; other < 32; other++)
+                {
+                    Physics.IgnoreLayerCollision(layer, other);
+                }
+            }
+            Physics.IgnoreLayerCollision(attackPlayer, enemyHitbox, false);
+            Physics.IgnoreLayerCollision(attackEnemy, playerHitbox, false);
+            int level = LayerMask.NameToLayer("Level"), loot = LayerMask.NameToLayer("Loot");
+            foreach (string fighters in new[] { "Enemies", "EnemiesInactive" })
+            {
+                Physics.IgnoreLayerCollision(level, LayerMask.NameToLayer(fighters));
+            }
+            foreach (string fighters in new[] { "Player", "PlayerInactive", "Enemies", "EnemiesInactive" })
+            {
+                Physics.IgnoreLayerCollision(loot, LayerMask.NameToLayer(fighters));
+            }
+        }
+
+        static void Box(GameObject go, Vector3 center, Vector3 size)
+        {
+            var box = go.AddComponent<BoxCollider>();
+            box.isTrigger = true;
+            box.center = center;
+            box.size = size;
+        }
+
+        static void Hitbox(string path, string layer)
+        {
+            var hitbox = Resources.CreatePrefab(path);
+            hitbox.layer = LayerMask.NameToLayer(layer);
+            var capsule = hitbox.AddComponent<CapsuleCollider>();
+            capsule.isTrigger = true;
+            capsule.center = new Vector3(0f, 1f, 0f);
+            capsule.radius = 0.5f;
+            capsule.height = 2f;
+        }
+
+        /// <summary>A fighter: animator, body, a capsule standing on its pivot and a socket at its chest.</summary>
+        static void Actor(string path, RuntimeAnimatorController controller)
         {
             var actor = Resources.CreatePrefab(path);
-            actor.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController();
+            actor.AddComponent<Animator>().runtimeAnimatorController = controller;
             actor.AddComponent<Rigidbody>();
             var capsule = actor.AddComponent<CapsuleCollider>();
             capsule.center = new Vector3(0f, 1f, 0f);
             capsule.radius = 0.4f;
             capsule.height = 2f;
+            var socket = new GameObject("Socket");
+            socket.transform.SetParent(actor.transform, false);
+            socket.transform.localPosition = new Vector3(0f, 1f, 0f);
         }
 
         static void CameraPath(string path)

@@ -108,8 +108,10 @@ namespace Player
             var colliders = Child(mover, "Colliders");
             foreach (var side in new[] { "Left", "Right" })
             {
-                // A thin wall along the view's edge (the manager turns it to the edge's angle).
-                Child(colliders, side).AddComponent<BoxCollider>().size = new Vector3(100f, 20f, 0.2f);
+                // A thin wall along the view's edge (the manager turns it to the edge's angle), on the layer that stops only the player.
+                var wall = Child(colliders, side);
+                wall.layer = LayerMask.NameToLayer("Level");
+                wall.AddComponent<BoxCollider>().size = new Vector3(100f, 20f, 0.2f);
             }
             var targetMover = Child(mover, "TargetMover");
             var camera = Child(targetMover, "Main Camera");

@@ -1,5 +1,7 @@
-// Stand-in for UnityEngine.Animator and its structs (Unity engine API). No state machine: the animator keeps its
-// parameters, and the current state's normalizedTime moves on with time (length 1 s unless the controller has a clip).
+// Stand-in for UnityEngine.Animator and its structs (Unity engine API). The animator keeps its parameters; the current
+// state's normalizedTime moves on with time. The controller asset is art: its placeholder may list states (name, tags,
+// length, loop, the trigger that enters it from any state, events at normalized times) and the triggers that return to
+// its first state. No clip moves the body: deltaPosition stays zero.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -14,6 +16,8 @@ namespace UnityEngine
         readonly Dictionary<int, bool> m_Bools = new Dictionary<int, bool>();
         string m_StateName = "Entry";
         float m_StateTime;
+        AnimatorState m_State;
+        int m_NextEvent;
 
         public float speed { get; set; } = 1f;
         public bool applyRootMotion { get; set; }
@@ -64,7 +68,7 @@ namespace UnityEngine
         public int GetInteger(int id) { int v; return m_Ints.TryGetValue(id, out v) ? v : 0; }
         public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
         public void SetBool(int id, bool value) { m_Bools[id] = value; }
-        /// <summary>A trigger is a bool that stays set until reset (there is no state machine to consume it).</summary>
+        /// <summary>A trigger is a bool that stays set until a transition consumes it or it is reset.</summary>
         public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
         public void SetTrigger(int id) { m_Bools[id] = true; }
         public void ResetTrigger(string name) { ResetTrigger(StringToHash(name)); }
@@ -76,6 +80,7 @@ namespace UnityEngine
         {
             get
             {
+                if (m_State != null) return m_State.length;
                 RuntimeAnimatorController c = runtimeAnimatorController;
                 if (c != null)
                 {
@@ -91,13 +96,69 @@ namespace UnityEngine
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             float length = StateLength;
-            return new AnimatorStateInfo(m_StateName, m_StateTime / length, length, speed);
+            return new AnimatorStateInfo(m_StateName, m_State != null ? m_State.tags : null, m_StateTime / length, length, speed);
         }
 
         public void ForceStateNormalizedTime(float normalizedTime) { m_StateTime = normalizedTime * StateLength; }
 
-        /// <summary>Evaluates the animator by deltaTime seconds (scaled by speed).</summary>
-        public void Update(float deltaTime) { m_StateTime += deltaTime * speed; }
+        /// <summary>
+        /// Evaluates the animator by deltaTime seconds (scaled by speed): a set trigger that enters a state (or returns to
+        /// the first one) is consumed, time moves on, the events passed are sent to the object's behaviours, and a state
+        /// that does not loop returns to the first state at its end.
+        /// </summary>
+        public void Update(float deltaTime)
+        {
+            RuntimeAnimatorController c = runtimeAnimatorController;
+            if (c == null || c.states.Count == 0)
+            {
+                m_StateTime += deltaTime * speed;
+                return;
+            }
+            if (m_State == null) Enter(c.states[0]);
+            foreach (string trigger in c.returnTriggers)
+            {
+                if (ConsumeTrigger(trigger)) Enter(c.states[0]);
+            }
+            foreach (AnimatorState state in c.states)
+            {
+                if (state.trigger != null && ConsumeTrigger(state.trigger)) Enter(state);
+            }
+            m_StateTime += deltaTime * speed;
+            float normalized = m_StateTime / m_State.length;
+            AnimatorState current = m_State;
+            while (m_State == current && m_NextEvent < current.events.Count && current.events[m_NextEvent].time <= normalized)
+            {
+                AnimationEvent e = current.events[m_NextEvent++];
+                foreach (Component comp in gameObject.m_Components.ToArray())
+                {
+                    MonoBehaviour mb = comp as MonoBehaviour;
+                    if (mb != null && !mb.m_Destroyed) Messages.Send(mb, e.functionName, e.stringParameter);
+                }
+            }
+            if (m_State == current && !current.loop && normalized >= 1f) Enter(c.states[0]);
+            else if (current.loop && normalized >= 1f)
+            {
+                m_StateTime -= (float)Math.Floor(normalized) * current.length;
+                m_NextEvent = 0;
+            }
+        }
+
+        bool ConsumeTrigger(string name)
+        {
+            int id = StringToHash(name);
+            bool set;
+            if (!m_Bools.TryGetValue(id, out set) || !set) return false;
+            m_Bools[id] = false;
+            return true;
+        }
+
+        void Enter(AnimatorState state)
+        {
+            m_State = state;
+            m_StateName = state.name;
+            m_StateTime = 0f;
+            m_NextEvent = 0;
+        }
         #endregion
 
         internal override void EngineAttached() { Engine.RegisterUpdatable(this); }
@@ -115,17 +176,20 @@ namespace UnityEngine
         readonly float m_Length;
         readonly float m_Speed;
 
-        internal AnimatorStateInfo(string name, float normalizedTime, float length, float speed)
+        readonly string[] m_Tags;
+
+        internal AnimatorStateInfo(string name, string[] tags, float normalizedTime, float length, float speed)
         {
             m_Name = name;
+            m_Tags = tags;
             m_NormalizedTime = normalizedTime;
             m_Length = length;
             m_Speed = speed;
         }
 
         public float normalizedTime { get { return m_NormalizedTime; } }
-        /// <summary>States carry no tags (there is no controller asset).</summary>
-        public bool IsTag(string tag) { return false; }
+        public bool IsTag(string tag) { return m_Tags != null && Array.IndexOf(m_Tags, tag) >= 0; }
+        public bool IsName(string name) { return m_Name == name; }
     }
 
     public enum AnimatorCullingMode
@@ -149,11 +213,35 @@ namespace UnityEngine
 
         public RuntimeAnimatorController() { }
 
+        /// <summary>The placeholder's states; the first is the default state.</summary>
+        public readonly List<AnimatorState> states = new List<AnimatorState>();
+        /// <summary>Triggers that return to the default state from any state.</summary>
+        public readonly List<string> returnTriggers = new List<string>();
+
         public AnimationClip[] animationClips
         {
             get { return m_Clips; }
             internal set { m_Clips = value ?? new AnimationClip[0]; }
         }
+    }
+
+    /// <summary>A state of a placeholder controller: length in seconds; entered from any state by its trigger.</summary>
+    public class AnimatorState
+    {
+        public string name;
+        public string[] tags;
+        public float length = 1f;
+        public bool loop;
+        public string trigger;
+        public readonly List<AnimationEvent> events = new List<AnimationEvent>();
+    }
+
+    /// <summary>An animation event: the message sent to the object's behaviours at a normalized time of its state.</summary>
+    public class AnimationEvent
+    {
+        public float time;
+        public string functionName;
+        public string stringParameter;
     }
 
     public class AnimationClip : Object

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Input (Unity engine API). It reports what the Player feeds it for the current frame:
-// Input.SetKey / SetButton / SetAxis / mousePosition / mouseScrollDelta; the Down/Up flags last one frame.
+// Input.SetKey / SetButton / SetAxis / mousePosition / mouseScrollDelta; the Down/Up flags last one frame. The axes
+// "Horizontal" and "Vertical" also follow the held arrow keys, as Unity's default input settings map them.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -113,8 +114,16 @@ namespace UnityEngine
         public static bool GetButtonUp(string buttonName) { return !ResetThisFrame && s_ButtonUp.Contains(buttonName); }
         public static float GetAxis(string axisName)
         {
+            if (ResetThisFrame) return 0f;
             float v;
-            return !ResetThisFrame && s_Axes.TryGetValue(axisName, out v) ? v : 0f;
+            if (s_Axes.TryGetValue(axisName, out v) && v != 0f) return v;
+            if (axisName == "Horizontal") return KeyAxis(KeyCode.RightArrow, KeyCode.LeftArrow);
+            if (axisName == "Vertical") return KeyAxis(KeyCode.UpArrow, KeyCode.DownArrow);
+            return 0f;
+        }
+        static float KeyAxis(KeyCode positive, KeyCode negative)
+        {
+            return (s_Held.Contains(positive) ? 1f : 0f) - (s_Held.Contains(negative) ? 1f : 0f);
         }
         public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
         /// <summary>All axes and buttons read as zero for the rest of this frame.</summary>

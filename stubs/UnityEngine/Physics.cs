@@ -241,7 +241,26 @@ namespace UnityEngine
         }
 
         static readonly HashSet<long> s_Ignored = new HashSet<long>();
-        static bool IsIgnored(Collider a, Collider b) { return s_Ignored.Contains(PairKey(a, b)); }
+        /// <summary>The layer collision matrix: bit l2 of s_IgnoredLayers[l1] set when the two layers do not collide.</summary>
+        static readonly int[] s_IgnoredLayers = new int[32];
+        static bool IsIgnored(Collider a, Collider b)
+        {
+            return s_Ignored.Contains(PairKey(a, b)) || (s_IgnoredLayers[a.gameObject.layer] & (1 << b.gameObject.layer)) != 0;
+        }
+
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            if (ignore)
+            {
+                s_IgnoredLayers[layer1] |= 1 << layer2;
+                s_IgnoredLayers[layer2] |= 1 << layer1;
+            }
+            else
+            {
+                s_IgnoredLayers[layer1] &= ~(1 << layer2);
+                s_IgnoredLayers[layer2] &= ~(1 << layer1);
+            }
+        }
 
         static void UpdateTriggers()
         {
@@ -314,6 +333,7 @@ namespace UnityEngine
             s_Touching.Clear();
             s_Pairs.Clear();
             s_Ignored.Clear();
+            Array.Clear(s_IgnoredLayers, 0, s_IgnoredLayers.Length);
             gravity = new Vector3(0f, -9.81f, 0f);
             queriesHitTriggers = true;
         }

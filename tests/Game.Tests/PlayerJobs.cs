@@ -3,6 +3,7 @@ using System;
 using System.IO;
 using com.lordazo.shaqfu.Managers;
 using Player;
+using Xunit;
 
 namespace Tests
 {
@@ -48,6 +49,24 @@ namespace Tests
 			Run("key Space");
 			WaitFor("== MovieViewController (MovieView) <- input");
 			Run("key Space");
+		}
+
+		/// <summary>From a new game to the prologue's fight: the wave's dialogue skipped, the player turned to the thug that walks in.</summary>
+		public static void NewGameToFight()
+		{
+			NewGameToPrologue();
+			WaitFor("== DialogueViewController (DialogueView) <- input");
+			Run("click Skip", "hold RightArrow", "frames 3", "release RightArrow", "wait 2");
+		}
+
+		/// <summary>Types the line until the views show the text (at most count times).</summary>
+		public static void RunUntil(string line, string text, int count = 40)
+		{
+			for (int i = 0; i < count && !Views().Contains(text); i++)
+			{
+				Run(line);
+			}
+			Assert.Contains(text, Views());
 		}
 
 		public const string AnyKeyPrompt = "HintText: Press <color=#FFFFFF>any key</color> to continue";

@@ -1,5 +1,4 @@
 // The pause menu and the lost level in the prologue, run through the Player from a new game.
-using com.lordazo.DRAROLOR.CES.Components;
 using com.lordazo.DRAROLOR.Core;
 using com.lordazo.shaqfu.Core;
 using com.lordazo.shaqfu.Managers;
@@ -34,23 +33,13 @@ namespace Tests
 			Assert.Contains("HintText: Press <color=#FFFFFF>any key</color> to continue", PlayerJobs.Views());
 		}
 
-		/// <summary>No key kills the player (the cheat keys are mapped but nothing acts on them), so the test ends
-		/// the player's health as the code's own Kill does, during the intro movie, so that the death runs out
-		/// before the wave's timed win; the death mods, LOSE and the Lose view follow.</summary>
+		/// <summary>Standing still, the player is beaten by the thug: the death mods, LOSE and the Lose view follow.</summary>
 		[Fact]
-		public void TheDeadPlayerLosesTheLevelAndRetryReloadsItAtTheCheckpoint()
+		public void TheBeatenPlayerLosesTheLevelAndRetryReloadsItAtTheCheckpoint()
 		{
 			PlayerJobs.Boot();
-			PlayerJobs.Run("click NewGame", "click Confirm");
-			PlayerJobs.WaitFor(PlayerJobs.AnyKeyPrompt);
-			PlayerJobs.Run("key Space");
-			var world = ((SessionGameMode)ShaqFuGame.Instance.CurrentGameMode).EntityWorld;
-			var healths = world.ComponentsManager.GetComponentsMapByType<HealthComponent>();
-			var health = healths[world.PlayerIndex];
-			health.Kill();
-			healths.SetElement(world.PlayerIndex, health);
-
-			PlayerJobs.Run("key Space", "wait 3");
+			PlayerJobs.NewGameToFight();
+			PlayerJobs.RunUntil("wait 1", "== LoseViewController (LoseView) <- input", 60);
 			Assert.Equal(PlayStateTypes.LOSE, Game.Instance.CurrentGameState.CurrentPlayState);
 			string lose = PlayerJobs.Views();
 			Assert.Contains("== LoseViewController (LoseView) <- input", lose);

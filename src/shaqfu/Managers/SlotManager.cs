@@ -9,8 +9,8 @@ namespace com.lordazo.shaqfu.Managers
 	/// <summary>
 	/// Lazily created singleton handing out the attack slots around the player: places on both
 	/// sides of the player, in rows of depth, that one enemy each may hold. A slot is named by its
-	/// index. It also holds the one backstab slot behind the player, and a shared nav path with
-	/// its corner buffer for path queries.
+	/// index. It also holds the one backstab slot behind the player (its holder and where the
+	/// holder came from), and a shared nav path with its corner buffer for path queries.
 	/// </summary>
 	public class SlotManager
 	{
@@ -32,6 +32,7 @@ namespace com.lordazo.shaqfu.Managers
 		/// </summary>
 		private readonly int[] slotOwners = new int[SLOT_OFFSETS_Z.Length * 2];
 		private Vector3 backstabOrigPosition;
+		private int backstabOwner;
 
 		public NavMeshPath Path { get; private set; }
 		public Vector3[] Corners { get; private set; }
@@ -106,7 +107,16 @@ namespace com.lordazo.shaqfu.Managers
 		/// </summary>
 		public void TakeBackstabSlot(int entityIndex, Vector3 origPosition)
 		{
+			backstabOwner = entityIndex;
 			backstabOrigPosition = origPosition;
+		}
+
+		/// <summary>
+		/// The entity holding the backstab slot, -1 when it is free.
+		/// </summary>
+		public int BackstabSlotOwner
+		{
+			get { return backstabOwner; }
 		}
 
 		/// <summary>
@@ -126,16 +136,13 @@ namespace com.lordazo.shaqfu.Managers
 			return backstabOrigPosition;
 		}
 
-		/// <summary>
-		/// Only the origin is kept and nobody asks who holds the backstab slot, so there is nothing
-		/// to free.
-		/// </summary>
 		public void ReleaseBackstabSlot()
 		{
+			backstabOwner = -1;
 		}
 
 		/// <summary>
-		/// Frees every slot.
+		/// Frees every slot, the backstab slot too.
 		/// </summary>
 		public void Clear()
 		{
@@ -143,6 +150,7 @@ namespace com.lordazo.shaqfu.Managers
 			{
 				slotOwners[i] = -1;
 			}
+			backstabOwner = -1;
 		}
 
 		private static EntityWorld GetEntityWorld()

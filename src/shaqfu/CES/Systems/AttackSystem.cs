@@ -459,7 +459,7 @@ namespace com.lordazo.shaqfu.CES.Systems
                                 if (ok) 
                                 {
                                     ModComponent finisherMC = modComponents[targetActorIndex];
-                                    finisherMC.AddModifier(finMod, 0, null, default(Vector3));
+                                    finisherMC.AddModifier(finMod, finisherZIndex, null, default(Vector3));
                                     finisherZoneComponents.SetElement(finisherZIndex, finisherZC);
                                 }
                             }

@@ -248,7 +248,6 @@ namespace com.lordazo.shaqfu.CES.Systems
                     {
                         Collider col        = proxyOfEntity.triggersStay.InnerList[j];
                         int colEntityIndex  = LevelManager.Instance.MaskMapping.GetIndexByCollider(col);
-                        if (colEntityIndex < 0) continue;
 
                         int atack_attachedToEntity = hitComponents[colEntityIndex].ActorId;
 

@@ -10,7 +10,7 @@ namespace com.lordazo.shaqfu.CES.Components.Ai
 	/// group one action of actionsGroup under that name (parameters named after the
 	/// AIAttackOrderObject properties: orderName, initialDelayMin, delayMax, resourceCost, ...);
 	/// the "healthOrder" group maps a health percentage to the order given once health falls
-	/// below it. Timers at infinity are not started yet; CameraBoundOffset 0 is not rolled yet.
+	/// below it. Timers at negative infinity are not started yet (UpdateTimers rolls them); CameraBoundOffset 0 is not rolled yet.
 	/// </summary>
 	public struct AIBattleHelperComponent : IDefaultValueComponent, IParamGroupComponent
 	{
@@ -133,14 +133,14 @@ namespace com.lordazo.shaqfu.CES.Components.Ai
 			float[] timers = new float[attackOrderList.Length];
 			for (int i = 0; i < timers.Length; i++)
 			{
-				timers[i] = float.PositiveInfinity;
+				timers[i] = float.NegativeInfinity;
 			}
 			AttackTimers = timers;
 			NextHealthOrderIndex = healthOrderGroup.Count - 1;
-			IdleMoveTimer = float.PositiveInfinity;
+			IdleMoveTimer = float.NegativeInfinity;
 			IdleMoveAngle = 0f;
 			IdleMoveDistance = 0f;
-			SlotMoveTimer = float.PositiveInfinity;
+			SlotMoveTimer = float.NegativeInfinity;
 			SlotReleaseTime = 0f;
 			CameraBoundOffset = 0f;
 			IsCreated = true;

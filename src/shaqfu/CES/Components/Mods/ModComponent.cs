@@ -245,22 +245,17 @@ namespace com.lordazo.shaqfu.CES.Components.Mods
 		#region Adding and removing
 
 		/// <summary>
-		/// Queues the mod for ModSystem to apply. With a positive delay it waits that many seconds
-		/// first. rotateTarget and vector are kept with this instance (facing and target point);
-		/// the float value is copied from the mod's config.
+		/// Queues the mod for ModSystem to apply. floatValue, rotateTarget and vector are kept with
+		/// this instance (its float value, facing and target point); a floatValue of 0 keeps the
+		/// float value of the mod's config.
 		/// </summary>
-		public void AddModifier(IMod mod, float delay = 0f, string rotateTarget = null, Vector3 vector = default(Vector3))
+		public void AddModifier(IMod mod, float floatValue = 0f, string rotateTarget = null, Vector3 vector = default(Vector3))
 		{
-			if (delay > 0f)
-			{
-				AddDelayed(mod, delay, null, rotateTarget, vector);
-				return;
-			}
 			int i = WaitingModifiers.AddNewIndex();
 			WaitingModifiers.InnerList[i] = new ModStruct
 			{
 				mod = mod,
-				FloatValueCopy = mod.GetConfigFloatValue(),
+				FloatValueCopy = FloatValueOf(mod, floatValue),
 				RotateTargetCopy = rotateTarget,
 				VectorCopy = vector
 			};
@@ -268,31 +263,31 @@ namespace com.lordazo.shaqfu.CES.Components.Mods
 
 		/// <summary>
 		/// Like AddModifier, but a mod that its own config holds back (StartTimer, StartAfter)
-		/// waits for them: its StartTimer is added to delay and it starts only once the StartAfter
-		/// mod is gone.
+		/// waits for them: it starts after StartTimer seconds and only once the StartAfter mod is
+		/// gone.
 		/// </summary>
-		public void AddModifierAuto(IMod mod, float delay = 0f, string rotateTarget = null, Vector3 vector = default(Vector3))
+		public void AddModifierAuto(IMod mod, float floatValue = 0f, string rotateTarget = null, Vector3 vector = default(Vector3))
 		{
 			if (mod.IsDelayed())
 			{
-				AddDelayed(mod, delay + mod.StartTimer, mod.StartAfter, rotateTarget, vector);
+				int i = DelayedModifiers.AddNewIndex();
+				DelayedModifiers.InnerList[i] = new DelayedModWrapper
+				{
+					Time = mod.StartTimer,
+					DelayedMod = mod,
+					StartAfter = mod.StartAfter,
+					rotateTargetCopy = rotateTarget,
+					floatValueCopy = FloatValueOf(mod, floatValue),
+					vectorCopy = vector
+				};
 				return;
 			}
-			AddModifier(mod, delay, rotateTarget, vector);
+			AddModifier(mod, floatValue, rotateTarget, vector);
 		}
 
-		private void AddDelayed(IMod mod, float time, string startAfter, string rotateTarget, Vector3 vector)
+		private static float FloatValueOf(IMod mod, float floatValue)
 		{
-			int i = DelayedModifiers.AddNewIndex();
-			DelayedModifiers.InnerList[i] = new DelayedModWrapper
-			{
-				Time = time,
-				DelayedMod = mod,
-				StartAfter = startAfter,
-				rotateTargetCopy = rotateTarget,
-				floatValueCopy = mod.GetConfigFloatValue(),
-				vectorCopy = vector
-			};
+			return floatValue != 0f ? floatValue : mod.GetConfigFloatValue();
 		}
 
 		/// <summary>

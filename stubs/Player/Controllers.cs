@@ -1,0 +1,52 @@
+// The Player's part: placeholders for the fighters' animator controllers (art that is not here). Each lists the states
+// the code and the data reach: a looping default locomotion state, one state per attack entered by its mod's trigger and
+// as long as the mod, with the "start" event at the strike, the dash, the hit reaction and the death/finisher states.
+using UnityEngine;
+
+namespace Player
+{
+    public static class Controllers
+    {
+        public static RuntimeAnimatorController Shaq()
+        {
+            return Controller(
+                State("Locomotion", 1f, null, true, "NoRootMotion", "CanJump"),
+                Strike("Punch1", 0.4f), Strike("Punch2", 0.4f), Strike("Punch3", 0.5f),
+                Strike("Power", 0.6f), Strike("Super", 0.8f),
+                State("Dash", 0.3f, "Dash", false, "NoRootMotion"),
+                State("Hit", 0.3f, "Hit", false),
+                State("Finisher", 3.5f, "Finisher", false));
+        }
+
+        public static RuntimeAnimatorController Thug()
+        {
+            return Controller(
+                State("Locomotion", 1f, null, true, "NoRootMotion", "CanJump"),
+                Strike("Punch1", 0.6f),
+                State("Hit", 0.3f, "Hit", false),
+                State("Death", 2f, "Death", false));
+        }
+
+        static RuntimeAnimatorController Controller(params AnimatorState[] states)
+        {
+            var controller = new RuntimeAnimatorController();
+            controller.states.AddRange(states);
+            controller.returnTriggers.Add("Reset");
+            controller.returnTriggers.Add("FinisherEnd");
+            return controller;
+        }
+
+        static AnimatorState State(string name, float length, string trigger, bool loop, params string[] tags)
+        {
+            return new AnimatorState { name = name, length = length, trigger = trigger, loop = loop, tags = tags };
+        }
+
+        /// <summary>An attack: the strike ("start") comes at half its length.</summary>
+        static AnimatorState Strike(string trigger, float length)
+        {
+            var state = State(trigger, length, trigger, false);
+            state.events.Add(new AnimationEvent { time = 0.5f, functionName = "OnStringEvent", stringParameter = "start" });
+            return state;
+        }
+    }
+}

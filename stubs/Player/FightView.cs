@@ -1,0 +1,53 @@
+// The Player's part: what the screen shows of a fight, printed when it changes: the HUD's health bars (the MobileControl
+// animator's ShaqFloat and EnemyFloat) and each fighter in the camera's view with its name, position and health.
+using System.Globalization;
+using System.IO;
+using System.Text;
+using com.lordazo.DRAROLOR.CES.Components;
+using com.lordazo.shaqfu.Core;
+using com.lordazo.shaqfu.GUI;
+using UnityEngine;
+
+namespace Player
+{
+    public static class FightView
+    {
+        static string last = "";
+
+        public static void PrintIfChanged(TextWriter output)
+        {
+            var session = ShaqFuGame.Instance != null ? ShaqFuGame.Instance.CurrentGameMode as SessionGameMode : null;
+            var hud = session != null ? Object.FindObjectOfType<MobileControl>() : null;
+            var world = session != null ? session.EntityWorld : null;
+            var healths = world != null ? world.ComponentsManager.GetComponentsMapByType<HealthComponent>() : null;
+            if (hud == null || healths == null || Camera.main == null)
+            {
+                last = "";
+                return;
+            }
+            var animator = hud.GetComponent<Animator>();
+            var sb = new StringBuilder("Fight: ShaqFloat ").Append(F(animator.GetFloat("ShaqFloat"))).Append(", EnemyFloat ").Append(F(animator.GetFloat("EnemyFloat")));
+            var names = world.ComponentsManager.GetComponentsMapByType<EntityComponent>();
+            var gos = world.ComponentsManager.GetComponentsMapByType<GameObjectComponent>();
+            for (int i = 0; i < world.EntitiesBitMask.Count; i++)
+            {
+                if (!world.IsEntityActive(i) || !healths[i].IsCreated || gos[i].gameObject == null) continue;
+                Vector3 p = gos[i].transform.position;
+                float x = Camera.main.WorldToViewportPoint(p).x;
+                if (x < 0f || x > 1f) continue;
+                sb.Append(" | ").Append(names[i].entityName).Append(" (").Append(F(p.x)).Append(", ").Append(F(p.y)).Append(", ").Append(F(p.z)).Append(") health ").Append(F(healths[i].health));
+            }
+            string line = sb.ToString();
+            if (line != last)
+            {
+                last = line;
+                output.WriteLine(line);
+            }
+        }
+
+        static string F(float v)
+        {
+            return (Mathf.Abs(v) < 0.05f ? 0f : v).ToString("0.#", CultureInfo.InvariantCulture);
+        }
+    }
+}

@@ -1,0 +1,34 @@
+// The fight's rules through the Player's keys: A three times runs the combo (its third strike hits harder), strikes
+// earn energy, and the super attack (D) is refused until the energy covers its cost.
+using com.lordazo.DRAROLOR.CES.Components;
+using com.lordazo.shaqfu.Core;
+using Xunit;
+
+namespace Tests
+{
+	public class SessionFightTests
+	{
+		[Fact]
+		public void TheComboRunsOnAAndTheSuperAttackNeedsEnergy()
+		{
+			PlayerJobs.Boot();
+			PlayerJobs.NewGameToFight();
+			var world = ((SessionGameMode)ShaqFuGame.Instance.CurrentGameMode).EntityWorld;
+			var healths = world.ComponentsManager.GetComponentsMapByType<HealthComponent>();
+			var energies = world.ComponentsManager.GetComponentsMapByType<EnergyComponent>();
+			var names = world.ComponentsManager.GetComponentsMapByType<EntityComponent>();
+			int thug = 0;
+			while (!(names[thug].entityName == "Thug" && world.IsEntityActive(thug))) thug++;
+
+			PlayerJobs.Run("key D");
+			Assert.Equal(30f, healths[thug].health);
+			Assert.Equal(0f, energies[world.PlayerIndex].energy);
+
+			PlayerJobs.Run("key A", "key A", "key A");
+			Assert.Equal(12f, healths[thug].health);
+			Assert.Equal(30f, energies[world.PlayerIndex].energy);
+			PlayerJobs.Run("key D");
+			Assert.Equal(12f, healths[thug].health);
+		}
+	}
+}
