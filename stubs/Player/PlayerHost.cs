@@ -64,6 +64,7 @@ namespace Player
                 PlayerLoop.RunFrame();
                 Canvas.ForceUpdateCanvases();
                 PrintViewIfChanged();
+                FightView.PrintIfChanged(Output);
             }
         }
 
