@@ -1,8 +1,11 @@
 // The Player's part: what the screen shows of a fight, printed when it changes: the HUD's health bars (the MobileControl
 // animator's ShaqFloat and EnemyFloat) and each fighter in the camera's view with its name, position and health.
+using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.IO;
 using System.Text;
+using System.Text.RegularExpressions;
 using com.lordazo.DRAROLOR.CES.Components;
 using com.lordazo.shaqfu.Core;
 using com.lordazo.shaqfu.GUI;
@@ -13,6 +16,7 @@ namespace Player
     public static class FightView
     {
         static string last = "";
+        static readonly List<Vector3> lastPositions = new List<Vector3>();
 
         public static void PrintIfChanged(TextWriter output)
         {
@@ -23,25 +27,32 @@ namespace Player
             if (hud == null || healths == null || Camera.main == null)
             {
                 last = "";
+                lastPositions.Clear();
                 return;
             }
             var animator = hud.GetComponent<Animator>();
             var sb = new StringBuilder("Fight: ShaqFloat ").Append(F(animator.GetFloat("ShaqFloat"))).Append(", EnemyFloat ").Append(F(animator.GetFloat("EnemyFloat")));
             var names = world.ComponentsManager.GetComponentsMapByType<EntityComponent>();
             var gos = world.ComponentsManager.GetComponentsMapByType<GameObjectComponent>();
+            var positions = new List<Vector3>();
             for (int i = 0; i < world.EntitiesBitMask.Count; i++)
             {
                 if (!world.IsEntityActive(i) || !healths[i].IsCreated || gos[i].gameObject == null) continue;
                 Vector3 p = gos[i].transform.position;
                 float x = Camera.main.WorldToViewportPoint(p).x;
                 if (x < 0f || x > 1f) continue;
+                positions.Add(p);
                 sb.Append(" | ").Append(names[i].entityName).Append(" (").Append(F(p.x)).Append(", ").Append(F(p.y)).Append(", ").Append(F(p.z)).Append(") health ").Append(F(healths[i].health));
             }
-            string line = sb.ToString();
-            if (line != last)
+            // Printed when a health or the fighters change, or a fighter has moved a unit: small steps on the spot are not.
+            string line = Regex.Replace(sb.ToString(), @"\([^)]*\)", "");
+            bool moved = positions.Count != lastPositions.Count || positions.Where((p, i) => Vector3.Distance(p, lastPositions[i]) >= 1f).Any();
+            if (line != last || moved)
             {
                 last = line;
-                output.WriteLine(line);
+                lastPositions.Clear();
+                lastPositions.AddRange(positions);
+                output.WriteLine(sb.ToString());
             }
         }
 

@@ -84,10 +84,18 @@ namespace Player
             switch (cmd)
             {
                 case "key":
+                    int after;
                     if (!TryKey(arg, out key)) return Fail("no such key: " + arg);
+                    if (value != null && !int.TryParse(value, out after)) return Fail("key KEY [FRAMES]");
                     Input.SetKey(key, true);
                     Frames(1);
                     Input.SetKey(key, false);
+                    if (value != null)
+                    {
+                        // A quick press: only the frames given run after it (a combo's strikes follow each other fast).
+                        Frames(int.Parse(value));
+                        return true;
+                    }
                     break;
                 case "hold":
                 case "release":
@@ -130,7 +138,7 @@ namespace Player
                     Application.Quit();
                     return true;
                 case "help":
-                    Output.WriteLine("commands: key KEY | hold KEY | release KEY | button NAME | axis NAME VALUE | click NAME [N] | set NAME VALUE | frames N | wait SECONDS | view | quit");
+                    Output.WriteLine("commands: key KEY [FRAMES] | hold KEY | release KEY | button NAME | axis NAME VALUE | click NAME [N] | set NAME VALUE | frames N | wait SECONDS | view | quit");
                     Output.WriteLine("  (keys are Unity KeyCode names: Space, Return, Escape, Tab, LeftArrow, A ...; one second of game time runs after each line)");
                     return true;
                 default:

@@ -69,7 +69,7 @@ namespace UnityEngine
         public Vector3 center { get; set; }
         public Vector3 size { get; set; } = Vector3.one;
 
-        Vector3 HalfExtents(float inflate)
+        internal Vector3 HalfExtents(float inflate)
         {
             Vector3 s = Abs(transform.lossyScale);
             return new Vector3(size.x * s.x * 0.5f + inflate, size.y * s.y * 0.5f + inflate, size.z * s.z * 0.5f + inflate);

@@ -206,7 +206,8 @@ namespace UnityEngine
             UpdateTriggers();
         }
 
-        /// <summary>Moves a body out of the solid colliders it overlaps, along the axis of least overlap, and stops it on that axis.</summary>
+        /// <summary>Moves a body out of the solid colliders it overlaps, along the axis of least overlap (a box's own axes,
+        /// else the world's), and stops it on that axis.</summary>
         static void PushOut(Rigidbody rb)
         {
             Collider[] own = rb.GetComponentsInChildren<Collider>();
@@ -219,22 +220,24 @@ namespace UnityEngine
                     if (IsIgnored(mine, other)) continue;
                     Bounds a = mine.WorldBounds(), b = other.WorldBounds();
                     if (!a.Intersects(b) || !Overlap(mine, other)) continue;
-                    Vector3 push = Vector3.zero;
+                    BoxCollider box = other as BoxCollider;
+                    Quaternion r = box != null ? box.transform.rotation : Quaternion.identity;
+                    Vector3 h = box != null ? box.HalfExtents(0f) : b.extents;
+                    Vector3 d = a.center - (box != null ? box.transform.TransformPoint(box.center) : b.center);
+                    Vector3 push = Vector3.zero, axis = Vector3.zero;
                     float best = float.PositiveInfinity;
                     for (int i = 0; i < 3; i++)
                     {
-                        float up = b.max[i] - a.min[i];
-                        float down = a.max[i] - b.min[i];
-                        if (up < best) { best = up; push = Vector3.zero; push[i] = up; }
-                        if (down < best) { best = down; push = Vector3.zero; push[i] = -down; }
+                        Vector3 u = Vector3.zero;
+                        u[i] = 1f;
+                        u = r * u;
+                        float dist = Vector3.Dot(d, u);
+                        float overlap = h[i] + Mathf.Abs(u.x) * a.extents.x + Mathf.Abs(u.y) * a.extents.y + Mathf.Abs(u.z) * a.extents.z - Mathf.Abs(dist);
+                        if (overlap < best) { best = overlap; axis = u; push = u * (dist >= 0f ? overlap : -overlap); }
                     }
                     rb.transform.position += push;
                     Vector3 v = rb.velocity;
-                    for (int i = 0; i < 3; i++)
-                    {
-                        if (push[i] > 0f && v[i] < 0f) v[i] = 0f;
-                        if (push[i] < 0f && v[i] > 0f) v[i] = 0f;
-                    }
+                    if (Vector3.Dot(v, push) < 0f) v -= axis * Vector3.Dot(v, axis);
                     rb.SetVelocityRaw(v);
                 }
             }

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Rigidbody, Joint and FixedJoint (Unity engine API). Non-kinematic bodies move by their velocity
-// and gravity each physics step and are pushed out of solid colliders (axis-aligned bounds); a FixedJoint pins its body.
+// and gravity each physics step and are pushed out of solid colliders (along a box's own axes); a FixedJoint pins its body.
 using System;
 
 namespace UnityEngine

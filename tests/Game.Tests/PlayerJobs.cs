@@ -74,6 +74,8 @@ namespace Tests
 		{
 			NewGameToPrologue();
 			WaitFor("== DialogueViewController (DialogueView) <- input");
+			// The game seeds its random numbers (the thug's choices) from the clock; a test's fight is the same each run.
+			UnityEngine.Random.InitState(1);
 			Run("click Skip", "hold RightArrow", "frames 3", "release RightArrow", "wait 2");
 		}
 

@@ -20,15 +20,17 @@ namespace Tests
 			int thug = 0;
 			while (!(names[thug].entityName == "Thug" && world.IsEntityActive(thug))) thug++;
 
-			PlayerJobs.Run("key D");
-			Assert.Equal(30f, healths[thug].health);
 			Assert.Equal(0f, energies[world.PlayerIndex].energy);
-
-			PlayerJobs.Run("key A", "key A", "key A");
+			PlayerJobs.Run("key A 30", "key A 30", "key A 30");
 			Assert.Equal(12f, healths[thug].health);
 			Assert.Equal(30f, energies[world.PlayerIndex].energy);
-			PlayerJobs.Run("key D");
+			PlayerJobs.Run("key D 30");
 			Assert.Equal(12f, healths[thug].health);
+			Assert.Equal(30f, energies[world.PlayerIndex].energy);
+
+			PlayerJobs.Run("key A 30", "key A 30", "key D");
+			Assert.Equal(0f, energies[world.PlayerIndex].energy);
+			Assert.Equal(0f, healths[thug].health);
 		}
 	}
 }
