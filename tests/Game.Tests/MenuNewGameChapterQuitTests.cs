@@ -19,12 +19,13 @@ namespace Tests
 		public void NewGameOverProgressConfirmsTheResetThenLoadsTheFirstLevelAtTheChosenDifficulty()
 		{
 			PlayerJobs.Boot();
-			Profile.UnlockChapter(1, 1);
-			Profile.SetPoints(1, 500);
+			PlayerJobs.WinPrologue();
+			PlayerJobs.Run("click MainMenu");
+			PlayerJobs.WaitFor("== MenuViewController (MenuView) <- input");
 
 			PlayerJobs.Run("click NewGame", "click Confirm", "key Escape");
 			Assert.Contains("== MenuViewController (MenuView) <- input", PlayerJobs.Views());
-			Assert.True(Profile.IsChapterUnlocked(1, 1));
+			Assert.Equal(110, Profile.GetPoints(0));
 
 			PlayerJobs.Run("click NewGame");
 			Assert.Contains("Text: Start a new game? Your progress will be lost.", PlayerJobs.Views());
@@ -33,8 +34,7 @@ namespace Tests
 			PlayerJobs.Run("click Confirm");
 
 			Assert.Equal(2, Profile.Difficulty);
-			Assert.False(Profile.IsChapterUnlocked(1, 1));
-			Assert.Equal(0, Profile.GetPoints(1));
+			Assert.Equal(0, Profile.GetPoints(0));
 			Assert.Null(((MenuGameMode)ShaqFuGame.Instance.GetGameModeByName("MenuGameMode")).DirtyLevelInfo);
 			Assert.NotNull(LevelManager.Instance.levelLoader);
 			Assert.Equal(0, LevelManager.Instance.CurrentLevelIndex);
@@ -46,7 +46,12 @@ namespace Tests
 		public void ChapterSelectSellsLaterLevelsRefusesLockedChaptersAndPlaysAnUnlockedOne()
 		{
 			PlayerJobs.Boot();
-			Profile.UnlockChapter(1, 1);
+			// Level 1 played once: its first checkpoint's chapter is unlocked.
+			PlayerJobs.WinPrologue();
+			PlayerJobs.Run("click Continue");
+			PlayerJobs.WaitFor(PlayerJobs.AnyKeyPrompt);
+			PlayerJobs.Run("key Space", "key Space", "wait 2", "key Escape", "click MainMenu", "click Confirm");
+			PlayerJobs.WaitFor("== MenuViewController (MenuView) <- input");
 
 			PlayerJobs.Run("click SelectLevel", "click NextChapter");
 			Assert.Contains("[Buy] [Back]", PlayerJobs.Views());

@@ -69,6 +69,15 @@ namespace Tests
 			Run("key Space");
 		}
 
+		/// <summary>A new game, the prologue won by beating its thug, to the win view (past the rate popup).</summary>
+		public static void WinPrologue()
+		{
+			NewGameToFight();
+			RunUntil("key A", "== ConfirmViewController (RateView) <- input");
+			Run("click Later");
+			WaitFor("[Continue] [Restart] [MainMenu]");
+		}
+
 		/// <summary>From a new game to the prologue's fight: the wave's dialogue skipped, the player turned to the thug that walks in.</summary>
 		public static void NewGameToFight()
 		{

@@ -12,11 +12,8 @@ namespace Tests
 		public void BeatingTheThugShowsTheWinViewUnlocksTheNextLevelAndContinueLoadsIt()
 		{
 			PlayerJobs.Boot();
-			PlayerJobs.NewGameToFight();
-			PlayerJobs.RunUntil("key A", "== ConfirmViewController (RateView) <- input");
+			PlayerJobs.WinPrologue();
 			Assert.Equal(PlayStateTypes.WIN, Game.Instance.CurrentGameState.CurrentPlayState);
-
-			PlayerJobs.Run("click Later", "wait 2");
 			string win = PlayerJobs.Views();
 			Assert.Contains("== WinViewController (WinView) <- input", win);
 			Assert.Contains("KilledValue: 1", win);
