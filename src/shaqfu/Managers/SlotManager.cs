@@ -112,14 +112,6 @@ namespace com.lordazo.shaqfu.Managers
 		}
 
 		/// <summary>
-		/// The entity holding the backstab slot, -1 when it is free.
-		/// </summary>
-		public int BackstabSlotOwner
-		{
-			get { return backstabOwner; }
-		}
-
-		/// <summary>
 		/// The place the given distance behind the player, against the way the player faces.
 		/// </summary>
 		public Vector3 GetBackstabSlotPosition(float distance)
