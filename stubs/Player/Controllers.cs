@@ -27,6 +27,28 @@ namespace Player
                 State("Death", 2f, "Death", false));
         }
 
+        /// <summary>The gunner: a shot, and the vanish whose "Teleport" event moves him across the view.</summary>
+        public static RuntimeAnimatorController Gunner()
+        {
+            var vanish = State("Vanish", 0.8f, "Vanish", false);
+            vanish.events.Add(new AnimationEvent { time = 0.5f, functionName = "OnStringEvent", stringParameter = "Teleport" });
+            return Controller(
+                State("Locomotion", 1f, null, true, "NoRootMotion", "CanJump"),
+                Strike("Shoot", 0.6f), vanish,
+                State("Hit", 0.3f, "Hit", false),
+                State("Death", 2f, "Death", false));
+        }
+
+        /// <summary>The boss: a shot and the roar that starts a phase.</summary>
+        public static RuntimeAnimatorController Boss()
+        {
+            return Controller(
+                State("Locomotion", 1f, null, true, "NoRootMotion", "CanJump"),
+                Strike("Shoot", 0.6f), Strike("Roar", 0.5f),
+                State("Hit", 0.3f, "Hit", false),
+                State("Death", 2f, "Death", false));
+        }
+
         static RuntimeAnimatorController Controller(params AnimatorState[] states)
         {
             var controller = new RuntimeAnimatorController();

@@ -37,6 +37,22 @@ namespace Player
             CameraPath("Prefabs/Cameras/PrologueCamera");
             CameraPath("Prefabs/Cameras/Level1Camera");
             CameraPath("Prefabs/Cameras/Level2Camera");
+            Level2();
+        }
+
+        /// <summary>
+        /// Level 2's fighters and machines: the gunner and the boss, the muzzle their shots leave from, the bullet (a
+        /// small trigger), the teleport (a trigger on the layer that meets the player's hitbox).
+        /// </summary>
+        static void Level2()
+        {
+            Actor("Prefabs/Gunner", Controllers.Gunner());
+            Actor("Prefabs/Boss", Controllers.Boss());
+            Resources.CreatePrefab("Prefabs/Muzzle");
+            Box(Resources.CreatePrefab("Prefabs/Bullet"), Vector3.zero, new Vector3(0.5f, 0.5f, 1.5f));
+            var teleport = Resources.CreatePrefab("Prefabs/Teleport");
+            teleport.layer = LayerMask.NameToLayer("AttackEnemyLayer");
+            Box(teleport, new Vector3(0f, 1f, 0f), new Vector3(1f, 2f, 6f));
         }
 
         /// <summary>
