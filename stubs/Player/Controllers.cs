@@ -48,5 +48,14 @@ namespace Player
             state.events.Add(new AnimationEvent { time = 0.5f, functionName = "OnStringEvent", stringParameter = "start" });
             return state;
         }
+
+        /// <summary>A crate: it stands, shakes under a strike and breaks.</summary>
+        public static RuntimeAnimatorController Crate()
+        {
+            return Controller(
+                State("Idle", 1f, null, true),
+                State("Hit", 0.3f, "Hit", false),
+                State("Death", 1f, "Death", false));
+        }
     }
 }

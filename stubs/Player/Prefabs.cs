@@ -30,13 +30,23 @@ namespace Player
             trigger.center = new Vector3(0f, 1f, 0f);
             trigger.size = new Vector3(1f, 2f, 6f);
 
-            // A fight zone: the trigger the player enters (the zone sizes it from its data).
-            Resources.CreatePrefab("Prefabs/Zone").AddComponent<BoxCollider>().isTrigger = true;
+            // A fight zone: the trigger the player enters (the zone sizes it from its data), on the layer that the
+            // fighters' move casts pass through.
+            var zone = Resources.CreatePrefab("Prefabs/Zone");
+            zone.layer = LayerMask.NameToLayer("Ignore Raycast");
+            zone.AddComponent<BoxCollider>().isTrigger = true;
+            int zones = zone.layer, player = LayerMask.NameToLayer("Player");
+            for (int other = 0; other < 32; other++)
+            {
+                // Only the player enters a zone: the fighters placed in it wait for him there.
+                Physics.IgnoreLayerCollision(zones, other, other != player);
+            }
 
             // The camera paths: height and depth of the camera over the player's x.
             CameraPath("Prefabs/Cameras/PrologueCamera");
             CameraPath("Prefabs/Cameras/Level1Camera");
             CameraPath("Prefabs/Cameras/Level2Camera");
+            Level1();
         }
 
         /// <summary>
@@ -106,6 +116,17 @@ namespace Player
             var camera = Resources.CreatePrefab(path).AddComponent<TestCamera>();
             camera.PositionY = new AnimationCurve(new Keyframe(0f, 3f));
             camera.PositionZ = new AnimationCurve(new Keyframe(0f, -10f));
+        }
+
+        /// <summary>
+        /// Level 1's props: a crate that breaks under strikes, the spike a hazard zone drops (its reach on the floor) and
+        /// the spike's warning sign (an animator the zone drives).
+        /// </summary>
+        static void Level1()
+        {
+            Actor("Prefabs/Crate", Controllers.Crate());
+            Box(Resources.CreatePrefab("Prefabs/Spike"), new Vector3(0f, 0.5f, 0f), new Vector3(1f, 1f, 1f));
+            Resources.CreatePrefab("Prefabs/SpikeSignal").AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController();
         }
     }
 }
