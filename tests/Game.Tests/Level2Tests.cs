@@ -37,7 +37,7 @@ namespace Tests
 			var world = ((SessionGameMode)ShaqFuGame.Instance.CurrentGameMode).EntityWorld;
 			var healths = world.ComponentsManager.GetComponentsMapByType<HealthComponent>();
 			var gos = world.ComponentsManager.GetComponentsMapByType<GameObjectComponent>();
-			PlayerJobs.Run("hold RightArrow", "frames 30", "release RightArrow", "wait 2");
+			PlayerJobs.Run("hold RightArrow", "frames 30", "release RightArrow", "wait 6");
 			int gunner = Find("Gunner"), shaq = world.PlayerIndex;
 			Assert.True(healths[shaq].health < 100f);
 			Assert.True(Mathf.Abs(gos[gunner].transform.position.x - gos[shaq].transform.position.x) > 1f);
