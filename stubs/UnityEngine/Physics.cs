@@ -217,6 +217,8 @@ namespace UnityEngine
                 foreach (Collider other in s_Colliders.ToArray())
                 {
                     if (!other.ActiveForPhysics || other.isTrigger || other.attachedRigidbody == rb) continue;
+                    // A body that detects no collisions (a frozen ragdoll) stops nothing.
+                    if (other.attachedRigidbody != null && !other.attachedRigidbody.detectCollisions) continue;
                     if (IsIgnored(mine, other)) continue;
                     Bounds a = mine.WorldBounds(), b = other.WorldBounds();
                     if (!a.Intersects(b) || !Overlap(mine, other)) continue;

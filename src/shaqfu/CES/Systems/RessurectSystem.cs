@@ -23,6 +23,8 @@ namespace com.lordazo.shaqfu.CES.Systems
         private EventedList<HealthComponent> healthComponents;
         private EventedList<ModComponent> modComponents;
         private EventedList<ModInventoryComponent> modInventoryComponents;
+        private EventedList<BattleComponent> battleComponents;
+        private EventedList<GameObjectComponent> goComponents;
 
         public RessurectSystem() : base(new [] { typeof(RessurectComponent) })
         {
@@ -40,6 +42,8 @@ namespace com.lordazo.shaqfu.CES.Systems
             this.healthComponents = this.entityWorld.ComponentsManager.GetComponentsMapByType<HealthComponent>(); 
             this.modComponents = this.entityWorld.ComponentsManager.GetComponentsMapByType<ModComponent>();
             this.modInventoryComponents = this.entityWorld.ComponentsManager.GetComponentsMapByType<ModInventoryComponent>();
+            this.battleComponents = this.entityWorld.ComponentsManager.GetComponentsMapByType<BattleComponent>();
+            this.goComponents = this.entityWorld.ComponentsManager.GetComponentsMapByType<GameObjectComponent>();
         }
 
         public override void ProcessEntities(int entitiesCount)
@@ -88,6 +92,12 @@ namespace com.lordazo.shaqfu.CES.Systems
                         this.actorComponents.SetElement(i, actorComponent);  
  
                         ZoneManager.Instance.AddWaveEnemy(i);
+                        // Death turned the hitboxes off; the revived actor can be struck again.
+                        var hitboxes = this.battleComponents[i].hitboxIndexes.GetEnumerator();
+                        while (hitboxes.MoveNext())
+                        {
+                            this.goComponents[hitboxes.Current.Value].collider.enabled = true;
+                        }
                         // The ressurect entity is passed as the mod source, while the revived
                         // actor receives the mods.
                         ModHelper.ApplyModGroup(this.entityWorld, i, "ressurectMods", entityIndex);
