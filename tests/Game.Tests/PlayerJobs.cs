@@ -32,6 +32,8 @@ namespace Tests
 			SlotManager.Instance.Clear();
 			FreshResourceManager();
 			SaveManager.Instance.CurrentSave = null;
+			// A level left running keeps its HUD's language handler, which a new process has not.
+			com.lordazo.shaqfu.Core.Localization.OnChangeLanguage = null;
 			typeof(InputManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 			PlayerHost.Start();
 		}
@@ -76,6 +78,16 @@ namespace Tests
 			RunUntil("key A", "== ConfirmViewController (RateView) <- input");
 			Run("click Later");
 			WaitFor("[Continue] [Restart] [MainMenu]");
+		}
+
+		/// <summary>The prologue won by fighting, Continue, Level 1 in play (the game's random numbers seeded).</summary>
+		public static void ToLevel1()
+		{
+			WinPrologue();
+			Run("click Continue");
+			WaitFor(AnyKeyPrompt);
+			Run("key Return");
+			UnityEngine.Random.InitState(1);
 		}
 
 		/// <summary>From a new game to the prologue's fight: the wave's dialogue skipped, the player turned to the thug that walks in.</summary>
