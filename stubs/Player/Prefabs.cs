@@ -52,7 +52,8 @@ namespace Player
 
         /// <summary>
         /// Level 2's fighters and machines: the gunner and the boss, the muzzle their shots leave from, the bullet (a
-        /// small trigger), the teleport (a trigger on the layer that meets the player's hitbox).
+        /// small trigger), the teleport (a pad on the floor: a low trigger on the layer that meets the player's hitbox, under
+        /// the fighters' move casts, which are cast at body height and would stop at a taller one).
         /// </summary>
         static void Level2()
         {
@@ -62,7 +63,7 @@ namespace Player
             Box(Resources.CreatePrefab("Prefabs/Bullet"), Vector3.zero, new Vector3(0.5f, 0.5f, 1.5f));
             var teleport = Resources.CreatePrefab("Prefabs/Teleport");
             teleport.layer = LayerMask.NameToLayer("AttackEnemyLayer");
-            Box(teleport, new Vector3(0f, 1f, 0f), new Vector3(1f, 2f, 6f));
+            Box(teleport, new Vector3(0f, 0.25f, 0f), new Vector3(1f, 0.5f, 6f));
         }
 
         /// <summary>
