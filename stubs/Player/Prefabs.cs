@@ -23,7 +23,9 @@ namespace Player
             pickup.AddComponent<Rigidbody>();
             pickup.AddComponent<SphereCollider>().radius = 0.3f;
 
+            // A checkpoint: the trigger the player walks into, on the layer of the zones (see below).
             var checkPoint = Resources.CreatePrefab("Prefabs/CheckPoint");
+            checkPoint.layer = LayerMask.NameToLayer("Ignore Raycast");
             checkPoint.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController();
             var trigger = checkPoint.AddComponent<BoxCollider>();
             trigger.isTrigger = true;

@@ -1,7 +1,13 @@
 // Level 2's enemies and machines through the Player's keys. Level 2 opens once Level 1 is won (the game's own
 // UnlockLevel, as a player who has won it) and the test store's purchase is completed.
+using System;
+using System.Collections.Generic;
+using System.IO;
 using com.lordazo.DRAROLOR.CES.Components;
+using com.lordazo.DRAROLOR.CES.Core;
+using com.lordazo.shaqfu.CES.Components.Ai;
 using com.lordazo.shaqfu.Core;
+using com.lordazo.shaqfu.Managers;
 using UnityEngine;
 using Xunit;
 
@@ -9,9 +15,10 @@ namespace Tests
 {
 	public class Level2Tests
 	{
-		static void ToLevel2()
+		static StringWriter ToLevel2()
 		{
-			PlayerJobs.Boot();
+			var output = new StringWriter();
+			PlayerJobs.Boot(null, output);
 			ShaqFuGame.Instance.Profile.UnlockLevel(2);
 			PlayerJobs.Run("click SelectLevel", "click NextChapter", "click Buy");
 			UnityEngine.Purchasing.IAPTestStore.CompletePurchase("unlock_levels");
@@ -19,31 +26,74 @@ namespace Tests
 			PlayerJobs.WaitFor(PlayerJobs.AnyKeyPrompt);
 			PlayerJobs.Run("key Space");
 			UnityEngine.Random.InitState(1);
+			return output;
+		}
+
+		static EntityWorld World
+		{
+			get { return ((SessionGameMode)ShaqFuGame.Instance.CurrentGameMode).EntityWorld; }
 		}
 
 		static int Find(string name)
 		{
-			var world = ((SessionGameMode)ShaqFuGame.Instance.CurrentGameMode).EntityWorld;
-			var names = world.ComponentsManager.GetComponentsMapByType<EntityComponent>();
+			var names = World.ComponentsManager.GetComponentsMapByType<EntityComponent>();
 			int i = 0;
-			while (!(names[i].entityName == name && world.IsEntityActive(i))) i++;
+			while (!(names[i].entityName == name && World.IsEntityActive(i))) i++;
 			return i;
 		}
 
-		[Fact]
-		public void TheGunnerKeepsItsDistanceShootsAndIsBeaten()
+		static float Health(int entity)
 		{
-			ToLevel2();
-			var world = ((SessionGameMode)ShaqFuGame.Instance.CurrentGameMode).EntityWorld;
-			var healths = world.ComponentsManager.GetComponentsMapByType<HealthComponent>();
-			var gos = world.ComponentsManager.GetComponentsMapByType<GameObjectComponent>();
-			PlayerJobs.Run("hold RightArrow", "frames 30", "release RightArrow", "wait 6");
-			int gunner = Find("Gunner"), shaq = world.PlayerIndex;
-			Assert.True(healths[shaq].health < 100f);
-			Assert.True(Mathf.Abs(gos[gunner].transform.position.x - gos[shaq].transform.position.x) > 1f);
+			return World.ComponentsManager.GetComponentsMapByType<HealthComponent>()[entity].health;
+		}
 
-			PlayerJobs.Run("key A 30", "key A 30", "key A 30", "wait 1", "key A 30", "key A 30");
-			Assert.Equal(0f, healths[gunner].health);
+		static Vector3 Position(int entity)
+		{
+			return World.ComponentsManager.GetComponentsMapByType<GameObjectComponent>()[entity].transform.position;
+		}
+
+		/// <summary>Types the lines again until done (at most 40 times).</summary>
+		static void Until(Func<bool> done, params string[] lines)
+		{
+			for (int i = 0; i < 40 && !done(); i++)
+			{
+				PlayerJobs.Run(lines);
+			}
+			Assert.True(done());
+		}
+
+		[Fact]
+		public void TheGunnerShootsTheTeleportCarriesThePlayerAndTheBossChangesPhases()
+		{
+			var output = ToLevel2();
+			PlayerJobs.Run("hold RightArrow", "frames 30", "release RightArrow");
+			int gunner = Find("Gunner"), shaq = World.PlayerIndex;
+			Until(() => Health(shaq) < 100f, "wait 1");
+			Assert.True(Mathf.Abs(Position(gunner).x - Position(shaq).x) > 1f);
+			Until(() => Health(gunner) == 0f, "key A 30", "key A 30", "key A 30", "wait 1");
+
+			// Back to the teleport, which waits for the zone's end and moves the player to the next checkpoint.
+			Until(() => !ZoneManager.Instance.IsZoneActive(), "wait 1");
+			PlayerJobs.Run("hold LeftArrow");
+			Until(() => output.ToString().Contains("Player: audio Teleport plays"), "frames 10");
+			PlayerJobs.Run("release LeftArrow");
+			Assert.InRange(Position(shaq).x, 34f, 41f);
+
+			// The boss: its bullet hell, then its dance, as its health falls.
+			int boss = Find("Boss");
+			var phases = new List<AIBieberState>();
+			var bieber = World.ComponentsManager.GetComponentsMapByType<AIBieberComponent>();
+			PlayerJobs.Run("hold RightArrow", "frames 40", "release RightArrow");
+			Until(() =>
+			{
+				var state = bieber[boss].currentState;
+				if (phases.Count == 0 || phases[phases.Count - 1] != state) phases.Add(state);
+				return phases.Contains(AIBieberState.DancePhase) || Health(shaq) == 0f;
+			}, "key A 30", "frames 10");
+			Assert.Equal(AIBieberState.SimplePhase, phases[0]);
+			Assert.Equal(AIBieberState.BulletHellPhase, phases[1]);
+			Assert.Equal(AIBieberState.DancePhase, phases[phases.Count - 1]);
+			Assert.Contains("DancePoints: 0 points", PlayerJobs.Views());
 		}
 	}
 }
