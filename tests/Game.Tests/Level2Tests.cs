@@ -72,11 +72,13 @@ namespace Tests
 			Assert.True(Mathf.Abs(Position(gunner).x - Position(shaq).x) > 1f);
 			Until(() => Health(gunner) == 0f, "key A 30", "key A 30", "key A 30", "wait 1");
 
-			// Back to the teleport, which waits for the zone's end and moves the player to the next checkpoint.
-			Until(() => !ZoneManager.Instance.IsZoneActive(), "wait 1");
-			PlayerJobs.Run("hold LeftArrow");
-			Until(() => output.ToString().Contains("Player: audio Teleport plays"), "frames 10");
-			PlayerJobs.Run("release LeftArrow");
+			// To the teleport pad (x 8), which waits for the zone's end and moves the player to the next checkpoint.
+			Func<bool> teleported = () => output.ToString().Contains("Player: audio Teleport plays");
+			Until(() => !ZoneManager.Instance.IsZoneActive() || teleported(), "wait 1");
+			string toPad = Position(shaq).x > 8f ? "LeftArrow" : "RightArrow";
+			PlayerJobs.Run("hold " + toPad);
+			Until(teleported, "frames 10");
+			PlayerJobs.Run("release " + toPad);
 			Assert.InRange(Position(shaq).x, 34f, 41f);
 
 			// The boss: its bullet hell, then its dance, as its health falls.
@@ -84,12 +86,13 @@ namespace Tests
 			var phases = new List<AIBieberState>();
 			var bieber = World.ComponentsManager.GetComponentsMapByType<AIBieberComponent>();
 			PlayerJobs.Run("hold RightArrow", "frames 40", "release RightArrow");
-			Until(() =>
+			// Struck in its simple phase only, so that it lives on to its dance.
+			for (int i = 0; i < 80 && !phases.Contains(AIBieberState.DancePhase) && Health(shaq) > 0f; i++)
 			{
 				var state = bieber[boss].currentState;
 				if (phases.Count == 0 || phases[phases.Count - 1] != state) phases.Add(state);
-				return phases.Contains(AIBieberState.DancePhase) || Health(shaq) == 0f;
-			}, "key A 30", "frames 10");
+				PlayerJobs.Run(state == AIBieberState.SimplePhase ? "key A 30" : "frames 30");
+			}
 			Assert.Equal(AIBieberState.SimplePhase, phases[0]);
 			Assert.Equal(AIBieberState.BulletHellPhase, phases[1]);
 			Assert.Equal(AIBieberState.DancePhase, phases[phases.Count - 1]);
