@@ -1,5 +1,6 @@
 // The settings' keyboard and gamepad controls: a key rebound from the pause menu is applied with the settings, drives the
 // game's input in the level and is saved; the gamepad layout and back.
+using com.lordazo.DRAROLOR.CES.Components;
 using com.lordazo.DRAROLOR.Core;
 using com.lordazo.DRAROLOR.RIS;
 using UnityEngine;
@@ -21,12 +22,14 @@ namespace Tests
 
 			PlayerJobs.Run("click Back");
 			Assert.Contains("== SettingsViewController (SettingsView) <- input", PlayerJobs.Views());
-			PlayerJobs.Run("click Apply", "click Resume", "hold J");
+			PlayerJobs.Run("click Apply", "click Resume");
 			Assert.Equal(PlayStateTypes.PLAY, Game.Instance.CurrentGameState.CurrentPlayState);
-			Assert.True(InputManager.Instance.GetKeyboardButton("Jump"));
-			PlayerJobs.Run("release J", "hold Space");
-			Assert.False(InputManager.Instance.GetKeyboardButton("Jump"));
-			PlayerJobs.Run("release Space");
+			var world = Game.Instance.CurrentGameMode.EntityWorld;
+			Transform player = world.ComponentsManager.GetComponentsMapByType<GameObjectComponent>()[world.PlayerIndex].transform;
+			PlayerJobs.Run("key Space 10");
+			Assert.Equal(0f, player.position.y, 2);
+			PlayerJobs.Run("key J 10");
+			Assert.True(player.position.y > 0.2f);
 
 			PlayerJobs.Boot(PlayerJobs.SaveFolder);
 			Assert.Equal(KeyCode.J, InputManager.Instance.GetKeyCode("Jump"));
