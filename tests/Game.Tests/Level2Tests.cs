@@ -17,8 +17,8 @@ namespace Tests
 			UnityEngine.Purchasing.IAPTestStore.CompletePurchase("unlock_levels");
 			PlayerJobs.Run("frames 60", "click Play");
 			PlayerJobs.WaitFor(PlayerJobs.AnyKeyPrompt);
-			PlayerJobs.Run("key Space");
 			UnityEngine.Random.InitState(1);
+			PlayerJobs.Run("key Space");
 		}
 
 		static int Find(string name)

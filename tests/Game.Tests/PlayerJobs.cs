@@ -80,14 +80,14 @@ namespace Tests
 			WaitFor("[Continue] [Restart] [MainMenu]");
 		}
 
-		/// <summary>The prologue won by fighting, Continue, Level 1 in play (the game's random numbers seeded).</summary>
+		/// <summary>The prologue won by fighting, Continue, Level 1 in play (the game's random numbers seeded before its first frame).</summary>
 		public static void ToLevel1()
 		{
 			WinPrologue();
 			Run("click Continue");
 			WaitFor(AnyKeyPrompt);
-			Run("key Return");
 			UnityEngine.Random.InitState(1);
+			Run("key Return");
 		}
 
 		/// <summary>From a new game to the prologue's fight: the wave's dialogue skipped, the player turned to the thug that walks in.</summary>

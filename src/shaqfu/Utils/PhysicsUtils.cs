@@ -12,7 +12,8 @@ namespace com.lordazo.shaqfu.Utils
 	{
 		/// <summary>
 		/// The ground point below (or above) position: a ray is cast down from up units above it to
-		/// down units below it, and the first solid collider it meets is the ground. Triggers and
+		/// down units below it, and the first solid collider it meets is the ground. Triggers, the
+		/// colliders of bodies (a Rigidbody: the fighters and props that move are no ground) and
 		/// the colliders of the entity itself (entityIndex, with its children; a negative index
 		/// means no entity) are passed through. Without ground the position is returned as it is.
 		/// </summary>
@@ -34,7 +35,7 @@ namespace com.lordazo.shaqfu.Utils
 			RaycastHit ground = default(RaycastHit);
 			foreach (RaycastHit hit in hits)
 			{
-				if (hit.collider.isTrigger || (null != self && hit.collider.transform.IsChildOf(self)))
+				if (hit.collider.isTrigger || null != hit.collider.attachedRigidbody || (null != self && hit.collider.transform.IsChildOf(self)))
 				{
 					continue;
 				}

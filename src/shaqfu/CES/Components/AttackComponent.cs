@@ -90,6 +90,9 @@ namespace com.lordazo.shaqfu.CES.Components
 				affectedTargets = new List<int>();
 			}
 			TargetIndex = -1;
+			// An attack that no actor spawns or carries (a hazard a zone drops) acts for itself;
+			// an actor's attacks are given their actor when it binds or spawns them.
+			ActorId = entityIndex;
 			IsCreated = true;
 		}
 
