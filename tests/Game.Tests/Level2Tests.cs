@@ -24,8 +24,8 @@ namespace Tests
 			UnityEngine.Purchasing.IAPTestStore.CompletePurchase("unlock_levels");
 			PlayerJobs.Run("frames 60", "click Play");
 			PlayerJobs.WaitFor(PlayerJobs.AnyKeyPrompt);
-			PlayerJobs.Run("key Space");
 			UnityEngine.Random.InitState(1);
+			PlayerJobs.Run("key Space");
 			return output;
 		}
 
