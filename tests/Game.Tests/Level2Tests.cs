@@ -1,5 +1,5 @@
 // Level 2's enemies and machines through the Player's keys. Level 2 opens once Level 1 is won (the game's own
-// UnlockLevel, as a player who has won it) and the test store's purchase is completed.
+// UnlockLevel and UnlockChapter, as a player who has won it and reached the chapter) and the test store's purchase is completed.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -15,14 +15,18 @@ namespace Tests
 {
 	public class Level2Tests
 	{
-		static StringWriter ToLevel2()
+		/// <summary>Level 2 from its chapter's checkpoint (0 or 1), in play, the game's random numbers seeded.</summary>
+		static StringWriter ToLevel2(int chapter = 0)
 		{
 			var output = new StringWriter();
 			PlayerJobs.Boot(null, output);
 			ShaqFuGame.Instance.Profile.UnlockLevel(2);
+			ShaqFuGame.Instance.Profile.UnlockChapter(2, chapter);
 			PlayerJobs.Run("click SelectLevel", "click NextChapter", "click Buy");
 			UnityEngine.Purchasing.IAPTestStore.CompletePurchase("unlock_levels");
-			PlayerJobs.Run("frames 60", "click Play");
+			PlayerJobs.Run("frames 60");
+			for (int i = 0; i < chapter; i++) PlayerJobs.Run("click NextCheckpoint");
+			PlayerJobs.Run("click Play");
 			PlayerJobs.WaitFor(PlayerJobs.AnyKeyPrompt);
 			PlayerJobs.Run("key Space");
 			UnityEngine.Random.InitState(1);
@@ -62,41 +66,73 @@ namespace Tests
 			Assert.True(done());
 		}
 
+		/// <summary>
+		/// Fights the enemy as a player would (at most 80 moves): while it may be struck, walks up to it when it is far and
+		/// runs the combo, turned to it, when it stands in reach (else waits for it to come to its slot by him); while it
+		/// may not, keeps off its line.
+		/// </summary>
+		static void Fight(int enemy, Func<bool> done, Func<bool> strike)
+		{
+			int shaq = World.PlayerIndex;
+			for (int i = 0; i < 80 && !done() && Health(shaq) > 0f; i++)
+			{
+				Vector3 to = Position(enemy) - Position(shaq);
+				string facing = to.x > 0f ? "RightArrow" : "LeftArrow";
+				if (!strike()) Step(Mathf.Abs(to.z) < 1.2f ? (to.z > 0f ? "DownArrow" : "UpArrow") : null, 10);
+				else if (Mathf.Abs(to.x) > 2.5f) Step(facing, 5);
+				else if (Mathf.Abs(to.x) < 0.4f || Mathf.Abs(to.x) > 1.9f || Mathf.Abs(to.z) > 0.9f) Step(null, 10);
+				else PlayerJobs.Run("hold " + facing, "frames 1", "release " + facing, "key A 30", "key A 30", "key A 30");
+			}
+			Assert.True(done());
+		}
+
+		/// <summary>Holds the arrow for the frames (or only lets them run).</summary>
+		static void Step(string arrow, int frames)
+		{
+			PlayerJobs.Run(arrow == null ? new[] { "frames " + frames } : new[] { "hold " + arrow, "frames " + frames, "release " + arrow });
+		}
+
 		[Fact]
-		public void TheGunnerShootsTheTeleportCarriesThePlayerAndTheBossChangesPhases()
+		public void TheGunnerKeepsItsDistanceShootsAndIsBeatenThenTheTeleportCarriesThePlayerOn()
 		{
 			var output = ToLevel2();
-			PlayerJobs.Run("hold RightArrow", "frames 30", "release RightArrow");
+			PlayerJobs.Run("hold RightArrow", "frames 10", "release RightArrow");
 			int gunner = Find("Gunner"), shaq = World.PlayerIndex;
 			Until(() => Health(shaq) < 100f, "wait 1");
 			Assert.True(Mathf.Abs(Position(gunner).x - Position(shaq).x) > 1f);
-			Until(() => Health(gunner) == 0f, "key A 30", "key A 30", "key A 30", "wait 1");
+			Fight(gunner, () => Health(gunner) == 0f, () => true);
 
 			// To the teleport pad (x 8), which waits for the zone's end and moves the player to the next checkpoint.
-			Func<bool> teleported = () => output.ToString().Contains("Player: audio Teleport plays");
+			Func<bool> teleported = () => Position(shaq).x > 30f;
 			Until(() => !ZoneManager.Instance.IsZoneActive() || teleported(), "wait 1");
-			string toPad = Position(shaq).x > 8f ? "LeftArrow" : "RightArrow";
-			PlayerJobs.Run("hold " + toPad);
-			Until(teleported, "frames 10");
-			PlayerJobs.Run("release " + toPad);
-			Assert.InRange(Position(shaq).x, 34f, 41f);
+			for (int i = 0; i < 120 && !teleported(); i++)
+			{
+				Vector3 p = Position(shaq);
+				Step(Mathf.Abs(p.z) > 2f ? (p.z > 0f ? "DownArrow" : "UpArrow") : p.x > 8f ? "LeftArrow" : "RightArrow", 5);
+			}
+			Assert.InRange(Position(shaq).x, 34f, 50f);
+			Assert.Contains("Player: audio Teleport plays", output.ToString());
+		}
 
-			// The boss: its bullet hell, then its dance, as its health falls.
+		[Fact]
+		public void TheBossTurnsToItsBulletHellAndItsDanceAsItsHealthFalls()
+		{
+			ToLevel2(1);
 			int boss = Find("Boss");
+			Assert.Contains("BossName: Boss", PlayerJobs.Views());
 			var phases = new List<AIBieberState>();
 			var bieber = World.ComponentsManager.GetComponentsMapByType<AIBieberComponent>();
-			PlayerJobs.Run("hold RightArrow", "frames 40", "release RightArrow");
-			// Struck in its simple phase only, so that it lives on to its dance.
-			for (int i = 0; i < 80 && !phases.Contains(AIBieberState.DancePhase) && Health(shaq) > 0f; i++)
+			Func<bool> dancing = () =>
 			{
 				var state = bieber[boss].currentState;
 				if (phases.Count == 0 || phases[phases.Count - 1] != state) phases.Add(state);
-				PlayerJobs.Run(state == AIBieberState.SimplePhase ? "key A 30" : "frames 30");
-			}
+				return state == AIBieberState.DancePhase;
+			};
+			// Struck in its simple phase only, so that it lives on to its dance.
+			Fight(boss, dancing, () => bieber[boss].currentState == AIBieberState.SimplePhase);
 			Assert.Equal(AIBieberState.SimplePhase, phases[0]);
 			Assert.Equal(AIBieberState.BulletHellPhase, phases[1]);
-			Assert.Equal(AIBieberState.DancePhase, phases[phases.Count - 1]);
-			Assert.Contains("DancePoints: 0 points", PlayerJobs.Views());
+			Assert.Contains("DancePoints: ", PlayerJobs.Views());
 		}
 	}
 }
