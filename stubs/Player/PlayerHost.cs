@@ -65,6 +65,7 @@ namespace Player
                 Canvas.ForceUpdateCanvases();
                 PrintViewIfChanged();
                 FightView.PrintIfChanged(Output);
+                MachinesView.PrintIfChanged(Output);
             }
         }
 

@@ -66,6 +66,14 @@ namespace Player
             var teleport = Resources.CreatePrefab("Prefabs/Teleport");
             teleport.layer = LayerMask.NameToLayer("AttackEnemyLayer");
             Box(teleport, new Vector3(0f, 0.25f, 0f), new Vector3(1f, 0.5f, 6f));
+            Level2Machines();
+        }
+
+        /// <summary>The laser turret (its beam a line renderer) and the point its beam ends at.</summary>
+        static void Level2Machines()
+        {
+            Resources.CreatePrefab("Prefabs/LaserTurret").AddComponent<LineRenderer>();
+            Resources.CreatePrefab("Prefabs/LaserEnd");
         }
 
         /// <summary>

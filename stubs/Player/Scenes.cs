@@ -5,6 +5,7 @@ using com.lordazo.DRAROLOR.Utils.Exceptions;
 using com.lordazo.shaqfu.Core;
 using com.lordazo.shaqfu.GUI;
 using com.lordazo.shaqfu.Managers;
+using com.lordazo.shaqfu.Unity;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.EventSystems;
@@ -25,8 +26,10 @@ namespace Player
                     break;
                 case "Prologue":
                 case "Level1":
-                case "Level2":
                     Activate(Ground(), EventSystemRoot());
+                    break;
+                case "Level2":
+                    Activate(Ground(), EventSystemRoot(), Level2Activators());
                     break;
                 default:
                     // "EmptyMain" holds its EventSystem; the rest of it is art, which is missing.
@@ -141,6 +144,23 @@ namespace Player
             box.center = new Vector3(100f, -0.5f, 0f);
             box.size = new Vector3(400f, 1f, 40f);
             return ground;
+        }
+
+        /// <summary>
+        /// Level 2's activators: a laser turret at the third checkpoint's zone (x 106, at the back of the floor), which
+        /// the activator manager switches on while the camera is within its gap (8) and off past it.
+        /// </summary>
+        static GameObject Level2Activators()
+        {
+            var turret = Root("LaserTurret");
+            turret.transform.position = new Vector3(106f, 1f, 3f);
+            var interactive = turret.AddComponent<InteractiveObject>();
+            interactive.EntityType = "interactive";
+            interactive.EntityName = "LaserTurret";
+            interactive.IsActivator = true;
+            interactive.PoolCount = 1;
+            interactive.CustomActivatorGap = 8f;
+            return turret;
         }
     }
 }

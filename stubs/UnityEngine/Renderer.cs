@@ -82,6 +82,7 @@ namespace UnityEngine
             set { System.Array.Resize(ref m_Positions, value < 0 ? 0 : value); }
         }
         public void SetPosition(int index, Vector3 position) { m_Positions[index] = position; }
+        public Vector3 GetPosition(int index) { return m_Positions[index]; }
     }
 
     public sealed class MeshFilter : Component

@@ -134,5 +134,16 @@ namespace Tests
 			Assert.Equal(AIBieberState.BulletHellPhase, phases[1]);
 			Assert.Contains("DancePoints: ", PlayerJobs.Views());
 		}
+
+		[Fact]
+		public void TheLaserTurretActivatorComesOnAsTheCameraNearsAndDrawsItsBeamAfterItsDelay()
+		{
+			var output = ToLevel2(2);
+			// The turret at x 106 is pooled, not placed: the activator manager switches it on within its gap of the camera,
+			// it spawns its beam's end across the floor's depth, and draws the beam once its start delay has run.
+			Assert.DoesNotContain("Laser:", output.ToString());
+			Until(() => output.ToString().Contains("Laser: LaserTurret"), "frames 10");
+			Assert.Contains(" (106, 1, 3) - (106, 1, -3)", output.ToString());
+		}
 	}
 }
