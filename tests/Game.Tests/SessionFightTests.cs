@@ -23,13 +23,13 @@ namespace Tests
 			Assert.Equal(0f, energies[world.PlayerIndex].energy);
 			PlayerJobs.Run("key A 30", "key A 30", "key A 30");
 			Assert.Equal(12f, healths[thug].health);
-			Assert.Equal(30f, energies[world.PlayerIndex].energy);
+			Assert.Equal(300f, energies[world.PlayerIndex].energy);
 			PlayerJobs.Run("key D 30");
 			Assert.Equal(12f, healths[thug].health);
-			Assert.Equal(30f, energies[world.PlayerIndex].energy);
+			Assert.Equal(300f, energies[world.PlayerIndex].energy);
 
 			// Two more strikes that land earn the super attack's cost; D then spends it on the thug.
-			for (int i = 0; i < 6 && energies[world.PlayerIndex].energy < 50f; i++) PlayerJobs.Run("key A 30");
+			for (int i = 0; i < 6 && energies[world.PlayerIndex].energy < 500f; i++) PlayerJobs.Run("key A 30");
 			float health = healths[thug].health;
 			PlayerJobs.Run("key D");
 			Assert.Equal(0f, energies[world.PlayerIndex].energy);
