@@ -15,7 +15,8 @@ namespace Player
                 Strike("Power", 0.6f), Strike("Super", 0.8f),
                 State("Dash", 0.3f, "Dash", false, "NoRootMotion"),
                 State("Hit", 0.3f, "Hit", false),
-                State("Finisher", 3.5f, "Finisher", false));
+                State("Finisher", 3.5f, "Finisher", false),
+                Strike("Grab", 0.4f), Strike("Throw", 0.6f), Strike("Slam", 0.6f));
         }
 
         public static RuntimeAnimatorController Thug()

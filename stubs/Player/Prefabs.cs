@@ -50,6 +50,7 @@ namespace Player
             CameraPath("Prefabs/Cameras/Level2Camera");
             Level1();
             Level2();
+            Level1SetPieces();
         }
 
         /// <summary>
@@ -146,6 +147,19 @@ namespace Player
             Actor("Prefabs/Crate", Controllers.Crate());
             Box(Resources.CreatePrefab("Prefabs/Spike"), new Vector3(0f, 0.5f, 0f), new Vector3(1f, 1f, 1f));
             Resources.CreatePrefab("Prefabs/SpikeSignal").AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController();
+        }
+
+        /// <summary>Level 1's set pieces: the brawler that can be grabbed, with the points where its holder stands (in front of it, from either side).</summary>
+        static void Level1SetPieces()
+        {
+            Actor("Prefabs/Brawler", Controllers.Thug());
+            var brawler = Resources.Load<GameObject>("Prefabs/Brawler").transform;
+            foreach (var side in new[] { "Right", "Left" })
+            {
+                var point = new GameObject(side);
+                point.transform.SetParent(brawler, false);
+                point.transform.localPosition = new Vector3(0f, 0f, 0.9f);
+            }
         }
     }
 }

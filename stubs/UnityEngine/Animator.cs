@@ -68,6 +68,7 @@ namespace UnityEngine
         public int GetInteger(int id) { int v; return m_Ints.TryGetValue(id, out v) ? v : 0; }
         public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
         public void SetBool(int id, bool value) { m_Bools[id] = value; }
+        public bool GetBool(string name) { bool v; return m_Bools.TryGetValue(StringToHash(name), out v) && v; }
         /// <summary>A trigger is a bool that stays set until a transition consumes it or it is reset.</summary>
         public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
         public void SetTrigger(int id) { m_Bools[id] = true; }
