@@ -1,5 +1,6 @@
 // Level 1's set pieces through the Player: the brawler of the first zone is grabbed (E held) and thrown, which starts the
-// special-move presses: each prompt missed hurts the player (5), all pressed in time give him the Shaqtus form for a while.
+// special-move presses: each prompt missed hurts the player (5), all pressed in time give him the Shaqtus form for a while;
+// grabbed again, he is slammed to death.
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -10,7 +11,7 @@ namespace Tests
 	public class Level1SetPieceTests
 	{
 		[Fact]
-		public void TheBrawlerIsGrabbedAndThrownAndTheSpecialMovePressesGiveTheShaqtusForm()
+		public void TheBrawlerIsGrabbedThrownAndSlammedAndTheSpecialMovePressesGiveTheShaqtusForm()
 		{
 			var output = new StringWriter();
 			PlayerJobs.Boot(null, output);
@@ -28,6 +29,11 @@ namespace Tests
 			Assert.Contains("avatar Shaqtus", output.ToString().Substring(presses));
 			PlayerJobs.Run("wait 6");
 			Assert.DoesNotContain("avatar Shaqtus", output.ToString().Split('\n').Last(l => l.StartsWith("Fight:")));
+
+			// Grabbed again once the brawler's cooldown is over: the last hold ends in the slam, which kills.
+			int slam = output.ToString().Length;
+			PlayerJobs.Run("wait 1", "hold E", "frames 90", "release E", "wait 3");
+			Assert.Matches(@"Brawler \([^)]*\) health 0", output.ToString().Substring(slam));
 		}
 	}
 }
