@@ -69,10 +69,10 @@ namespace Player
             Level2Machines();
         }
 
-        /// <summary>The laser turret (its beam a line renderer) and the point its beam ends at.</summary>
+        /// <summary>The laser turret (its beam a line renderer with a blank material) and the point its beam ends at.</summary>
         static void Level2Machines()
         {
-            Resources.CreatePrefab("Prefabs/LaserTurret").AddComponent<LineRenderer>();
+            Resources.CreatePrefab("Prefabs/LaserTurret").AddComponent<LineRenderer>().sharedMaterial = new Material(Shader.Find("Sprites/Default"));
             Resources.CreatePrefab("Prefabs/LaserEnd");
         }
 

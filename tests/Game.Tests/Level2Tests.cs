@@ -136,7 +136,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void TheLaserTurretActivatorComesOnAsTheCameraNearsAndDrawsItsBeamAfterItsDelay()
+		public void TheLaserTurretActivatorComesOnNearTheCameraItsBeamHurtsAndItGoesOffPastIt()
 		{
 			var output = ToLevel2(2);
 			// The turret at x 106 is pooled, not placed: the activator manager switches it on within its gap of the camera,
@@ -144,6 +144,14 @@ namespace Tests
 			Assert.DoesNotContain("Laser:", output.ToString());
 			Until(() => output.ToString().Contains("Laser: LaserTurret"), "frames 10");
 			Assert.Contains(" (106, 1, 3) - (106, 1, -3)", output.ToString());
+			int turret = Find("LaserTurret"), shaq = World.PlayerIndex;
+
+			// Walked through, the beam hurts; walked on, the camera follows and the turret, out of its reach, goes off.
+			PlayerJobs.Run("hold RightArrow");
+			Assert.InRange(Health(shaq), 1f, 99f);
+			Until(() => !World.IsEntityActive(turret), "frames 10");
+			PlayerJobs.Run("release RightArrow");
+			Assert.Contains("Laser: LaserTurret%" + turret + " off", output.ToString());
 		}
 	}
 }
