@@ -115,7 +115,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void TheBossTurnsToItsBulletHellAndItsDanceAsItsHealthFalls()
+		public void TheBossTurnsToItsBulletHellAndItsDanceAsItsHealthFallsAndIsBeaten()
 		{
 			ToLevel2(1);
 			int boss = Find("Boss");
@@ -133,6 +133,9 @@ namespace Tests
 			Assert.Equal(AIBieberState.SimplePhase, phases[0]);
 			Assert.Equal(AIBieberState.BulletHellPhase, phases[1]);
 			Assert.Contains("DancePoints: ", PlayerJobs.Views());
+
+			// Its dance over, it is beaten as it was struck before, off its bullet hell.
+			Fight(boss, () => Health(boss) == 0f, () => bieber[boss].currentState != AIBieberState.BulletHellPhase);
 		}
 
 		[Fact]
