@@ -1,6 +1,6 @@
 // Level 1's set pieces through the Player: the brawler of the first zone is grabbed (E held) and thrown, which starts the
 // special-move presses: each prompt missed hurts the player (5), all pressed in time give him the Shaqtus form for a while;
-// grabbed again, he is slammed to death.
+// grabbed again, he is slammed to death. Once the first brawler is beaten, the dash starts the Diesel form.
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -34,6 +34,25 @@ namespace Tests
 			int slam = output.ToString().Length;
 			PlayerJobs.Run("wait 1", "hold E", "frames 90", "release E", "wait 3");
 			Assert.Matches(@"Brawler \([^)]*\) health 0", output.ToString().Substring(slam));
+		}
+
+		[Fact]
+		public void ThePowerAttackStartsTheDieselFormWhoseDashHeatsItsBarUntilItOverheats()
+		{
+			var output = new StringWriter();
+			PlayerJobs.Boot(null, output);
+			PlayerJobs.ToLevel1();
+			PlayerJobs.Run("hold RightArrow", "wait 4", "release RightArrow");
+			PlayerJobs.RunUntil("key A", "SlayProgress: (1/2)");
+			PlayerJobs.RunUntil("wait 1", "HintText: Power attack and dash are yours now.", 5);
+			int diesel = output.ToString().Length;
+			PlayerJobs.Run("key LeftShift");
+			Assert.Contains("avatar Diesel, DieselFloat 0 |", output.ToString().Substring(diesel));
+			// The held dash heats the bar; full, it overheats: 5 health (the brawlers' punches cost 10), the form ends.
+			PlayerJobs.Run("hold LeftShift", "wait 2", "release LeftShift");
+			string dash = output.ToString().Substring(diesel);
+			Assert.Matches(@"DieselFloat 0.5 \|(.*\n)*.*DieselFloat 1 \|(.*\n)*Fight: [^\n,]*, EnemyFloat [\d.]+ \| Shaq \([^)]*\) health \d*5\b", dash);
+			Assert.DoesNotContain("avatar Diesel", dash.Split('\n').Last(l => l.StartsWith("Fight:")));
 		}
 	}
 }
