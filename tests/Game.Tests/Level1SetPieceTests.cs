@@ -37,7 +37,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void ThePowerAttackStartsTheDieselFormWhoseDashHeatsItsBarUntilItOverheats()
+		public void TheDashStartsTheDieselFormWhoseDieselDashHeatsItsBarUntilItOverheats()
 		{
 			var output = new StringWriter();
 			PlayerJobs.Boot(null, output);
