@@ -34,6 +34,8 @@ namespace Tests
 			int slam = output.ToString().Length;
 			PlayerJobs.Run("wait 1", "hold E", "frames 90", "release E", "wait 3");
 			Assert.Matches(@"Brawler \([^)]*\) health 0", output.ToString().Substring(slam));
+			// The slam's finisher throws the body against the level's wall, which plays its sound.
+			Assert.Contains("Player: audio L1Slam plays", output.ToString().Substring(slam));
 		}
 
 		[Fact]

@@ -47,7 +47,7 @@ namespace Tests
 			PlayerJobs.Run("key Space");
 			Assert.Contains("LeftText: Make me.", PlayerJobs.Views());
 			PlayerJobs.Run("key Space");
-			Assert.Contains("CutsceneHint: The guard comes closer.", PlayerJobs.Views());
+			Assert.Contains("CutsceneHint: The guard comes closer.", output.ToString());
 			PlayerJobs.Run("wait 3");
 			Assert.Contains("Player: audio Level0Theme plays", output.ToString());
 
@@ -69,7 +69,7 @@ namespace Tests
 			PlayerJobs.Run("hold RightArrow", "wait 4", "release RightArrow");
 			PlayerJobs.RunUntil("key A 30", "SlayProgress: (2/2)");
 			PlayerJobs.Run("wait 3", "hold RightArrow", "wait 7", "release RightArrow", "key Space", "key Space", "wait 3");
-			for (int i = 0; i < 60 && !Regex.IsMatch(output.ToString(), @"Shaman \([^)]*\) health 0"); i++) PlayerJobs.Run("key A 30");
+			for (int i = 0; i < 60 && !Regex.IsMatch(output.ToString(), @"Brawler \([^)]*\) health 0 \| Brawler \([^)]*\) health 0 \| Crate[^\n]*Shaman \([^)]*\) health 0"); i++) PlayerJobs.Run("key RightArrow 5", "key A 30");
 			PlayerJobs.Run("hold RightArrow", "wait 3", "release RightArrow");
 			return output;
 		}
@@ -101,7 +101,10 @@ namespace Tests
 
 			// Broken again on the way; two super attacks on the boss, then combos until the win's cutscene and view.
 			PlayerJobs.Run("key A 30", "key A 30", "key A 30", "hold RightArrow", "wait 8", "release RightArrow", "wait 3", "key Space", "key Space", "key Space", "wait 2", "key D", "key D");
-			PlayerJobs.RunUntil("key A 30", "[Continue] [Restart] [MainMenu]", 60);
+			PlayerJobs.RunUntil("key A 30", "(WinView)", 60);
+			// The rate prompt comes up over the win view by chance (UnityEngine.Random) after the first win.
+			PlayerJobs.Run("wait 3");
+			if (PlayerJobs.Views().Contains("[Later]")) PlayerJobs.Run("click Later");
 			string win = PlayerJobs.Views();
 			// The crate counts three times: twice broken by strikes, once more by the win's killAll once it is back.
 			Assert.Contains("ObjectsValue: 3", win);
