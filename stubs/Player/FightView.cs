@@ -5,7 +5,6 @@ using System.Globalization;
 using System.Linq;
 using System.IO;
 using System.Text;
-using System.Text.RegularExpressions;
 using com.lordazo.DRAROLOR.CES.Components;
 using com.lordazo.shaqfu.Core;
 using com.lordazo.shaqfu.GUI;
@@ -38,6 +37,8 @@ namespace Player
             var names = world.ComponentsManager.GetComponentsMapByType<EntityComponent>();
             var gos = world.ComponentsManager.GetComponentsMapByType<GameObjectComponent>();
             var positions = new List<Vector3>();
+            // Printed when a health or the fighters change, or a fighter has moved a unit: small steps on the spot are not.
+            var key = new StringBuilder(sb.ToString());
             for (int i = 0; i < world.EntitiesBitMask.Count; i++)
             {
                 if (!world.IsEntityActive(i) || !healths[i].IsCreated || gos[i].gameObject == null) continue;
@@ -45,10 +46,10 @@ namespace Player
                 float x = Camera.main.WorldToViewportPoint(p).x;
                 if (x < 0f || x > 1f) continue;
                 positions.Add(p);
+                key.Append(" | ").Append(names[i].entityName).Append(' ').Append(F(healths[i].health));
                 sb.Append(" | ").Append(names[i].entityName).Append(" (").Append(F(p.x)).Append(", ").Append(F(p.y)).Append(", ").Append(F(p.z)).Append(") health ").Append(F(healths[i].health));
             }
-            // Printed when a health or the fighters change, or a fighter has moved a unit: small steps on the spot are not.
-            string line = Regex.Replace(sb.ToString(), @"\([^)]*\)", "");
+            string line = key.ToString();
             bool moved = positions.Count != lastPositions.Count || positions.Where((p, i) => Vector3.Distance(p, lastPositions[i]) >= 1f).Any();
             if (line != last || moved)
             {

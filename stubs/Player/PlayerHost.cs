@@ -85,7 +85,7 @@ namespace Player
             switch (cmd)
             {
                 case "key":
-                    int after;
+                    int after = 0;
                     if (!TryKey(arg, out key)) return Fail("no such key: " + arg);
                     if (value != null && !int.TryParse(value, out after)) return Fail("key KEY [FRAMES]");
                     Input.SetKey(key, true);
@@ -94,7 +94,7 @@ namespace Player
                     if (value != null)
                     {
                         // A quick press: only the frames given run after it (a combo's strikes follow each other fast).
-                        Frames(int.Parse(value));
+                        Frames(after);
                         return true;
                     }
                     break;
