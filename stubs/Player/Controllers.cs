@@ -16,7 +16,7 @@ namespace Player
                 State("Dash", 0.3f, "Dash", false, "NoRootMotion"),
                 State("Hit", 0.3f, "Hit", false),
                 State("Finisher", 3.5f, "Finisher", false),
-                Strike("Grab", 0.4f), Strike("Throw", 0.6f), Strike("Slam", 0.6f));
+                Strike("Grab", 0.4f), Strike("Throw", 0.6f), Strike("Slam", 0.6f), Strike("Hook", 0.4f));
         }
 
         public static RuntimeAnimatorController Thug()

@@ -15,6 +15,8 @@ namespace Player
             // An attack's reach in front of the fighter; the hitboxes (trigger capsules on their layers); the player's
             // collector around him (its layer comes with its mask); a loot pickup that falls and flies.
             Box(Resources.CreatePrefab("Prefabs/AttackBox"), new Vector3(0f, 1f, 0.8f), new Vector3(1f, 1f, 1.4f));
+            // The hook's reach: its chain, thrown out, spans the length of the box.
+            Box(Resources.CreatePrefab("Prefabs/HookBox"), new Vector3(0f, 1f, 2.5f), new Vector3(1f, 1f, 4.4f));
             Hitbox("Prefabs/PlayerHitbox", "PlayerHitBox");
             Hitbox("Prefabs/EnemyHitbox", "EnemyHitBox");
             Box(Resources.CreatePrefab("Prefabs/Collector"), new Vector3(0f, 1f, 0f), new Vector3(4f, 2f, 2f));

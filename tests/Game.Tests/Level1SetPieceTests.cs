@@ -1,6 +1,7 @@
 // Level 1's set pieces through the Player: the brawler of the first zone is grabbed (E held) and thrown, which starts the
 // special-move presses: each prompt missed hurts the player (5), all pressed in time give him the Shaqtus form for a while;
-// grabbed again, he is slammed to death. Once the first brawler is beaten, the dash starts the Diesel form.
+// grabbed again, he is slammed to death. Once the first brawler is beaten, the dash starts the Diesel form. A double-tapped
+// dodge switches the player to his partner, and back.
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -55,6 +56,21 @@ namespace Tests
 			string dash = output.ToString().Substring(diesel);
 			Assert.Matches(@"DieselFloat 0.5 \|(.*\n)*.*DieselFloat 1 \|(.*\n)*Fight: [^\n,]*, EnemyFloat [\d.]+ \| Shaq \([^)]*\) health \d*5\b", dash);
 			Assert.DoesNotContain("avatar Diesel", dash.Split('\n').Last(l => l.StartsWith("Fight:")));
+		}
+
+		[Fact]
+		public void TheDoubleTappedDodgeSwitchesThePlayerToHisPartnerAndBack()
+		{
+			var output = new StringWriter();
+			PlayerJobs.Boot(null, output);
+			PlayerJobs.ToLevel1();
+			PlayerJobs.Run("key UpArrow 3", "key UpArrow 30");
+			Assert.Matches(@"\| Partner \([^)]*\) health 100$", output.ToString().Split('\n').Last(l => l.StartsWith("Fight:")));
+			// The partner comes in where the player stood and goes out where he walked to.
+			PlayerJobs.Run("hold RightArrow", "wait 1", "release RightArrow", "key UpArrow 3", "key UpArrow 30");
+			string back = output.ToString().Split('\n').Last(l => l.StartsWith("Fight:"));
+			Assert.Matches(@"\| Shaq \([1-9][\d.]*, ", back);
+			Assert.DoesNotContain("Partner", back);
 		}
 	}
 }

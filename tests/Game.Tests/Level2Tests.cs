@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.IO;
 using com.lordazo.DRAROLOR.CES.Components;
 using com.lordazo.DRAROLOR.CES.Core;
+using com.lordazo.shaqfu.CES.Components;
 using com.lordazo.shaqfu.CES.Components.Ai;
 using com.lordazo.shaqfu.Core;
 using com.lordazo.shaqfu.Managers;
@@ -68,10 +69,10 @@ namespace Tests
 
 		/// <summary>
 		/// Fights the enemy as a player would (at most 80 moves): while it may be struck, walks up to it when it is far and
-		/// runs the combo, turned to it, when it stands in reach (else waits for it to come to its slot by him); while it
+		/// runs the combo (or the key given), turned to it, when it stands in reach (else waits for it to come to its slot by him); while it
 		/// may not, keeps off its line.
 		/// </summary>
-		static void Fight(int enemy, Func<bool> done, Func<bool> strike)
+		static void Fight(int enemy, Func<bool> done, Func<bool> strike, string key = "key A 30")
 		{
 			int shaq = World.PlayerIndex;
 			for (int i = 0; i < 80 && !done() && Health(shaq) > 0f; i++)
@@ -81,7 +82,7 @@ namespace Tests
 				if (!strike()) Step(Mathf.Abs(to.z) < 1.2f ? (to.z > 0f ? "DownArrow" : "UpArrow") : null, 10);
 				else if (Mathf.Abs(to.x) > 2.5f) Step(facing, 5);
 				else if (Mathf.Abs(to.x) < 0.4f || Mathf.Abs(to.x) > 1.9f || Mathf.Abs(to.z) > 0.9f) Step(null, 10);
-				else PlayerJobs.Run("hold " + facing, "frames 1", "release " + facing, "key A 30", "key A 30", "key A 30");
+				else PlayerJobs.Run("hold " + facing, "frames 1", "release " + facing, key, key, key);
 			}
 			Assert.True(done());
 		}
@@ -155,6 +156,24 @@ namespace Tests
 			Until(() => !World.IsEntityActive(turret), "frames 10");
 			PlayerJobs.Run("release RightArrow");
 			Assert.Contains("Laser: LaserTurret%" + turret + " off", output.ToString());
+		}
+		[Fact]
+		public void ThePowerAttacksHookStrikesThrownOutAndEndsTheStrikeOnceBack()
+		{
+			ToLevel2();
+			PlayerJobs.Run("hold RightArrow", "frames 10", "release RightArrow");
+			int gunner = Find("Gunner"), shaq = World.PlayerIndex;
+			Fight(gunner, () => Health(gunner) < 20f, () => true, "key S 0");
+			Assert.Equal(15f, Health(gunner));
+			// Thrown again: it goes out (the animator's Hook float) and, back in his hand, ends the strike before the strike's own 1.5 s.
+			var animator = World.ComponentsManager.GetComponentsMapByType<GameObjectComponent>()[shaq].animator;
+			var battle = World.ComponentsManager.GetComponentsMapByType<BattleComponent>();
+			Until(() => !battle[shaq].InAttackState(), "frames 10");
+			PlayerJobs.Run("key S 10");
+			Assert.True(animator.GetFloat("Hook") > 0.3f);
+			PlayerJobs.Run("frames 60");
+			Assert.False(battle[shaq].InAttackState());
+			Assert.Equal(0f, animator.GetFloat("Hook"));
 		}
 	}
 }
