@@ -117,7 +117,7 @@ namespace Player
             SetField(dance, "_buttonPool", new List<GameObject> { template });
             SetField(dance, "_back", back);
             SetField(dance, "_splash", splash);
-            dance.points = Label(t, "DancePoints");
+            dance.points = Label(t, name + "Points");
             return dance;
         }
 

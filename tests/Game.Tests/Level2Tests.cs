@@ -119,7 +119,7 @@ namespace Tests
 		public void TheBossTurnsToItsBulletHellAndItsDanceAsItsHealthFallsAndIsBeaten()
 		{
 			ToLevel2(1);
-			int boss = Find("Boss");
+			int boss = Find("Boss"), shaq = World.PlayerIndex;
 			Assert.Contains("BossName: Boss", PlayerJobs.Views());
 			var phases = new List<AIBieberState>();
 			var bieber = World.ComponentsManager.GetComponentsMapByType<AIBieberComponent>();
@@ -133,7 +133,17 @@ namespace Tests
 			Fight(boss, dancing, () => bieber[boss].currentState == AIBieberState.SimplePhase);
 			Assert.Equal(AIBieberState.SimplePhase, phases[0]);
 			Assert.Equal(AIBieberState.BulletHellPhase, phases[1]);
-			Assert.Contains("DancePoints: ", PlayerJobs.Views());
+			Assert.Contains("EnemyDancePoints: ", PlayerJobs.Views());
+
+			// The player dances beside it (A, S, E, D at 2, 3, 4 and 5 s): three steps in time, D for E missed.
+			var dance = World.ComponentsManager.GetComponentsMapByType<DanceComponent>();
+			foreach (var step in new[] { "A 2", "S 3", "D 4", "D 5" })
+			{
+				float at = float.Parse(step.Substring(2), System.Globalization.CultureInfo.InvariantCulture);
+				for (int frame = 0; frame < 300 && dance[shaq].CurrentTime < at - 0.03f; frame++) PlayerJobs.Run("frames 1");
+				PlayerJobs.Run("key " + step.Substring(0, 1) + " 0");
+			}
+			Assert.Contains("PlayerDancePoints: 300 points", PlayerJobs.Views());
 
 			// Its dance over, it is beaten as it was struck before, off its bullet hell.
 			Fight(boss, () => Health(boss) == 0f, () => bieber[boss].currentState != AIBieberState.BulletHellPhase);
