@@ -26,10 +26,10 @@ namespace Player
                     break;
                 case "Prologue":
                 case "Level1":
-                    Activate(Ground(), EventSystemRoot());
+                    Activate(Ground(), BackWall(), EventSystemRoot());
                     break;
                 case "Level2":
-                    Activate(Ground(), EventSystemRoot(), Level2Activators());
+                    Activate(Ground(), BackWall(), EventSystemRoot(), Level2Activators());
                     break;
                 default:
                     // "EmptyMain" holds its EventSystem; the rest of it is art, which is missing.
@@ -144,6 +144,17 @@ namespace Player
             box.center = new Vector3(100f, -0.5f, 0f);
             box.size = new Vector3(400f, 1f, 40f);
             return ground;
+        }
+
+        /// <summary>A level's back wall, on the "Level" layer, just behind the zones' back edge (z 3).</summary>
+        static GameObject BackWall()
+        {
+            var wall = Root("BackWall");
+            wall.layer = LayerMask.NameToLayer("Level");
+            var box = wall.AddComponent<BoxCollider>();
+            box.center = new Vector3(100f, 5f, 4f);
+            box.size = new Vector3(400f, 10f, 1f);
+            return wall;
         }
 
         /// <summary>

@@ -1,7 +1,8 @@
 // Level 1's set pieces through the Player: the brawler of the first zone is grabbed (E held) and thrown, which starts the
-// special-move presses: each prompt missed hurts the player (5), all pressed in time give him the Shaqtus form for a while;
-// grabbed again, he is slammed to death. Once the first brawler is beaten, the dash starts the Diesel form. A double-tapped
-// dodge switches the player to his partner, and back.
+// special-move presses: each prompt missed hurts the player (5), and when they are over he takes the Shaqtus form for a
+// while; grabbed again, the brawler is slammed to death against the back wall, and the second zone unlocks the power attack
+// and dash. Once the first brawler is beaten, the dash starts the Diesel form. A double-tapped dodge switches the player
+// to his partner, and back.
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -17,8 +18,9 @@ namespace Tests
 			var output = new StringWriter();
 			PlayerJobs.Boot(null, output);
 			PlayerJobs.ToLevel1();
-			PlayerJobs.Run("hold RightArrow", "wait 4", "release RightArrow", "key A 30", "hold E", "frames 90");
-			Assert.Matches(@"Brawler \([^)]*\) health 25\n(.*\n)*.*Brawler \([^)]*\) health 15", output.ToString());
+			// The brawler walks up to the player, in the middle of the view.
+			PlayerJobs.Run("hold RightArrow", "release RightArrow", "wait 4", "hold E", "frames 90");
+			Assert.Matches(@"Brawler \([^)]*\) health 30\n(.*\n)*.*Brawler \([^)]*\) health 20", output.ToString());
 			Assert.Contains("SpecialMoveLabel: RB", PlayerJobs.Views());
 
 			// A prompt let pass costs 5 health (the brawlers' punches cost 10); then three presses in time.
@@ -34,9 +36,16 @@ namespace Tests
 			// Grabbed again once the brawler's cooldown is over: the last hold ends in the slam, which kills.
 			int slam = output.ToString().Length;
 			PlayerJobs.Run("wait 1", "hold E", "frames 90", "release E", "wait 3");
-			Assert.Matches(@"Brawler \([^)]*\) health 0", output.ToString().Substring(slam));
-			// The slam's finisher throws the body against the level's wall, which plays its sound.
-			Assert.Contains("Player: audio L1Slam plays", output.ToString().Substring(slam));
+			// The slam's finisher throws the body back against the level's wall (z 3.5), which plays its sound.
+			Assert.Matches(@"Brawler \([\d.]+, 0, [23]\.\d\) health 0\nPlayer: audio L1Slam plays", output.ToString().Substring(slam));
+			Assert.DoesNotMatch(@"Brawler \([\d.]+, 0, [4-9][\d.]*\) health 0", output.ToString().Substring(slam));
+
+			// The slam ended the first zone before its second wave: the second zone unlocks the power attack and dash.
+			PlayerJobs.Run("hold RightArrow", "wait 7", "release RightArrow");
+			Assert.Contains("[Attack] [Jump] [PowerAttack] [Dash] [Pause]", output.ToString().Substring(slam));
+			int dash = output.ToString().Length;
+			PlayerJobs.Run("key Space", "key Space", "wait 3", "key LeftShift");
+			Assert.Contains("avatar Diesel", output.ToString().Substring(dash));
 		}
 
 		[Fact]

@@ -50,6 +50,11 @@ namespace Tests
 			Assert.Contains("CutsceneHint: The guard comes closer.", output.ToString());
 			PlayerJobs.Run("wait 3");
 			Assert.Contains("Player: audio Level0Theme plays", output.ToString());
+			// The cutscene over, the HUD is back while the guards fight, and Escape pauses.
+			Assert.Contains("== SessionViewController (SessionView) <- input", PlayerJobs.Views());
+			PlayerJobs.Run("key Escape");
+			Assert.Contains("== PauseViewController (PauseView) <- input", PlayerJobs.Views());
+			PlayerJobs.Run("key Escape");
 
 			// Both guards beaten, the shaman comes in and raises them.
 			for (int i = 0; i < 30 && !output.ToString().Contains("Shaman"); i++) PlayerJobs.Run("key A 30");
@@ -111,6 +116,9 @@ namespace Tests
 			Assert.Contains("KilledValue: 9", win);
 			Assert.Contains("EnergyValue: 100", win);
 			Assert.Matches(@"SpheresValue: [1-9]", win);
+			// The combos' strikes count: a streak of three or more strikes scores, and the longest is kept.
+			Assert.Matches(@"ComboValue: [1-9]", win);
+			Assert.Matches(@"LongStrikeValue: ([3-9]|\d\d)", win);
 
 			// Select level then shows the names of the chapters reached (a locked chapter's name is hidden).
 			PlayerJobs.Run("click MainMenu", "wait 3", "click SelectLevel");

@@ -31,9 +31,13 @@ namespace Tests
 			int player = world.GetIndex("playerIndex");
 			Assert.True(world.IsEntityActive(player));
 			Assert.True(world.EntityHasComponent<PlayerUIComponent>(player));
-			var position = world.ComponentsManager.GetComponentsMapByType<GameObjectComponent>()[player].transform.position;
-			Assert.Equal(LevelManager.Instance.CheckPoints["CheckPoint1"].position.x, position.x, 1);
+			var transform = world.ComponentsManager.GetComponentsMapByType<GameObjectComponent>()[player].transform;
+			float start = LevelManager.Instance.CheckPoints["CheckPoint1"].position.x;
+			Assert.Equal(start, transform.position.x, 1);
 			Assert.Equal(1f, Object.FindObjectOfType<MobileControl>().GetComponent<Animator>().GetFloat("ShaqFloat"));
+			// The player starts facing right, into the level: a dash with no arrow held goes right.
+			PlayerJobs.Run("key LeftShift");
+			Assert.True(transform.position.x > start + 1f);
 
 			PlayerJobs.Run("key Escape", "click MainMenu", "click Confirm", "wait 3");
 			Assert.IsType<MenuGameMode>(ShaqFuGame.Instance.CurrentGameMode);

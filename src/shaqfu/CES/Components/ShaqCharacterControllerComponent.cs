@@ -88,6 +88,8 @@ namespace com.lordazo.shaqfu.CES.Components
 				}
 			}
 			if (LockedInputs == null) LockedInputs = new HashSet<string>();
+			// A new fighter faces right, into the level; spawns and placements that face otherwise set it after.
+			LookAtRight = true;
 			DefaultRootMotion = RootMotion;
 			GroundNormal = Vector3.up;
 			checkGroundDistance = originGroundDistance;
