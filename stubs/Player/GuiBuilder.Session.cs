@@ -54,10 +54,7 @@ namespace Player
 
         static Image Bar(Transform parent, string name)
         {
-            var image = Panel(parent, name);
-            image.type = Image.Type.Filled;
-            image.fillMethod = Image.FillMethod.Horizontal;
-            return image;
+            return Panel(parent, name);
         }
 
         /// <summary>Ten segments (SessionHUDManager.TOTAL_ENERGY_AMOUNT), each lit through its own Animator.</summary>

@@ -14,7 +14,6 @@ namespace UnityEngine
         readonly Dictionary<int, float> m_FloatVelocities = new Dictionary<int, float>();
         readonly Dictionary<int, int> m_Ints = new Dictionary<int, int>();
         readonly Dictionary<int, bool> m_Bools = new Dictionary<int, bool>();
-        string m_StateName = "Entry";
         float m_StateTime;
         AnimatorState m_State;
         int m_NextEvent;
@@ -82,22 +81,13 @@ namespace UnityEngine
             get
             {
                 if (m_State != null) return m_State.length;
-                RuntimeAnimatorController c = runtimeAnimatorController;
-                if (c != null)
-                {
-                    foreach (AnimationClip clip in c.animationClips)
-                    {
-                        if (clip != null && clip.length > 0f && (clip.name == m_StateName || c.animationClips.Length == 1)) return clip.length;
-                    }
-                }
                 return 1f;
             }
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            float length = StateLength;
-            return new AnimatorStateInfo(m_StateName, m_State != null ? m_State.tags : null, m_StateTime / length, length, speed);
+            return new AnimatorStateInfo(m_State != null ? m_State.tags : null, m_StateTime / StateLength);
         }
 
         public void ForceStateNormalizedTime(float normalizedTime) { m_StateTime = normalizedTime * StateLength; }
@@ -156,7 +146,6 @@ namespace UnityEngine
         void Enter(AnimatorState state)
         {
             m_State = state;
-            m_StateName = state.name;
             m_StateTime = 0f;
             m_NextEvent = 0;
         }
@@ -172,25 +161,17 @@ namespace UnityEngine
 
     public struct AnimatorStateInfo
     {
-        readonly string m_Name;
         readonly float m_NormalizedTime;
-        readonly float m_Length;
-        readonly float m_Speed;
-
         readonly string[] m_Tags;
 
-        internal AnimatorStateInfo(string name, string[] tags, float normalizedTime, float length, float speed)
+        internal AnimatorStateInfo(string[] tags, float normalizedTime)
         {
-            m_Name = name;
             m_Tags = tags;
             m_NormalizedTime = normalizedTime;
-            m_Length = length;
-            m_Speed = speed;
         }
 
         public float normalizedTime { get { return m_NormalizedTime; } }
         public bool IsTag(string tag) { return m_Tags != null && Array.IndexOf(m_Tags, tag) >= 0; }
-        public bool IsName(string name) { return m_Name == name; }
     }
 
     public enum AnimatorCullingMode

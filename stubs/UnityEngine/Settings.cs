@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.QualitySettings, Cursor and SystemInfo (Unity engine API): the settings keep what is set;
-// SystemInfo reports this machine, and no graphics device.
+// Stand-in for UnityEngine.QualitySettings, Cursor and SystemInfo (Unity engine API): the settings keep what is set
+// (not the quality level, which nothing reads back); SystemInfo reports this machine, and no graphics device.
 using System;
 using System.Globalization;
 using System.IO;
@@ -9,14 +9,7 @@ namespace UnityEngine
 {
     public static class QualitySettings
     {
-        static readonly string[] s_Names = { "Very Low", "Low", "Medium", "High", "Very High", "Ultra" };
-        static int s_Level = 5;
-
-        public static void SetQualityLevel(int index) { SetQualityLevel(index, true); }
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges)
-        {
-            s_Level = Mathf.Clamp(index, 0, s_Names.Length - 1);
-        }
+        public static void SetQualityLevel(int index) { }
         public static int masterTextureLimit { get; set; }
         public static int vSyncCount { get; set; } = 1;
     }

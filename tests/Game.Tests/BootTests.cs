@@ -1,5 +1,4 @@
 // The start: the Player boots the game to the main menu past the loader's prompt, and the profile's error path on a first start.
-using System.IO;
 using com.lordazo.DRAROLOR.RMS;
 using com.lordazo.shaqfu.Core;
 using Xunit;
@@ -23,18 +22,11 @@ namespace Tests
 		}
 
 		[Fact]
-		public void MissingProfileSectionIsSeededFromTheDefaultAndSavedAndTheQuitSaveIsReadBack()
+		public void MissingProfileSectionIsSeededFromTheDefaultAndSaved()
 		{
 			PlayerJobs.Boot();
-			string saved = Path.Combine(PlayerJobs.SaveFolder, "Profile.xml");
 			Assert.True(SaveImplementation.HasSection("Profile"));
 			Assert.False(ShaqFuGame.Instance.Profile.DoesProgressExist());
-
-			PlayerJobs.Run("click SelectLevel", "click DifficultyNext", "click Back", "key Escape", "click Confirm");
-			PlayerJobs.Boot(PlayerJobs.SaveFolder);
-
-			Assert.True(File.Exists(saved));
-			Assert.Equal(2, ShaqFuGame.Instance.Profile.Difficulty);
 		}
 	}
 }

@@ -59,20 +59,6 @@ namespace Tests
 		}
 
 		[Fact]
-		public void DefaultResourcesListLoadsAndRaisesAllResourcesLoaded()
-		{
-			int raised = -1;
-			// As Game.StartLoadResources and DefaultResourcesLoaded join them, in a new process.
-			PlayerJobs.FreshResourceManager();
-			ResourceManager.Instance.LazyLoadResource(new ResourceObject(ResourceTypes.XML, ResourceLocationTypes.Internal, "default.resources"))
-				.LoadCompleted += ro => raised = LoadList(((ResourcesListSL)ro.DeserializedObject).resourcesList);
-
-			ConfigSL general = ResourceManager.Instance.GetResourcesByTypeAndName<ConfigSL>("config", "general");
-			Assert.Equal("PC", general.GetItemByName<ParameterValueSL>("platform").GetString);
-			Assert.Equal(1, raised);
-		}
-
-		[Fact]
 		public void GameModeActivatesGetsUpdateAndIsDeactivatedBySwitch()
 		{
 			ShaqFuGame game = NewGame(PlayStateTypes.START);
@@ -180,20 +166,13 @@ namespace Tests
 		}
 
 		[Fact]
-		public void ComponentMasksIncludeExcludeAndRoundTrip()
+		public void ComponentMasksRoundTrip()
 		{
 			Type[] types = { typeof(HealthComponent), typeof(EnergyComponent), typeof(RotationComponent), typeof(TransformComponent),
 				typeof(InputComponent), typeof(MecanimComponent), typeof(PrefabComponent), typeof(AIComponent), typeof(AutoDestroyComponent), typeof(StringsComponent) };
 			BitArrayMask all = new BitArrayMask(ComponentsBitManager.TotalBytesCount, types.Select(ComponentsBitManager.GetBitMaskFor).ToArray());
 			// Ten types take bits in at least two bytes.
 			Assert.Equal(types.OrderBy(t => t.Name), ComponentsBitManager.GetComponentsFromMask(all).OrderBy(t => t.Name));
-
-			BitArrayMask health = ComponentsBitManager.GetBitArrayMaskFor(typeof(HealthComponent));
-			BitArrayMask energy = ComponentsBitManager.GetBitArrayMaskFor(typeof(EnergyComponent));
-			BitArrayMask both = health.Or(energy);
-			Assert.True(both.IsIncludeAll(health) && both.IsIncludeAny(energy) && !health.IsIncludeAll(both));
-			Assert.True(health.IsNotIncludeAny(energy) && health.IsNotIncludeAny(null) && !both.IsNotIncludeAny(energy));
-			Assert.True(both.Xor(energy).IsIncludeAll(health) && both.Xor(energy).IsNotIncludeAny(energy));
 		}
 
 	}

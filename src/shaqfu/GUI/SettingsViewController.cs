@@ -173,7 +173,7 @@ namespace com.lordazo.shaqfu.GUI
                 OnClick();
             }
             
-            Game.Instance.CurrentGameSettings.OnParamChange("musicVolume", value.ToString(CultureInfo.InvariantCulture), false);
+            Game.Instance.CurrentGameSettings.OnParamChange("musicVolume", value.ToString(), false);
         }
 
         public void OnSetSound(float value)
@@ -183,7 +183,7 @@ namespace com.lordazo.shaqfu.GUI
                 OnClick();
             }
 
-            Game.Instance.CurrentGameSettings.OnParamChange("soundVolume", value.ToString(CultureInfo.InvariantCulture), false);
+            Game.Instance.CurrentGameSettings.OnParamChange("soundVolume", value.ToString(), false);
         }
 
         public void OnSetVoice(float value)
@@ -192,7 +192,7 @@ namespace com.lordazo.shaqfu.GUI
             {
                 OnClick();
             }
-            Game.Instance.CurrentGameSettings.OnParamChange("voiceVolume", value.ToString(CultureInfo.InvariantCulture), false);
+            Game.Instance.CurrentGameSettings.OnParamChange("voiceVolume", value.ToString(), false);
         }
 
         public void OnSetQuality(int value)

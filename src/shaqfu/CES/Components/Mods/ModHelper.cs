@@ -105,7 +105,7 @@ namespace com.lordazo.shaqfu.CES.Components.Mods
 
             int i = modComponent.IsActiveAndGetIndex("DamageMulOwn");
             if (i >= 0)
-                mult = modComponent.CurrentModifiers.InnerList[i].FloatValueCopy;
+                mult = modComponent.CurrentModifiers.InnerList[i].mod.GetConfigFloatValue();
             return mult;
         }
 
@@ -170,7 +170,10 @@ namespace com.lordazo.shaqfu.CES.Components.Mods
                 return;
             }
 
-            modComponent.CurrentModifiers.InnerList[mod_index].FloatValueCopy += delta;
+            // The stored element is read into a local copy. The increment below changes only that
+            // local value.
+            ModStruct ms = modComponent.CurrentModifiers.InnerList[mod_index];
+            ms.FloatValueCopy += delta;
         }
 
         public static IMod CreateDefaultBlockMod(float time, string value = null)
