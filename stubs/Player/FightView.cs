@@ -1,5 +1,5 @@
 // The Player's part: what the screen shows of a fight, printed when it changes: the HUD's health bars (the MobileControl
-// animator's ShaqFloat and EnemyFloat, the avatar of the player's form and the Diesel bar) and each fighter in the camera's view with its name, position and health.
+// animator's ShaqFloat, EnemyFloat and BossFloat, the avatar of the player's form and the Diesel bar) and each fighter in the camera's view with its name, position and health.
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -31,7 +31,8 @@ namespace Player
             }
             var animator = hud.GetComponent<Animator>();
             var sb = new StringBuilder("Fight: ShaqFloat ").Append(F(animator.GetFloat("ShaqFloat"))).Append(", EnemyFloat ").Append(F(animator.GetFloat("EnemyFloat")));
-            // The avatar the HUD shows for the player's form, and the Diesel form's bar.
+            // The boss's bar, the avatar the HUD shows for the player's form, and the Diesel form's bar.
+            if (animator.GetBool("Boss")) sb.Append(", BossFloat ").Append(F(animator.GetFloat("BossFloat")));
             if (animator.GetBool("Shaqtus")) sb.Append(", avatar Shaqtus");
             if (animator.GetBool("Diesel")) sb.Append(", avatar Diesel, DieselFloat ").Append(F(animator.GetFloat("DieselFloat")));
             var names = world.ComponentsManager.GetComponentsMapByType<EntityComponent>();

@@ -191,7 +191,7 @@ namespace UnityEngine
 
     public class RuntimeAnimatorController : Object
     {
-        AnimationClip[] m_Clips = new AnimationClip[0];
+        readonly AnimationClip[] m_Clips = new AnimationClip[0];
 
         public RuntimeAnimatorController() { }
 
@@ -200,11 +200,7 @@ namespace UnityEngine
         /// <summary>Triggers that return to the default state from any state.</summary>
         public readonly List<string> returnTriggers = new List<string>();
 
-        public AnimationClip[] animationClips
-        {
-            get { return m_Clips; }
-            internal set { m_Clips = value ?? new AnimationClip[0]; }
-        }
+        public AnimationClip[] animationClips { get { return m_Clips; } }
     }
 
     /// <summary>A state of a placeholder controller: length in seconds; entered from any state by its trigger.</summary>

@@ -99,8 +99,14 @@ namespace Tests
 			var output = ToLevel2();
 			PlayerJobs.Run("hold RightArrow", "frames 10", "release RightArrow");
 			int gunner = Find("Gunner"), shaq = World.PlayerIndex;
-			Until(() => Health(shaq) < 100f, "wait 1");
+			// It takes its slot and shoots the player, who stands still.
+			PlayerJobs.Run("wait 4");
+			Assert.True(Health(shaq) < 100f);
 			Assert.True(Mathf.Abs(Position(gunner).x - Position(shaq).x) > 1f);
+			// Struck twice in quick succession, it vanishes and comes back far from where it stood.
+			float stood = Position(gunner).x;
+			PlayerJobs.Run("key RightArrow 3", "key A 20", "key A 20", "key A 20", "wait 1");
+			Assert.True(Mathf.Abs(Position(gunner).x - stood) > 5f);
 			Fight(gunner, () => Health(gunner) == 0f, () => true);
 
 			// To the teleport pad (x 8), which waits for the zone's end and moves the player to the next checkpoint.
@@ -116,9 +122,9 @@ namespace Tests
 		}
 
 		[Fact]
-		public void TheBossTurnsToItsBulletHellAndItsDanceAsItsHealthFallsAndIsBeaten()
+		public void TheBossTurnsToItsBulletHellAndItsDanceAsItsHealthFallsAndBeatenPlaysTheWinMovieAndTheCredits()
 		{
-			ToLevel2(1);
+			var output = ToLevel2(1);
 			int boss = Find("Boss"), shaq = World.PlayerIndex;
 			Assert.Contains("BossName: Boss", PlayerJobs.Views());
 			var phases = new List<AIBieberState>();
@@ -147,6 +153,14 @@ namespace Tests
 
 			// Its dance over, it is beaten as it was struck before, off its bullet hell.
 			Fight(boss, () => Health(boss) == 0f, () => bieber[boss].currentState != AIBieberState.BulletHellPhase);
+			// Its bar on the HUD fell as it was struck.
+			Assert.Matches(@"BossFloat 1 \|(.*\n)*.*BossFloat 0\.\d \|(.*\n)*.*BossFloat 0 \|", output.ToString());
+
+			// The final level won: its win movie plays, then the credits roll.
+			PlayerJobs.Run("wait 3");
+			Assert.Contains("Subtitles: The boss is beaten.", PlayerJobs.Views());
+			PlayerJobs.Run("wait 6");
+			Assert.Contains("== CreditsViewController (CreditsView) <- input", PlayerJobs.Views());
 		}
 
 		[Fact]
@@ -175,6 +189,11 @@ namespace Tests
 			int gunner = Find("Gunner"), shaq = World.PlayerIndex;
 			Fight(gunner, () => Health(gunner) < 20f, () => true, "key S 0");
 			Assert.Equal(15f, Health(gunner));
+			// The fighter struck is pulled before the player (1.2 ahead of him), not onto him.
+			PlayerJobs.Run("frames 20");
+			Vector3 pulled = Position(gunner) - Position(shaq);
+			Assert.InRange(Mathf.Abs(pulled.x), 1f, 1.4f);
+			Assert.InRange(pulled.z, -0.2f, 0.2f);
 			// Thrown again: it goes out (the animator's Hook float) and, back in his hand, ends the strike before the strike's own 1.5 s.
 			var animator = World.ComponentsManager.GetComponentsMapByType<GameObjectComponent>()[shaq].animator;
 			var battle = World.ComponentsManager.GetComponentsMapByType<BattleComponent>();
