@@ -1,6 +1,7 @@
 // The Player's part: placeholders for the fighters' animator controllers (art that is not here). Each lists the states
 // the code and the data reach: a looping default locomotion state, one state per attack entered by its mod's trigger and
-// as long as the mod, with the "start" event at the strike, the dash, the hit reaction and the death/finisher states.
+// as long as the mod, with the "start" event at the strike, the dash, the hit reaction and the death/finisher states. Only
+// the bike's ride has a root speed (its clip's root motion).
 using UnityEngine;
 
 namespace Player
@@ -70,6 +71,14 @@ namespace Player
             var state = State(trigger, length, trigger, false);
             state.events.Add(new AnimationEvent { time = 0.5f, functionName = "OnStringEvent", stringParameter = "start" });
             return state;
+        }
+
+        /// <summary>The bike: it stands until its ride starts; the ride's clip moves it on along its own x.</summary>
+        public static RuntimeAnimatorController Bike()
+        {
+            var ride = State("Ride", 1f, "Ride", true);
+            ride.rootSpeed = new Vector3(8f, 0f, 0f);
+            return Controller(State("Idle", 1f, null, true), ride);
         }
 
         /// <summary>A crate: it stands, shakes under a strike and breaks.</summary>

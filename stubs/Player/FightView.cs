@@ -41,7 +41,8 @@ namespace Player
             var key = new StringBuilder(sb.ToString());
             for (int i = 0; i < world.EntitiesBitMask.Count; i++)
             {
-                if (!world.IsEntityActive(i) || !healths[i].IsCreated || gos[i].gameObject == null) continue;
+                // A hidden fighter (its object inactive) is not on screen.
+                if (!world.IsEntityActive(i) || !healths[i].IsCreated || gos[i].gameObject == null || !gos[i].gameObject.activeInHierarchy) continue;
                 Vector3 p = gos[i].transform.position;
                 float x = Camera.main.WorldToViewportPoint(p).x;
                 if (x < 0f || x > 1f) continue;

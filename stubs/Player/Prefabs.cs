@@ -70,6 +70,20 @@ namespace Player
             teleport.layer = LayerMask.NameToLayer("AttackEnemyLayer");
             Box(teleport, new Vector3(0f, 0.25f, 0f), new Vector3(1f, 0.5f, 6f));
             Level2Machines();
+            Level2Bike();
+        }
+
+        /// <summary>
+        /// The bike: its ride is root motion (the animator's Apply Root Motion on, no body), its reach its length along its
+        /// own x at rider height.
+        /// </summary>
+        static void Level2Bike()
+        {
+            var bike = Resources.CreatePrefab("Prefabs/Bike");
+            var animator = bike.AddComponent<Animator>();
+            animator.runtimeAnimatorController = Controllers.Bike();
+            animator.applyRootMotion = true;
+            Box(bike, new Vector3(0f, 0.75f, 0f), new Vector3(2f, 1.5f, 1f));
         }
 
         /// <summary>The laser turret (its beam a line renderer with a blank material) and the point its beam ends at.</summary>

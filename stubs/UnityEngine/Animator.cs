@@ -1,7 +1,9 @@
 // Stand-in for UnityEngine.Animator and its structs (Unity engine API). The animator keeps its parameters; the current
 // state's normalizedTime moves on with time. The controller asset is art: its placeholder may list states (name, tags,
-// length, loop, the trigger that enters it from any state, events at normalized times) and the triggers that return to
-// its first state. No clip moves the body: deltaPosition stays zero.
+// length, loop, the trigger that enters it from any state, events at normalized times, the root speed of its clip) and
+// the triggers that return to its first state. A state's root speed (units per second in the body's own axes) is its
+// clip's root motion: deltaPosition is that frame's move; with applyRootMotion on, a behaviour of the object that has
+// OnAnimatorMove is sent it, else the animator moves the transform by it.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -18,13 +20,15 @@ namespace UnityEngine
         float m_StateTime;
         AnimatorState m_State;
         int m_NextEvent;
+        Vector3 m_DeltaPosition;
 
         public float speed { get; set; } = 1f;
         public bool applyRootMotion { get; set; }
         public AnimatorCullingMode cullingMode { get; set; }
         public AnimatorUpdateMode updateMode { get; set; }
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-        public Vector3 deltaPosition { get { return Vector3.zero; } }
+        /// <summary>The root motion of the last evaluated frame, in world axes.</summary>
+        public Vector3 deltaPosition { get { return m_DeltaPosition; } }
         public Quaternion deltaRotation { get { return Quaternion.identity; } }
 
         #region Hashes
@@ -104,8 +108,8 @@ namespace UnityEngine
 
         /// <summary>
         /// Evaluates the animator by deltaTime seconds (scaled by speed): a set trigger that enters a state (or returns to
-        /// the first one) is consumed, time moves on, the events passed are sent to the object's behaviours, and a state
-        /// that does not loop returns to the first state at its end.
+        /// the first one) is consumed, time moves on, the state's root motion is applied, the events passed are sent to the
+        /// object's behaviours, and a state that does not loop returns to the first state at its end.
         /// </summary>
         public void Update(float deltaTime)
         {
@@ -113,6 +117,7 @@ namespace UnityEngine
             if (c == null || c.states.Count == 0)
             {
                 m_StateTime += deltaTime * speed;
+                m_DeltaPosition = Vector3.zero;
                 return;
             }
             if (m_State == null) Enter(c.states[0]);
@@ -127,6 +132,8 @@ namespace UnityEngine
             m_StateTime += deltaTime * speed;
             float normalized = m_StateTime / m_State.length;
             AnimatorState current = m_State;
+            m_DeltaPosition = transform.rotation * (current.rootSpeed * (deltaTime * speed));
+            if (applyRootMotion) ApplyRootMotion();
             while (m_State == current && m_NextEvent < current.events.Count && current.events[m_NextEvent].time <= normalized)
             {
                 AnimationEvent e = current.events[m_NextEvent++];
@@ -142,6 +149,18 @@ namespace UnityEngine
                 m_StateTime -= (float)Math.Floor(normalized) * current.length;
                 m_NextEvent = 0;
             }
+        }
+
+        /// <summary>A behaviour of the object that has OnAnimatorMove is sent it; with none, the transform moves.</summary>
+        void ApplyRootMotion()
+        {
+            bool handled = false;
+            foreach (Component comp in gameObject.m_Components.ToArray())
+            {
+                MonoBehaviour mb = comp as MonoBehaviour;
+                if (mb != null && !mb.m_Destroyed && Messages.Send(mb, "OnAnimatorMove")) handled = true;
+            }
+            if (!handled) transform.position += m_DeltaPosition;
         }
 
         bool ConsumeTrigger(string name)
@@ -226,7 +245,10 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>A state of a placeholder controller: length in seconds; entered from any state by its trigger.</summary>
+    /// <summary>
+    /// A state of a placeholder controller: length in seconds; entered from any state by its trigger; the root speed of its
+    /// clip (units per second in the body's own axes, zero for a clip that does not move it).
+    /// </summary>
     public class AnimatorState
     {
         public string name;
@@ -234,6 +256,7 @@ namespace UnityEngine
         public float length = 1f;
         public bool loop;
         public string trigger;
+        public Vector3 rootSpeed;
         public readonly List<AnimationEvent> events = new List<AnimationEvent>();
     }
 

@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using com.lordazo.DRAROLOR.CES.Components;
 using com.lordazo.DRAROLOR.CES.Core;
 using com.lordazo.shaqfu.CES.Components;
@@ -184,6 +185,71 @@ namespace Tests
 			PlayerJobs.Run("frames 60");
 			Assert.False(battle[shaq].InAttackState());
 			Assert.Equal(0f, animator.GetFloat("Hook"));
+		}
+	
+		[Fact]
+		public void ABikeCrossesOnAFreeLaneStrikesThePlayerOnItHidesOffCameraComesBackFromTheOtherSideAndDeadFreesItsLane()
+		{
+			var output = ToLevel2(2);
+			int shaq = World.PlayerIndex;
+			// On past the laser into the bikes' zone (x 130 to 150, three lanes across the floor's depth), to stand on the middle lane.
+			PlayerJobs.Run("hold RightArrow");
+			var names = World.ComponentsManager.GetComponentsMapByType<EntityComponent>();
+			var bikes = World.ComponentsManager.GetComponentsMapByType<AIBikeComponent>();
+			var gos = World.ComponentsManager.GetComponentsMapByType<GameObjectComponent>();
+			Func<int, float> view = e => Camera.main.WorldToViewportPoint(Position(e)).x;
+			// Shown once its AI has taken it from where the wave placed it.
+			Func<int, bool> shown = e => gos[e].gameObject.activeSelf && bikes[e].currentState != AIBikeState.None;
+			int rider = -1, entries = 0, strikes = 0;
+			bool walking = true, exitedLeft = false, wasShown = false, otherShown = false;
+			float hiddenAt = 0f, health = Health(shaq);
+			for (int frame = 0; frame < 3600 && !otherShown; frame++)
+			{
+				// The wave's two bikes.
+				int[] pair = Enumerable.Range(0, World.EntitiesBitMask.Count).Where(e => names[e].entityName == "Bike" && World.IsEntityActive(e)).ToArray();
+				if (rider < 0) rider = pair.FirstOrDefault(shown, -1);
+				Vector3 p = Position(shaq), b = rider < 0 ? p : Position(rider);
+				if (rider >= 0)
+				{
+					int other = pair[0] == rider ? pair[1] : pair[0];
+					if (shown(rider) && !wasShown)
+					{
+						// It enters off camera on a lane's centre, the first time on the side away from the player, then on the side it left by.
+						Assert.Contains(Mathf.Round(b.z * 100f) / 100f, new[] { -2f, 0f, 2f });
+						Assert.False(shown(other));
+						if (entries++ == 0) Assert.True(view(rider) > 1f && b.x > p.x && bikes[rider].currentSide == AIBikeSide.Right);
+						else Assert.True(exitedLeft ? view(rider) < 0f : view(rider) > 1f);
+						// Back after its rotateDelay (2 s).
+						if (entries > 1) Assert.InRange(Time.time - hiddenAt, 1.98f, 2.04f);
+					}
+					if (!shown(rider) && wasShown && Health(rider) > 0f)
+					{
+						// Hidden once off camera.
+						exitedLeft = view(rider) < 0f;
+						Assert.True(exitedLeft || view(rider) > 1f);
+						hiddenAt = Time.time;
+					}
+					wasShown = shown(rider);
+					otherShown = shown(other);
+				}
+				if (Health(shaq) < health)
+				{
+					// Only a bike on his lane strikes him (the laser hurts him once on the way).
+					if (p.x > 120f) Assert.InRange(b.z - p.z, -1f, 1f);
+					strikes += p.x > 120f ? 1 : 0;
+					health = Health(shaq);
+				}
+				float dx = b.x - p.x;
+				bool coming = rider >= 0 && wasShown && Health(rider) > 0f && (bikes[rider].currentSide == AIBikeSide.Left) == (dx < 0f);
+				if (walking && p.x > 134f) { PlayerJobs.Run("key RightArrow 0"); walking = false; }
+				else if (!walking && coming && Mathf.Abs(b.z - p.z) < 0.5f && Mathf.Abs(dx) < 4.5f) PlayerJobs.Run("key " + (dx > 0f ? "RightArrow" : "LeftArrow") + " 0", "key A 6");
+				else PlayerJobs.Run("frames 1");
+			}
+			// Struck to death, it frees its lane: the other bike, which waited for one, enters.
+			Assert.True(otherShown && strikes > 0 && entries > 1);
+			Assert.Equal(0f, Health(rider));
+			PlayerJobs.Run("wait 1");
+			Assert.Matches(@"\| Bike \([^)]*\) health (10 \| Bike \([^)]*\) health 0|0 \| Bike \([^)]*\) health 10)", output.ToString());
 		}
 	}
 }
