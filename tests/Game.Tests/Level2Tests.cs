@@ -104,10 +104,17 @@ namespace Tests
 			PlayerJobs.Run("wait 4");
 			Assert.True(Health(shaq) < 100f);
 			Assert.True(Mathf.Abs(Position(gunner).x - Position(shaq).x) > 1f);
-			// Struck twice in quick succession, it vanishes and comes back far from where it stood.
+			// On its line (its slot follows the player), walked into as it shoots and struck twice in quick succession after
+			// the shot, it vanishes: it jumps across the view.
+			var battle = World.ComponentsManager.GetComponentsMapByType<BattleComponent>();
+			PlayerJobs.Run("hold DownArrow", "frames 1", "release DownArrow");
+			Until(() => battle[gunner].InAttackState(), "frames 5");
+			string toward = Position(gunner).x > Position(shaq).x ? "RightArrow" : "LeftArrow";
+			PlayerJobs.Run("hold " + toward, "key A 30", "key A 30");
+			Assert.Equal(10f, Health(gunner));
 			float stood = Position(gunner).x;
-			PlayerJobs.Run("key RightArrow 3", "key A 20", "key A 20", "key A 20", "wait 1");
-			Assert.True(Mathf.Abs(Position(gunner).x - stood) > 5f);
+			Until(() => Mathf.Abs(Position(gunner).x - stood) > 3f, "frames 1");
+			PlayerJobs.Run("release " + toward);
 			Fight(gunner, () => Health(gunner) == 0f, () => true);
 
 			// To the teleport pad (x 8), which waits for the zone's end and moves the player to the next checkpoint.
