@@ -52,11 +52,6 @@ namespace Player
             BuildMobileControl(mobile.gameObject);
         }
 
-        static Image Bar(Transform parent, string name)
-        {
-            return Panel(parent, name);
-        }
-
         /// <summary>Ten segments (SessionHUDManager.TOTAL_ENERGY_AMOUNT), each lit through its own Animator.</summary>
         static EnergyBar BuildEnergyBar(Transform parent)
         {
@@ -252,7 +247,7 @@ namespace Player
             var view = View<LoadingViewController>(root, "LoadingView");
             var t = view.transform;
             view.Back = Add<RawImage>(t, "Background");
-            view.Progress = Bar(Panel(t, "ProgressBar").transform, "Progress");
+            view.Progress = Panel(Panel(t, "ProgressBar").transform, "Progress");
             var hint = Node(t, "Hint").transform;
             view.HintLabels = new[]
             {

@@ -26,10 +26,10 @@ namespace Player
                     break;
                 case "Prologue":
                 case "Level1":
-                    Activate(Ground(), BackWall(), EventSystemRoot());
+                    Activate(Ground(), Wall(4f), Wall(-4f), EventSystemRoot());
                     break;
                 case "Level2":
-                    Activate(Ground(), BackWall(), EventSystemRoot(), Level2Activators());
+                    Activate(Ground(), Wall(4f), Wall(-4f), EventSystemRoot(), Level2Activators());
                     break;
                 default:
                     // "EmptyMain" holds its EventSystem; the rest of it is art, which is missing.
@@ -146,13 +146,13 @@ namespace Player
             return ground;
         }
 
-        /// <summary>A level's back wall, on the "Level" layer, just behind the zones' back edge (z 3).</summary>
-        static GameObject BackWall()
+        /// <summary>A level's back (z 4) or front (z -4) wall, on the "Level" layer, just past the zones' edges (z 3, -3).</summary>
+        static GameObject Wall(float z)
         {
-            var wall = Root("BackWall");
+            var wall = Root(z > 0f ? "BackWall" : "FrontWall");
             wall.layer = LayerMask.NameToLayer("Level");
             var box = wall.AddComponent<BoxCollider>();
-            box.center = new Vector3(100f, 5f, 4f);
+            box.center = new Vector3(100f, 5f, z);
             box.size = new Vector3(400f, 10f, 1f);
             return wall;
         }

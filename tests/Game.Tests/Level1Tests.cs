@@ -3,6 +3,7 @@
 // second zone its checkpoint unlocks chapter 2, the zone plays a cutscene, and its shaman revives the guards beaten there;
 // a crate breaks and comes back; the third zone plays a movie, spikes fall on the player, and the beaten boss wins the level.
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using com.lordazo.shaqfu.Core;
 using Xunit;
@@ -17,6 +18,9 @@ namespace Tests
 			var output = new StringWriter();
 			PlayerJobs.Boot(null, output);
 			PlayerJobs.ToLevel1();
+			// Walked toward the camera, the player stops at the level's front wall, and can still walk right into the zone.
+			PlayerJobs.Run("hold DownArrow", "wait 3", "release DownArrow");
+			Assert.Matches(@"Shaq \([\d.]+, 0, -(2\.\d|3\.[0-4])\) health 100$", output.ToString().Split('\n').Last(l => l.StartsWith("Fight:")));
 			PlayerJobs.Run("hold RightArrow", "wait 2");
 			string zone = PlayerJobs.Views();
 			Assert.Contains("SlayProgress: (0/2)", zone);

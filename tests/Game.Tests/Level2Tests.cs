@@ -161,8 +161,9 @@ namespace Tests
 
 			// Its dance over, it is beaten as it was struck before, off its bullet hell.
 			Fight(boss, () => Health(boss) == 0f, () => bieber[boss].currentState != AIBieberState.BulletHellPhase);
-			// Its bar on the HUD fell as it was struck.
-			Assert.Matches(@"BossFloat 1 \|(.*\n)*.*BossFloat 0\.\d \|(.*\n)*.*BossFloat 0 \|", output.ToString());
+			// Its bar on the HUD fell as it was struck, and is hidden once it is beaten.
+			Assert.Matches(@"BossFloat 1 \|(.*\n)*.*BossFloat 0\.\d \|", output.ToString());
+			Assert.DoesNotContain("BossFloat", output.ToString().Split('\n').Last(l => l.StartsWith("Fight:")));
 
 			// The final level won: its win movie plays, then the credits roll.
 			PlayerJobs.Run("wait 3");
