@@ -109,9 +109,10 @@ namespace com.lordazo.DRAROLOR.CES.Core
 
         public virtual int[] CreateEntitiesFromResource(ResourceObject entitiesResource)
         {
-            // An empty resource yields null here, and the entities.entities access below then
-            // throws.
+            // An empty resource yields null here, and then no entities are created.
             EntitiesSL entities = !entitiesResource.Empty ? (EntitiesSL)entitiesResource.DeserializedObject : null;
+            if (entities == null)
+                return new int[0];
 
             EntityWorld.ComponentsManager.InitializeComponentsFromEntities(entities);
 
