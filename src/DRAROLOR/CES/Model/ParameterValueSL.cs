@@ -103,14 +103,13 @@ namespace com.lordazo.DRAROLOR.CES.Model
 
 		public static bool operator ==(ParameterValueSL c1, ParameterValueSL c2)
 		{
-			// Calls Equals on the left operand, so comparing a null reference on the left with ==
-			// throws instead of returning true.
-			return c1.Equals(c2);
+			// Handles null operands first, then calls Equals on the left operand.
+			return object.Equals(c1, c2);
 		}
 
 		public static bool operator !=(ParameterValueSL c1, ParameterValueSL c2)
 		{
-			return !c1.Equals(c2);
+			return !object.Equals(c1, c2);
 		}
 
 		public override int GetHashCode()
@@ -157,7 +156,7 @@ namespace com.lordazo.DRAROLOR.CES.Model
 		}
 		
 		/// <summary>
-		/// Only copies this parameter's own list into a fresh array; nothing from other is added,
+		/// Copies this parameter's own list followed by the other's list into a fresh array,
 		/// and a null list becomes an empty one.
 		/// </summary>
 		public ParameterValueSL Merge(ParameterValueSL other)
@@ -169,6 +168,10 @@ namespace com.lordazo.DRAROLOR.CES.Model
 			if (values != null)
 			{
 				resultValues.AddRange(values);
+			}
+			if (other.values != null)
+			{
+				resultValues.AddRange(other.values);
 			}
 			
 			values = resultValues.ToArray();
@@ -289,7 +292,8 @@ namespace com.lordazo.DRAROLOR.CES.Model
 					IMinMaxComponent minMaxComp = objectInstance as IMinMaxComponent;
 					// The base value defaults to the parsed value; unlike the field assignment
 					// above, a failed conversion here throws.
-					minMaxComp.SetBaseValue(paramValue.name, Convert.ChangeType(string.IsNullOrEmpty(paramValue.baseValue) ? paramValue.value : paramValue.baseValue, stats.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+					string baseText = string.IsNullOrEmpty(paramValue.baseValue) ? paramValue.value : paramValue.baseValue;
+					minMaxComp.SetBaseValue(paramValue.name, stats.FieldType.IsEnum ? Enum.Parse(stats.FieldType, baseText) : Convert.ChangeType(baseText, stats.FieldType, System.Globalization.CultureInfo.InvariantCulture));
 				}
 			}
 		}
