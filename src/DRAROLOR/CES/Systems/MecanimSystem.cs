@@ -43,6 +43,8 @@ namespace com.lordazo.DRAROLOR.CES.Systems
 			: base(types)
 		{
             hashes = new Dictionary<string, int>();
+			mecanimMin = float.NaN;
+			mecanimMax = float.NaN;
 		}
 		
 		public override void OnEnabled()
@@ -150,7 +152,8 @@ namespace com.lordazo.DRAROLOR.CES.Systems
 								if(modComponents[ActiveEntities.InnerList[i]].IsWaitingAndGetIndex("Death") < 0)
 								{
 									Animator anim = goComponents[ActiveEntities.InnerList[i]].animator;
-									anim.enabled = false;
+									if (null != anim)
+										anim.enabled = false;
 									animatorStopped = true;
 								}
 							}
