@@ -22,9 +22,11 @@ namespace com.lordazo.DRAROLOR.Core
         {
 
             // get the camera by name, store it in the manager
-            CurrentCamera = GameObjectEx.Find<Camera>(cameraName);
-            // Throws if no camera with this name is found, or if the manager was built without a
-            // name.
+            CurrentCamera = string.IsNullOrEmpty(cameraName) ? null : GameObjectEx.Find<Camera>(cameraName);
+            // Leaves the camera unset if no camera with this name is found, or if the manager was
+            // built without a name.
+            if (null == CurrentCamera)
+                return;
             CurrentCameraTransform = CurrentCamera.transform;
             // The camera stays disabled after Init until the mode activates it.
             CurrentCamera.enabled = false;
