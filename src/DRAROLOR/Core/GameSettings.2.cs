@@ -226,10 +226,11 @@ namespace com.lordazo.DRAROLOR.Core
 			{
 				foreach(string key in changedParameters.Keys)
 				{
-					// Staged names must exist in the cache, because ApplyParam looks them up
-					// without a check. Applied listeners of these params fire here and again in
-					// the loop below.
-					ApplyParam(key, changedParameters[key], true, true);
+					// Staged names missing from the cache are skipped, because ApplyParam looks
+					// them up without a check. Applied listeners of these params fire here and
+					// again in the loop below.
+					if(HasParamWithName(key))
+						ApplyParam(key, changedParameters[key], true, true);
 				}
 				changedParameters.Clear();
 			}
