@@ -52,7 +52,8 @@ namespace com.lordazo.DRAROLOR.RIS
 				if(_currentInputSource != value)
 				{
 					_currentInputSource = value;
-					OnChangeInputSource(_currentInputSource);
+					if(OnChangeInputSource != null)
+						OnChangeInputSource(_currentInputSource);
 				}
 			}
 		}
