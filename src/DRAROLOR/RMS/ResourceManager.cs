@@ -25,6 +25,7 @@ namespace com.lordazo.DRAROLOR.RMS
 
 		private Queue<ResourceObject> resourcesQueueToLoad;
 		private bool isLoadingResourcesList = false;
+		private int startedResourceLoads = 0;
 		public bool DefaultResourcesHasLoaded = false;
 
 		private static StringBuilder resourcesLoadingLog = new StringBuilder();		
@@ -84,13 +85,36 @@ namespace com.lordazo.DRAROLOR.RMS
 		public void LoadResourcesList(IEnumerable<ResourceObject> resourcesList)
 		{
 			this.isLoadingResourcesList = true;
-			// Each next item is dequeued in Handle_ResourceLoaded, so the list loads in order, one
-			// resource per load event. An empty list raises no AllResourcesLoaded.
+			// Each next item is dequeued after the previous load event, or at once when an item
+			// starts no loader, so the list loads in order. An empty list raises no AllResourcesLoaded.
 			this.resourcesQueueToLoad = new Queue<ResourceObject>(resourcesList);
 			if (this.resourcesQueueToLoad != null && this.resourcesQueueToLoad.Count > 0)
 			{
 				this.isLoadingResourcesList = true;
-				this.LazyLoadResource (this.resourcesQueueToLoad.Dequeue ());
+				this.LoadNextQueuedResource();
+			}
+		}
+
+		private void LoadNextQueuedResource()
+		{
+			// Is there resources need to be loaded?
+			while (this.resourcesQueueToLoad.Count > 0)
+			{
+				int startedLoads = this.startedResourceLoads;
+				this.LazyLoadResource(this.resourcesQueueToLoad.Dequeue());
+				// Items that start no loader raise no load event, so the next one is taken here.
+				if (this.startedResourceLoads != startedLoads)
+				{
+					return;
+				}
+			}
+
+			this.isLoadingResourcesList = false;
+			if (null != AllResourcesLoaded)
+			{
+				AllResourcesLoaded(this, EventArgs.Empty);
+				// Set only when AllResourcesLoaded has a subscriber.
+				DefaultResourcesHasLoaded = true;
 			}
 		}
 
@@ -334,6 +358,7 @@ namespace com.lordazo.DRAROLOR.RMS
 				// Subscribed before Load because XMLResourceLoader raises the event synchronously
 				// inside Load.
 				loader.ResourceLoaded += Handle_ResourceLoaded;
+				this.startedResourceLoads++;
 				loader.Load(ref resourceObject);
 			}
 		}
@@ -352,21 +377,7 @@ namespace com.lordazo.DRAROLOR.RMS
 			
 			if (this.isLoadingResourcesList)
 			{
-				// Is there resources need to be loaded?
-				if (this.resourcesQueueToLoad.Count > 0)
-				{
-					this.LazyLoadResource(this.resourcesQueueToLoad.Dequeue());
-				}
-				else
-				{
-					this.isLoadingResourcesList = false;
-					if (null != AllResourcesLoaded)
-					{
-						AllResourcesLoaded(this, EventArgs.Empty);
-						// Set only when AllResourcesLoaded has a subscriber.
-						DefaultResourcesHasLoaded = true;
-					}
-				}
+				this.LoadNextQueuedResource();
 			}
 		}
 
