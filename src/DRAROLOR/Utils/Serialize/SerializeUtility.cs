@@ -43,7 +43,6 @@ namespace com.lordazo.DRAROLOR.Utils.Serialize
                     case '\\':
                     case '\'':
                     case '/':
-                    case ',':
                         escaped = "\\"+c;
                         break;
                     case '\b': escaped = "\\b" ; break;
