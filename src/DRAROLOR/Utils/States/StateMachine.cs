@@ -68,7 +68,7 @@ namespace com.lordazo.DRAROLOR.Utils.States
             	incomingStates.Enqueue(stateName);
 			}
             if (this.CurrentState.Status == StateStatusEnum.Activated) {
-					this.OnStateChanging(this.PrevState, this.GetState(this.incomingStates.Peek()));
+					this.OnStateChanging(this.CurrentState, this.GetState(this.incomingStates.Peek()));
                     DeactivateCurrentState(); 
             }
 		}
