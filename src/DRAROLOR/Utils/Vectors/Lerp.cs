@@ -34,7 +34,7 @@ public class Lerp : IInterpolator
     
     public Vector3 Velocity(float t)
     {
-		return Vector3.Lerp(st, en, t);
+		return en - st;
 	}
     
     /// <summary>
