@@ -170,10 +170,12 @@ namespace com.lordazo.shaqfu.CES.Components.Mods
                 return;
             }
 
-            // The stored element is read into a local copy. The increment below changes only that
-            // local value.
+            // The stored element is read into a local copy. The increment below changes that
+            // local value, so it is written back afterwards.
             ModStruct ms = modComponent.CurrentModifiers.InnerList[mod_index];
             ms.FloatValueCopy += delta;
+            modComponent.CurrentModifiers.InnerList[mod_index] = ms;
+            modComponents.SetElement(entityIndex, modComponent);
         }
 
         public static IMod CreateDefaultBlockMod(float time, string value = null)
