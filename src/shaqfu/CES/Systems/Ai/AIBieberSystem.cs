@@ -283,7 +283,7 @@ namespace com.lordazo.shaqfu.CES.Systems.Ai
             if (danceComponent.DanceActionQueue.Count <= 2)
             {
                 AIBieberComponent aiBieberSystemComponent = aiBieberComponents[entityIndex];
-                aiBieberSystemComponent.CurrentWrongChance = 100f;
+                aiBieberSystemComponent.CurrentWrongChance = 0f;
                 aiBieberComponents.SetElement(entityIndex, aiBieberSystemComponent);
             }
 
