@@ -165,8 +165,9 @@ namespace com.lordazo.shaqfu.CES.Systems
                     // applies only within that distance.
                     if(mod.GetConfigFloatValue() > 0 && distance > mod.GetConfigFloatValue()) continue;
                     var m = modComponents[entityIndex];
-                    // The modifier is added to a copy that is never written back with SetElement.
+                    // The modifier is added to a copy that is then written back with SetElement.
                     m.AddModifier(mod);
+                    modComponents.SetElement(entityIndex, m);
                 }
             }
         }
