@@ -325,7 +325,12 @@ namespace com.lordazo.shaqfu.CES.Systems
                     {
                         Debug.LogError("Can't find socket for spawned object, index: " + socketParentEntityIndex + ", socket: " + item.socketName);
                         // The item stays queued, so it is retried and logs again every frame until
-                        // the socket appears.
+                        // the socket appears. The pooled instance is returned until then.
+                        if (!string.IsNullOrEmpty(item.EventDestroy))
+                        {
+                            spawnComponent.DestroyDict.RemoveIndexAt(spawnComponent.DestroyDict.Total - 1);
+                        }
+                        entityWorld.DeactivateEntity(entityIndex2, false);
                         continue;
                     }
                     if (item.setParent)
@@ -472,6 +477,8 @@ namespace com.lordazo.shaqfu.CES.Systems
                         mover.Gravity = Vector3.up * gy;
 
                         BattleSpawnComponent childSpawnComponent = spawnComponents[entityIndex2];
+                        if (childSpawnComponent.SpawnObjects != null)
+                        {
                         foreach (KeyValuePair<string, SpawnObject[]> item2 in childSpawnComponent.SpawnObjects)
                         {
                             if(item2.Value == null)
@@ -484,6 +491,7 @@ namespace com.lordazo.shaqfu.CES.Systems
                                 // auto-destroy are timed to the computed landing.
                                 item3.StartTimer = time;
                             }
+                        }
                         }
                         spawnComponents.SetElement(entityIndex2, childSpawnComponent);
 
