@@ -821,11 +821,13 @@ namespace com.lordazo.shaqfu.CES.Systems
             if(null != battleComponent.finisherAttackCountdownDict && !String.IsNullOrEmpty(battleComponent.InputAttackOrder) && battleComponent.finisherAttackCountdownDict.ContainsKey(battleComponent.InputAttackOrder)) {
                 ModComponent mc = modComponents[entityIndex];
                 mc.AddModifier(new BaseMod(battleComponent.InputAttackOrder, battleComponent.finisherAttackCountdownDict[battleComponent.InputAttackOrder]), 0, null);
+                modComponents.SetElement(entityIndex, mc);
 
                 if(battleComponent.FatalityCountdown > 0) {
-                    // mc2 is a separate copy that is never stored back, and neither is mc.
+                    // mc2 is a separate copy, read after mc is stored and stored back in turn.
                     ModComponent mc2 = modComponents[entityIndex];
                     mc2.AddModifier(new BaseMod("FatalityCountdown", battleComponent.FatalityCountdown), 0, null);
+                    modComponents.SetElement(entityIndex, mc2);
                 }
             }
 
