@@ -411,7 +411,7 @@ namespace com.lordazo.shaqfu.CES.Systems
             bool attackInput = (GetButtonDown("Attack") || (GetButton("Attack") && "Attack" == battleComponent.InputButtonName)) && characterComponent.IsInputAllowed("Attack");
             if (holdAttack)
             {
-                attackInput = GetButtonDown("Attack") || GetButton("Attack");
+                attackInput = (GetButtonDown("Attack") || GetButton("Attack")) && characterComponent.IsInputAllowed("Attack");
             }
             if (attackInput)
             {
