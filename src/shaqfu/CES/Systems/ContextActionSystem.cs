@@ -249,9 +249,11 @@ namespace com.lordazo.shaqfu.CES.Systems
                         Collider col        = proxyOfEntity.triggersStay.InnerList[j];
                         int colEntityIndex  = LevelManager.Instance.MaskMapping.GetIndexByCollider(col);
 
+                        if (colEntityIndex < 0) continue;
+
                         int atack_attachedToEntity = hitComponents[colEntityIndex].ActorId;
 
-                        if (actorComponents[atack_attachedToEntity].IsDead ) continue;
+                        if (atack_attachedToEntity < 0 || actorComponents[atack_attachedToEntity].IsDead ) continue;
 
                         if (stringsComponents[atack_attachedToEntity].stringName == "BaseActor")
                         {
