@@ -169,9 +169,8 @@ namespace com.lordazo.shaqfu.CES.Systems
             }
             else
             {
-                // When the target has no entry yet, the prompt is placed by the player's position
-                // rather than the target's.
-                var kvp = GetKVP(entityIndex, true); 
+                // When the target has no entry yet, the prompt is placed by the target's position.
+                var kvp = GetKVP(indx, true); 
                 contextActions.Add(indx, kvp);
                 contextActions[indx] = kvp;
             }
