@@ -555,11 +555,14 @@ namespace com.lordazo.shaqfu.CES.Systems
             if ( tf >= 1 && !String.IsNullOrEmpty(mod.GetConfigValue()) )
             {
                 var mortarAreaIndex = entityWorld.EntityPool.GetFreeEntity(mod.GetConfigValue());
-                entityWorld.ActivateEntity(mortarAreaIndex, false);
-                goComponents[mortarAreaIndex].transform.position = entityPosition;
-                AttackCollisionComponent attackCollisionComponent = attackCollisionComponents[mortarAreaIndex];
-                attackCollisionComponent.IsEnabled = true;
-                attackCollisionComponents.SetElement(mortarAreaIndex, attackCollisionComponent);
+                if (mortarAreaIndex >= 0)
+                {
+                    entityWorld.ActivateEntity(mortarAreaIndex, false);
+                    goComponents[mortarAreaIndex].transform.position = entityPosition;
+                    AttackCollisionComponent attackCollisionComponent = attackCollisionComponents[mortarAreaIndex];
+                    attackCollisionComponent.IsEnabled = true;
+                    attackCollisionComponents.SetElement(mortarAreaIndex, attackCollisionComponent);
+                }
             }
         }
     }
