@@ -58,7 +58,11 @@ namespace com.lordazo.shaqfu.CES.Systems
         public override void DeactivateEntity(int entityIndex)
         {
             base.DeactivateEntity(entityIndex);
-            this.SetupCrack(entityIndex);
+            this.decalComponents = this.entityWorld.ComponentsManager.GetComponentsMapByType<DecalComponent>();
+            if (this.decalComponents[entityIndex].type == "crack")
+            {
+                this.SetupCrack(entityIndex);
+            }
         }
 
     }
