@@ -370,7 +370,8 @@ namespace com.lordazo.shaqfu.CES.Systems
                     {
                         // A non-continuous mod is reapplied in the same slot and keeps the longer
                         // of the two times. For example, 2 seconds remaining and a new time of 1.5
-                        // keeps 2. isNew is false, so its resists are not added a second time.
+                        // keeps 2. isNew stays false unless RemoveMod runs below, so its resists
+                        // are not added a second time.
                         isNew = false;
                         if (modComponents[entityIndex].CurrentModifiers.InnerList[currentSimilarModIndex].TimeRemain > modTime)
                         {
@@ -385,6 +386,8 @@ namespace com.lordazo.shaqfu.CES.Systems
                         else
                         {
                             RemoveMod(entityIndex, currentMod);
+                            // RemoveMod took the resists away, so AddMod adds them back once.
+                            isNew = true;
                         }
                     }
                 }
