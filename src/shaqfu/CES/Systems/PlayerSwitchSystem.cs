@@ -106,8 +106,8 @@ namespace com.lordazo.shaqfu.CES.Systems
             var temp = tempMod.ResistDictionary;
             tempMod.ResistDictionary = tempMod2.ResistDictionary;
             tempMod2.ResistDictionary = temp;
-            modComponents.SetElement (newObject, tempMod);
-            modComponents.SetElement (oldObject, tempMod2);
+            modComponents.SetElement (oldObject, tempMod);
+            modComponents.SetElement (newObject, tempMod2);
 
             var tempControl = characterControllerComponents [newObject];
             // Carries over buffered input so a pressed move is not dropped at the swap.
