@@ -35,12 +35,12 @@ namespace com.lordazo.shaqfu.CES.Systems
         }
 
         /// <summary>
-        /// This overload never allocates the hit buffer, so ProcessEntity would fail unless a
-        /// subclass assigns it.
+        /// This overload allocates the same 128-hit buffer as the default constructor.
         /// </summary>
         public RaycastSystem(params Type[] types)
             : base(types)
         {
+            this.hitsAllocated = new RaycastHit[128];
         }
 
         public override void SetupEntity(int entityIndex)
