@@ -306,8 +306,11 @@ namespace com.lordazo.shaqfu.Core
 			switch (newState)
 			{
 				case PlayStateTypes.PLAY:
-				// Entering PLAY resumes the world, whatever state came before.
-				ToggleEntityWorld (false);
+				// Entering PLAY resumes the world only when it comes from a state that paused it.
+				if (prevState == PlayStateTypes.PAUSE || prevState == PlayStateTypes.WIN || prevState == PlayStateTypes.LOSE)
+				{
+					ToggleEntityWorld (false);
+				}
 
 				if (!LevelManager.Instance.IsLoading)
 				{
