@@ -199,7 +199,7 @@ namespace com.lordazo.shaqfu.Core
             // Health is passed to the animator as a 0..1 fraction of maxHealth; maxHealth must not
             // be zero.
             float health = currentHealth / maxHealth;
-            float delta = mobileControlAnimator.GetFloat("ShaqFloat") - currentHealth;
+            float delta = mobileControlAnimator.GetFloat("ShaqFloat") - health;
             if(Math.Abs(delta) < 0.001)
             {
                 return;
