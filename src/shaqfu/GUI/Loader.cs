@@ -96,14 +96,15 @@ namespace com.lordazo.shaqfu.GUI
             if(AudioManager.Instance != null)
                 AudioManager.Instance.Init(1f / 30);
             
-            // Exits at once when there is no audio manager, but the Warming call below still uses
-            // the instance.
+            // Exits at once when there is no audio manager, and the Warming call below is then
+            // skipped.
             while(AudioManager.Instance != null && !AudioManager.Instance.AllThemesPreloaded ) {
                 yield return null;
             }
             
             
-            yield return AudioManager.Instance.Warming();
+            if(AudioManager.Instance != null)
+                yield return AudioManager.Instance.Warming();
             
             // Waits for the splash animation to finish fully before allowing the press-any-key
             // step.
