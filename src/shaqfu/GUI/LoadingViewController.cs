@@ -34,9 +34,9 @@ namespace com.lordazo.shaqfu.GUI
 
             string[] keys = Localization.GetKeys("LOADING_HINT_");
             
-            // Random.value lies in [0,1], so the index normally falls in range. With 3 keys, 0.7
-            // gives index 2. An empty key list makes the index out of range.
-            _textKey = keys[(int)(Random.value*keys.Length)];
+            // Random.Range with int bounds excludes the upper bound, so the index falls in range.
+            // With 3 keys, it gives 0, 1 or 2. An empty key list makes the index out of range.
+            _textKey = keys[Random.Range(0, keys.Length)];
             
             SetHintText();
         }
