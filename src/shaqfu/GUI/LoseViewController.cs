@@ -24,7 +24,7 @@ namespace com.lordazo.shaqfu.GUI
 
             string[] hints = Localization.GetValues("LOSE_HINT_", ShaqFuGame.Instance.currentPlatform);
             // The same index rule as the loading hints applies. An empty hint list throws here.
-            this.HintLabel.text = hints[(int)(UnityEngine.Random.value * hints.Length)];
+            this.HintLabel.text = hints[UnityEngine.Random.Range(0, hints.Length)];
         }
 
         
