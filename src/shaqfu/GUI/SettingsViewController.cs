@@ -126,11 +126,6 @@ namespace com.lordazo.shaqfu.GUI
         {
             if (Input.GetKeyDown(KeyCode.Escape) || Input.GetButtonDown("B Button"))
             {
-                OnChange();
-            }
-
-            if (Input.GetKeyDown(KeyCode.Escape) || Input.GetButtonDown("B Button"))
-            {
                 OnBack();
             }
 
