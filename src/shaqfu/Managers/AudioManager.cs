@@ -942,9 +942,7 @@ namespace com.lordazo.shaqfu.Managers
 			if (fadingInAmbientSources.Count > 0)
 			{
 				var fadingInEnumerator = fadingInAmbientSources.GetEnumerator();
-				while (fadingInEnumerator.MoveNext())
-				{
-				}
+				fadingInEnumerator.MoveNext();
 
 				var fadingInAmbientSource = fadingInEnumerator.Current;
 				var whichTheme = fadingInAmbientSource.Key;
@@ -968,9 +966,7 @@ namespace com.lordazo.shaqfu.Managers
 			if (fadingOutAmbientSources.Count > 0)
 			{
 				var fadingOutEnumerator = fadingOutAmbientSources.GetEnumerator();
-				while (fadingOutEnumerator.MoveNext())
-				{
-				}
+				fadingOutEnumerator.MoveNext();
 
 				var fadingOutAmbientSource = fadingOutEnumerator.Current;
 				var whichTheme = fadingOutAmbientSource.Key;
