@@ -174,7 +174,7 @@ namespace com.lordazo.shaqfu.Managers
             var mat1 = Matrix4x4.TRS(Vector3.zero, Quaternion.Euler(0f, angle, 0f), new Vector3(1.0f / size.x, 1, 1.0f / size.y));
             var mat2 = gameObject.transform.localToWorldMatrix;
             var mat3 = Matrix4x4.TRS(-position, Quaternion.identity, Vector3.one);
-            Matrix4x4 matrix = mat1 * mat2 * mat3;
+            Matrix4x4 matrix = mat1 * mat3 * mat2;
 
             // 描き込み
             Graphics.DrawMeshNow(gameObject.GetComponent<MeshFilter>().sharedMesh, matrix);
@@ -210,6 +210,7 @@ namespace com.lordazo.shaqfu.Managers
                 }
                 materialList = null;
             }
+            holes = null;
             effectsGameObjects = null;
         }
     }
