@@ -104,8 +104,7 @@ namespace com.lordazo.shaqfu.CES.Systems
                     }
 
                     if (this.ableList.Total > 0) {
-                        // Random.value can reach 1, which would make this index equal to Total.
-                        int theOne = this.ableList[(int)(UnityEngine.Random.value * this.ableList.Total)];
+                        int theOne = this.ableList[UnityEngine.Random.Range(0, this.ableList.Total)];
 
                         ModComponent modComponent = this.modComponents[theOne];
 

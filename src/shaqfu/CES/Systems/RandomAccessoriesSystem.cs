@@ -64,9 +64,8 @@ namespace com.lordazo.shaqfu.CES.Systems
             {
                 foreach (var objs in c.AccessoriesObjects)
                 {
-                    // Random.value lies in [0, 1], so for 3 objects the index is 0 to 2 and only a
-                    // value of exactly 1 gives 3, which selects nothing.
-                    var index = (int)(UnityEngine.Random.value * objs.Length);
+                    // For 3 objects the index is 0 to 2.
+                    var index = UnityEngine.Random.Range(0, objs.Length);
                     for (int j = 0; j < objs.Length; j++)
                     {
                         var obj = objs[j];
@@ -87,7 +86,7 @@ namespace com.lordazo.shaqfu.CES.Systems
             {
                 foreach (var objs in c.AccessoriesObjects)
                 {
-                    var index = (int)(UnityEngine.Random.value * objs.Length);
+                    var index = UnityEngine.Random.Range(0, objs.Length);
                     for (int j = 0; j < objs.Length; j++)
                     {
                         var obj = objs[j];
