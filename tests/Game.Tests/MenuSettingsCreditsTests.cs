@@ -88,6 +88,10 @@ namespace Tests
 			Assert.Equal(1, Settings.GetChangedParamValue<int>("qualityPresetCorrect"));
 			PlayerJobs.Run("click Back");
 			Assert.Equal(2, Settings.GetChangedParamValue<int>("qualityPresetCorrect"));
+			// Escape is Back too: the staged value is dropped, not applied.
+			PlayerJobs.Run("click Settings", "click QualityPrev", "key Escape");
+			Assert.Equal(2, Settings.GetParamValue<int>("qualityPresetCorrect"));
+			Assert.Contains("== MenuViewController (MenuView) <- input", PlayerJobs.Views());
 
 			PlayerJobs.Run("click Settings", "click QualityPrev", "click Apply", "click Settings", "click Defaults");
 			Assert.Contains("== ConfirmViewController (ConfirmView) <- input", PlayerJobs.Views());
