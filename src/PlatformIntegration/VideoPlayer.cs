@@ -65,6 +65,7 @@ namespace PlatformIntegration {
 			if (string.IsNullOrEmpty(_path)) return;
 			if (_width == -1) return;
 			if (_height == -1) return;
+			player = PlatformPluginsManager.VideoPlayer;
 			if (player == null) return;
 
             player.SetupPlayback(gameObject, _path, _width, _height, _loop, _volume);

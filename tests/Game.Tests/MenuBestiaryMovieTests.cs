@@ -38,11 +38,18 @@ namespace Tests
 		}
 
 		[Fact]
-		public void SubmitOnALockedMovieDoesNotPlayIt()
+		public void TheWheelMovesTheSelectionAndSubmitOnALockedMovieDoesNotPlayIt()
 		{
 			PlayerJobs.Boot();
 
-			PlayerJobs.Run("click Bestiary", "button RB Button");
+			PlayerJobs.Run("click Bestiary");
+			Assert.Contains("Name: Enemy 1", PlayerJobs.Views());
+			// Scrolling down selects the next entry.
+			UnityEngine.Input.mouseScrollDelta = new UnityEngine.Vector2(0f, -1f);
+			PlayerJobs.Run("frames 1");
+			Assert.Contains("Name: Locked", PlayerJobs.Views());
+
+			PlayerJobs.Run("button RB Button");
 			Assert.Contains("Name: Locked", PlayerJobs.Views());
 			PlayerJobs.Run("button Submit");
 			Assert.DoesNotContain("MovieView", PlayerJobs.Views());

@@ -86,7 +86,6 @@ namespace com.lordazo.shaqfu.Core {
         /// braces in a text must be doubled.
         /// </summary>
         public static string GetValue(string key, PLATFORM platform, params object[] args) {
-            platform = PLATFORM.XBOX;
             if (values == null || (!values.ContainsKey(key + SUFFIX[platform]) && !values.ContainsKey(key))) {
                 return string.Empty;
             } else {
@@ -117,7 +116,6 @@ namespace com.lordazo.shaqfu.Core {
         /// strings. Returns the input unchanged when no game instance exists.
         /// </summary>
         public static string Substitute(string value, PLATFORM platform = PLATFORM.AUTO) {
-            platform = PLATFORM.XBOX;
             if (ShaqFuGame.Instance == null) {
                 return value;
             }

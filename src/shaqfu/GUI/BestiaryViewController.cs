@@ -115,9 +115,8 @@ namespace com.lordazo.shaqfu.GUI
                 }
             }
 
-            // Wheel Y is negated, so scrolling down gives a negative value and moves the selection
-            // down one entry.
-            var scroll = -Input.mouseScrollDelta.y;
+            // Scrolling down gives a negative wheel Y and moves the selection down one entry.
+            var scroll = Input.mouseScrollDelta.y;
 
             if (scroll == 0) return;
             if (null == _bestiaryButton) return;

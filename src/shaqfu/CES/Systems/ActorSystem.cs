@@ -137,8 +137,8 @@ namespace com.lordazo.shaqfu.CES.Systems
                 //Default params for actor death.
                 var timeToRemove = 4f;
                 var modComponent = modComponents[i];
-                // Clears "Finisher" before reading it back, so modifier is whatever GetModeByType
-                // still returns after the clear.
+                // Clears every mod but those of type "Finisher", so the finisher is still there to
+                // be read back.
                 modComponent.Clear("Finisher");
                 modComponents.SetElement(i, modComponent);
                 var actorComponent = actorComponents[i];

@@ -70,8 +70,9 @@ namespace com.lordazo.shaqfu.CES.Systems
 		public override void ProcessEntity (int entityIndex)
 		{
             // Runs only for the last activated zone while a zone is active and a valid pattern
-            // exists. The XOR lets zones with deactivateByExit spawn only after they have been
-            // deactivated, and other zones only while they are active.
+            // exists. The XOR lets zones with deactivateByExit spawn only while their entity is
+            // active (the player inside), and other zones only once ZoneSystem has deactivated
+            // their entity on entry.
             if (entityIndex != ZoneManager.Instance.LastZoneId ||
                 entityWorld.IsEntityActive(entityIndex) ^ zoneComponents[entityIndex].deactivateByExit ||
                 ZoneManager.Instance.IsZoneActive() == false ||

@@ -36,8 +36,7 @@ namespace com.lordazo.shaqfu.CES.Components.Mods
         /// </summary>
         public static bool IsAttackBlocked(ModComponent modComponent, string[] ignoreMods = null)
 		{
-			// With no ignore list, Knockdown2 is checked by type rather than by name. The filtered
-			// branch below does not check Knockdown2 at all.
+			// Knockdown2 is checked by type rather than by name, with or without an ignore list.
 			if (ignoreMods == null || ignoreMods.Length <= 0) {
 				bool flag = (
 					modComponent.IsActive("Attack") || 
@@ -50,15 +49,15 @@ namespace com.lordazo.shaqfu.CES.Components.Mods
 				return (bool)flag;
 			}
 
-			// Only Attack, Stun, Knockdown and Shake can be ignored. RandomTaunt and BlockAttack
-			// always block.
+			// Only Attack, Stun, Knockdown and Shake can be ignored. RandomTaunt, Knockdown2 and
+			// BlockAttack always block.
 			bool attack = modComponent.IsActive("Attack") && System.Array.IndexOf(ignoreMods, "Attack") < 0;
 			bool stun = modComponent.IsActive("Stun") && System.Array.IndexOf(ignoreMods, "Stun") < 0;
 			bool knockdown = modComponent.IsActive("Knockdown") && System.Array.IndexOf(ignoreMods, "Knockdown") < 0;
 			bool shake = modComponent.IsActive("Shake") && System.Array.IndexOf(ignoreMods, "Shake") < 0;
 
 			return attack || stun || knockdown || shake ||modComponent.IsActiveByType("RandomTaunt") || 
-				modComponent.IsActive("BlockAttack");
+				modComponent.IsActiveByType("Knockdown2") || modComponent.IsActive("BlockAttack");
 		}
 
 		/// <summary>
